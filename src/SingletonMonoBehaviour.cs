@@ -15,6 +15,16 @@ public class SingletonMonoBehaviour<T> : MonoBehaviour
 		}
 	}
 
+	// Makes the instance from the prefab when none exists and keeps it across scene loads.
+	public static T MakeInstance(T prefab)
+	{
+		if(Instance == null) {
+			instance = Instantiate(prefab);
+			DontDestroyOnLoad(instance.gameObject);
+		}
+		return instance;
+	}
+
 	protected virtual void OnDestroy()
 	{
 		// Clears the cache only when this object is the cached one, so a destroyed duplicate

@@ -1,0 +1,248 @@
+// Stand-in for Unity's built-in components: Camera, Renderer, Animator (keeps its parameters and
+// current state), legacy Animation, ParticleSystem, AudioSource and StateMachineBehaviour. Clips
+// are art, so each plays as a blank placeholder of clipLength seconds.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    /// <summary>A built-in component that the frame loop advances after Update.</summary>
+    internal interface ITicking
+    {
+        void Tick(float delta);
+    }
+
+    public class Camera : Behaviour
+    {
+        public Rect rect = new Rect(0, 0, 1, 1);
+        public bool orthographic = true;
+        public float orthographicSize = 5f;
+        public float fieldOfView = 60f;
+        public float depth;
+        public Color backgroundColor = Color.black;
+        public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")) ?? Object.FindObjectOfType<Camera>(); } }
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public string sortingLayerName = "Default";
+        public int sortingOrder;
+        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+        public bool flipX, flipY;
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public struct AnimatorStateInfo
+    {
+        public float normalizedTime;
+        public int fullPathHash;
+        public int shortNameHash;
+        public float length;
+        public bool IsName(string name) { return Animator.StringToHash(name) == fullPathHash; }
+    }
+
+    public class RuntimeAnimatorController : Object { }
+
+    public class AnimatorOverrideController : RuntimeAnimatorController { }
+
+    public class Animator : Behaviour, ITicking
+    {
+        /// <summary>Length in seconds of a placeholder clip.</summary>
+        public float clipLength = 1f;
+        /// <summary>The controller's state machine behaviours, told of each frame of the current state.</summary>
+        public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+        public float speed = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController;
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        string state = "Entry";
+        float stateTime;
+
+        public static int StringToHash(string name) { return name.Aggregate(17, (h, c) => unchecked(h * 31 + c)); }
+
+        public string CurrentState { get { return state; } }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo { normalizedTime = clipLength > 0 ? stateTime / clipLength : 1f, fullPathHash = StringToHash(state), shortNameHash = StringToHash(state), length = clipLength };
+        }
+
+        public void Play(string stateName) { Play(stateName, -1, 0f); }
+
+        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
+
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            state = stateName;
+            stateTime = (float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime) * clipLength;
+        }
+
+        public void SetTrigger(string name) { parameters[name] = true; }
+        public void ResetTrigger(string name) { parameters.Remove(name); }
+        public void SetBool(string name, bool value) { parameters[name] = value; }
+        public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
+        public void SetInteger(string name, int value) { parameters[name] = value; }
+        public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) ? (int)v : 0; }
+        public void SetFloat(string name, float value) { parameters[name] = value; }
+        public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) ? (float)v : 0f; }
+
+        public T GetBehaviour<T>() where T : StateMachineBehaviour { return behaviours.OfType<T>().FirstOrDefault(); }
+
+        void ITicking.Tick(float delta)
+        {
+            stateTime += delta * speed;
+            var info = GetCurrentAnimatorStateInfo(0);
+            foreach (var behaviour in behaviours.ToList())
+                behaviour.OnStateUpdate(this, info, 0);
+        }
+    }
+
+    public class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length = 1f;
+    }
+
+    public class Animation : Behaviour, ITicking
+    {
+        public AnimationClip clip;
+        public bool playAutomatically = true;
+        float remaining;
+        bool playing;
+        bool autoStarted;
+
+        public bool isPlaying { get { AutoStart(); return playing; } }
+
+        // Plays as soon as the object is live, as Unity does, before any script asks.
+        void AutoStart()
+        {
+            if (autoStarted)
+                return;
+            autoStarted = true;
+            if (playAutomatically)
+                Play();
+        }
+
+        public bool Play()
+        {
+            if (clip == null)
+                return false;
+            playing = true;
+            remaining = clip.length;
+            return true;
+        }
+
+        public bool Play(string animation) { return Play(); }
+
+        public void Stop() { playing = false; }
+
+        void ITicking.Tick(float delta)
+        {
+            AutoStart();
+            if (!playing)
+                return;
+            remaining -= delta;
+            if (remaining <= 0f)
+                playing = false;
+        }
+    }
+
+    public class ParticleSystem : Component, ITicking
+    {
+        public bool playOnAwake = true;
+        public float duration = 1f;
+        float remaining;
+        bool playing;
+        bool autoStarted;
+
+        public bool isPlaying { get { AutoStart(); return playing; } }
+
+        // Plays as soon as the object is live, as Unity does, before any script asks.
+        void AutoStart()
+        {
+            if (autoStarted)
+                return;
+            autoStarted = true;
+            if (playOnAwake)
+                Play();
+        }
+
+        public void Play() { playing = true; remaining = duration; }
+
+        public void Stop() { playing = false; }
+
+        void ITicking.Tick(float delta)
+        {
+            AutoStart();
+            if (!playing)
+                return;
+            remaining -= delta;
+            if (remaining <= 0f)
+                playing = false;
+        }
+    }
+
+    public class AudioClip : Object
+    {
+        public float length = 1f;
+    }
+
+    public class AudioSource : Behaviour, ITicking
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        public float pitch = 1f;
+        public bool loop;
+        public bool mute;
+        public bool playOnAwake;
+        float remaining;
+        bool playing;
+        bool autoStarted;
+
+        public bool isPlaying { get { AutoStart(); return playing; } }
+
+        // Plays as soon as the object is live, as Unity does, before any script asks.
+        void AutoStart()
+        {
+            if (autoStarted)
+                return;
+            autoStarted = true;
+            if (playOnAwake)
+                Play();
+        }
+
+        public void Play()
+        {
+            playing = clip != null;
+            remaining = clip == null ? 0f : clip.length;
+        }
+
+        public void PlayOneShot(AudioClip one) { }
+
+        public void Stop() { playing = false; }
+
+        void ITicking.Tick(float delta)
+        {
+            AutoStart();
+            if (!playing || loop)
+                return;
+            remaining -= delta;
+            if (remaining <= 0f)
+                playing = false;
+        }
+    }
+}
