@@ -15,8 +15,24 @@ namespace Player
     {
         public const float Step = 1f / 30f;
 
+        /// <summary>The game server stand-in this start runs, when no --server is given.</summary>
+        static GameServer.Server server;
+
+        /// <summary>Where the game server is: http://HOST:PORT/ (game API at game/connect, bridge at bridge).</summary>
+        public static string ServerUrl;
+
         public static int Main(string[] args)
         {
+            int at = Array.IndexOf(args, "--server");
+            if (at >= 0)
+                ServerUrl = args[at + 1].TrimEnd('/') + "/";
+            else
+            {
+                server = new GameServer.Server();
+                server.Start();
+                ServerUrl = server.Url;
+                Console.WriteLine("[server] game server stand-in at " + ServerUrl);
+            }
             Start();
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -35,6 +51,8 @@ namespace Player
                     Console.WriteLine("[error] " + (e is TargetInvocationException ? e.InnerException : e).Message);
                 }
             }
+            if (server != null)
+                server.Dispose();
             return 0;
         }
 
@@ -51,13 +69,41 @@ namespace Player
         {
             yield return GameController.WaitForReady();
             Console.WriteLine("[boot] ready, frame rate " + Application.targetFrameRate);
+            if (ServerUrl != null)
+                LogIn(ServerUrl, "player", Guid.NewGuid().ToString());
         }
 
-        /// <summary>Runs frames for that much game time.</summary>
+        /// <summary>Points the game at the server and logs in: the bridge call, then the registration finish.</summary>
+        public static void LogIn(string serverUrl, string nativeToken, string uuid)
+        {
+            var manager = Circle.Common.SCWeb.NetworkSCWebManager.Instance;
+            manager.networkConfig.BaseURL = serverUrl.Substring(serverUrl.IndexOf("//") + 2) + "game/connect";
+            Circle.Data.GameData.UrlBridgeRoot = serverUrl + "bridge";
+            manager.CreateNative(nativeToken, uuid, native =>
+            {
+                var auth = NetworkSCWebSetting.Instance.Auth;
+                Console.WriteLine("[login] bridge: " + native.ErrorCode + ", shared key " + auth.SharedSecurityKey + ", native session " + auth.NativeSessionId);
+                if (native.ErrorCode == Circle.Common.SCWeb.NetworkSCWebError.NoError)
+                    manager.Finish(finish => Console.WriteLine("[login] register finish: " + finish.ErrorCode));
+            });
+        }
+
+        /// <summary>Wall-clock seconds a game second takes: 1 runs in real time, as a device does.</summary>
+        public static float Pace = 1f;
+
+        /// <summary>Runs frames for that much game time, paced to the wall clock.</summary>
         public static void Wait(float seconds)
         {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            float frames = 0f;
             for (float t = 0f; t < seconds - 1e-4f; t += Step)
+            {
                 Engine.Step(Step);
+                frames += Step * Pace;
+                var ahead = frames - (float)clock.Elapsed.TotalSeconds;
+                if (ahead > 0f)
+                    System.Threading.Thread.Sleep(TimeSpan.FromSeconds(ahead));
+            }
         }
 
         public static void Run(string line)

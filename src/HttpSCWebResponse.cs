@@ -1,4 +1,3 @@
-using LH.Core.Singleton;
 using VELBEVEX.Network;
 using System;
 using System.Collections.Generic;

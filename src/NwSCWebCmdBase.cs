@@ -1,13 +1,11 @@
 using System.Collections;
 using System.Text;
-using LH.Common;
 using VELBEVEX.Network;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using Circle.Data;
-using Circle.Common.Api;
 using Circle.Common.SCWeb;
 using LitJson;
 using Unity.IO.Compression;
@@ -254,13 +252,13 @@ public abstract class NwSCWebCmdBase
         // used by the other POST path.
         if ( urlData.IsBridge )
         {
-            request.AddHeader("Content-Type", "application/octet-stream");
-            request.AddHeader("Accept-Encoding", "gzip");
-            
             Debug.Log("Send JSON=" + this.json);
 
             byte[] bytes = Encoding.UTF8.GetBytes(json);
             request.CreateRequest(this.requestUrl, this.requestForm, bytes);
+            // Headers go on the request just made: the request side keeps none before it exists.
+            request.AddHeader("Content-Type", "application/octet-stream");
+            request.AddHeader("Accept-Encoding", "gzip");
         }
         else if (urlData.Method.CompareTo("GET") == 0 && this.requestForm.data.Length == 0)
         {

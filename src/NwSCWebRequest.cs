@@ -5,7 +5,6 @@ using System.Collections;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Circle.Common;
-using Circle.Master;
 using Circle.Data;
 using Circle.Common.SCWeb;
 using VELBEVEX.Network;

@@ -1,9 +1,7 @@
 using Circle.Common.SCWeb;
-using LH.Core.Singleton;
 using VELBEVEX.Network;
 using Unity.IO.Compression;
 using UnityEngine;
-using LH.Core.Decrypt;
 
 public class NwSCWebResponse : NwSCWebResponseBase
 {
@@ -11,7 +9,7 @@ public class NwSCWebResponse : NwSCWebResponseBase
 
 	public override void Response(NwSCWebCmdBase cmd, HttpSCWebResponse response, NetworkSCWebError error)
 	{
-		if (response != null && response.Bytes != null &&error == NetworkSCWebError.SUCCESS)
+		if (response != null && response.Bytes != null &&error == NetworkSCWebError.NoError)
 		{
 			error = parseClass.Parse(cmd, response);
 		}

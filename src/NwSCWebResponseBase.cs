@@ -1,7 +1,6 @@
 using Circle.Common.SCWeb;
 using Unity.IO.Compression;
 using UnityEngine;
-using LH.Core.Decrypt;
 
 public abstract class NwSCWebResponseBase
 {

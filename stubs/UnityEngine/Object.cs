@@ -158,6 +158,8 @@ namespace UnityEngine
 
         static object Remap(object value, Dictionary<Object, Object> map)
         {
+            if (value is Events.UnityEvent)
+                return ((Events.UnityEvent)value).Rebound(target => Remap(target, map));
             var obj = value as Object;
             if (obj != null)
             {

@@ -15,9 +15,22 @@ namespace Game.Tests
             Engine.Reset();
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Engine.SceneBuilder = Player.Scenes.Build;
+            Player.Program.Pace = 0.1f;
         }
 
         protected static void Run(float seconds) { Player.Program.Wait(seconds); }
+
+        /// <summary>Runs frames until the condition holds; false if it still doesn't after that much game time.</summary>
+        protected static bool RunUntil(Func<bool> condition, float seconds = 10f)
+        {
+            for (float t = 0f; t < seconds; t += Player.Program.Step)
+            {
+                if (condition())
+                    return true;
+                Player.Program.Wait(Player.Program.Step);
+            }
+            return condition();
+        }
 
         public virtual void Dispose() { Engine.Reset(); }
     }

@@ -67,7 +67,7 @@ namespace Circle.Common.SCWeb
 
             // On success the raw bytes go to the command; on a failed transport result the command
             // gets the error code and the text body instead.
-            if (response.Result == NetworkSCWebError.NoError)
+            if (response.Result == (int)NetworkSCWebError.NoError)
             {
                 errorCode = cmd.Parse(response.Bytes);
             }

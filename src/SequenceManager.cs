@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// シーン遷移と画面前面のパネルを扱うマネージャー
+/// </summary>
+public class SequenceManager : SingletonMonoBehaviour<SequenceManager>
+{
+	public enum Scene
+	{
+		Init,
+		Town,
+		Custom,
+	}
+
+	/// <summary>
+	/// 画面全体を覆うパネル（Image 付き）
+	/// </summary>
+	public GameObject frontPanel;
+
+	public void ChangeScene(Scene scene)
+	{
+		SceneManager.LoadScene(scene.ToString());
+	}
+}

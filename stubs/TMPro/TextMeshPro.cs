@@ -1,0 +1,21 @@
+// Stand-in for TextMesh Pro's TextMeshProUGUI: it holds its text and colour, and prints each text
+// set as "[text] <object path>: <text>", as the UI Text stand-in does.
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public class TextMeshProUGUI : MaskableGraphic
+    {
+        string shown = "";
+
+        public string text
+        {
+            get { return shown; }
+            set
+            {
+                shown = value ?? "";
+                Show(this, shown);
+            }
+        }
+    }
+}

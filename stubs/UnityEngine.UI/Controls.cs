@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine.UI's Selectable and Button (onClick as a UnityEvent, interactable) and
+// UnityEngine's CanvasGroup. They hold their values; a press is onClick.Invoke().
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : Behaviour
+    {
+        public bool interactable { get; set; } = true;
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+    }
+}
+
+namespace UnityEngine
+{
+    public class CanvasGroup : Behaviour
+    {
+        public bool blocksRaycasts = true;
+    }
+}
