@@ -250,6 +250,9 @@ namespace Player
         {
             if (value == null)
                 return "null";
+            var request = value as NwSCWebRequestBase;
+            if (request != null)
+                return "request{ErrorCode=" + request.ErrorCode + ", ErrorMessage=" + request.ErrorMessage + "}";
             var type = value.GetType();
             if (type.IsPrimitive || type.IsEnum || value is string || value is UnityEngine.Object || type.Namespace == "UnityEngine")
                 return value.ToString();

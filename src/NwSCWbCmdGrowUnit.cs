@@ -54,7 +54,7 @@ public class NwSCWebCmdUnitGrow : NwSCWebCmdBase
 		LitJson.JsonData jd = GetJsonData(bytes, authClass.SharedSecurityKey);
 
 		// On any error code the game data is left as it was, but SetError below still runs.
-		if (SCWebErrorCode == (int)Circle.Common.SCWeb.NetworkSCWebError.NONE)
+		if (SCWebErrorCode == (int)Circle.Common.SCWeb.NetworkSCWebError.NoError)
 		{
 			GameData gd = GameManager.Instance.GameData;
 								
@@ -216,7 +216,7 @@ public class NwSCWebCmdUnitRefresh : NwSCWebCmdBase
 	{
 		LitJson.JsonData jd = GetJsonData(bytes, authClass.SharedSecurityKey);
 
-		if (SCWebErrorCode == (int)Circle.Common.SCWeb.NetworkSCWebError.NONE)
+		if (SCWebErrorCode == (int)Circle.Common.SCWeb.NetworkSCWebError.NoError)
 		{
 			GameData gd = GameManager.Instance.GameData;
 			LitJson.JsonData jdGacha = jd["data"];

@@ -63,7 +63,7 @@ public class NwSCWebCmdFacilityBase : NwSCWebCmdBase
 			}
 
 			// next_facility fields are read the same way as the current level, one nesting deeper.
-			GetInt(ref result.nextFacilityDetail.id,						kvLevel.Value,	"next_facility", "id");
+			GetInt(ref result.nextFacilityDetail.id,						kvLevel.Value,	"next_facility", "mst_facility_id");
 			GetInt(ref result.nextFacilityDetail.level,						kvLevel.Value,	"next_facility", "level");
 			GetInt(ref result.nextFacilityDetail.generateOffsetType,		kvLevel.Value,	"next_facility", "generate_offset_type");
 			GetInt(ref result.nextFacilityDetail.generateType,				kvLevel.Value,	"next_facility", "generate_type");

@@ -70,9 +70,11 @@ public class NwSCWebCmdFacilityLevelUp : NwSCWebCmdFacilityBase
 			if(IsContain(jsonData, "levelup_result"))
 			{
 
-				// pay_results is copied as a single reward, not as a list.
-				LitJson.JsonData jsonLevelup = jsonData["levelup_result"]["pay_results"];
-				CopyJsonToReward(jsonLevelup, gameData.facilityLevelUpResult.payResult);
+				// pay_results is a list; its entries are copied into the one payResult, as below.
+				foreach(LitJson.JsonData jsonLevelup in jsonData["levelup_result"]["pay_results"])
+				{
+					CopyJsonToReward(jsonLevelup, gameData.facilityLevelUpResult.payResult);
+				}
 
 				// Every entry is copied into the same getResult, so only the last one's values are
 				// left where each copy writes.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Circle.Common.SCWeb;
-using Circle.Core.Mgr;
 using Circle.Data;
 using LitJson;
 
@@ -43,6 +42,7 @@ public class NwSCWebCmdFirstlookCheck : NwSCWebCmdBase
 		// be attached as a JSON object.
 		JsonData data = JsonMapper.ToObject(json);
 		JsonData targetUserList = new JsonData();
+		targetUserList.SetJsonType(JsonType.Object);
 		int listIndex = 0;
 		foreach(int userId in userList)
 		{

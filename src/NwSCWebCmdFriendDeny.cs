@@ -1,5 +1,4 @@
 using Circle.Common.SCWeb;
-using Circle.Core.Mgr;
 using Circle.Data;
 using LitJson;
 

@@ -83,6 +83,10 @@ public class NwSCWebCmdProgressGet : NwSCWebCmdFriendBase
                     }
                 }
             }
+            // A flag never loaded (no set "1" yet) reads as unset.
+            foreach (Circle.Data.Progress val in Enum.GetValues(typeof(Circle.Data.Progress)))
+                if (!gamedata.progress.ContainsKey(val))
+                    gamedata.progress[val] = false;
             // Checks run from earliest to latest stage and each overwrites the last, so the
             // highest reached stage wins; with N_Scenario125 and N_TownUnlock set, the phase is
             // "2". With none set, townPhase keeps its previous value.

@@ -78,7 +78,7 @@ public class NwSCWebCmdQuestContinue : NwSCWebCmdBase
         JsonData jsonData = this.GetJsonData(bytes, authClass.SharedSecurityKey);
 
         //エラーコードによる分岐
-        if (SCWebErrorCode == NetworkSCWebError.NoError)
+        if ((NetworkSCWebError)SCWebErrorCode == NetworkSCWebError.NoError)
         {
             GameData data = GameManager.Instance.GameData;
             //--- 正常処理 ---//
@@ -102,8 +102,8 @@ public class NwSCWebCmdQuestContinue : NwSCWebCmdBase
 
         // SetError runs on both the success and the failure path, so callers always get the code
         // recorded.
-        SetError(SCWebErrorCode, SCWebErrorMessage);
-        return SCWebErrorCode;
+        SetError((NetworkSCWebError)SCWebErrorCode, SCWebErrorMessage);
+        return (NetworkSCWebError)SCWebErrorCode;
     }
 
     public class InParam : NwSCWebData

@@ -42,7 +42,7 @@ public class NwSCWebCmdQuestRefresh : NwSCWebCmdQuestRefreshBase
         JsonData jsonData = this.GetJsonData(bytes, authClass.SharedSecurityKey);
 
         //エラーコードによる分岐
-        if (SCWebErrorCode == NetworkSCWebError.NoError)
+        if ((NetworkSCWebError)SCWebErrorCode == NetworkSCWebError.NoError)
         {
             GameData data = GameManager.Instance.GameData;
             //--- 正常処理 ---//
@@ -54,8 +54,8 @@ public class NwSCWebCmdQuestRefresh : NwSCWebCmdQuestRefreshBase
 
         }
 
-        SetError(SCWebErrorCode, SCWebErrorMessage);
-        return SCWebErrorCode;
+        SetError((NetworkSCWebError)SCWebErrorCode, SCWebErrorMessage);
+        return (NetworkSCWebError)SCWebErrorCode;
     }
 
     public class InParam : NwSCWebData

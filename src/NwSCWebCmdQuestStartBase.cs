@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
-using MsgPack;
-using MsgPack.Serialization;
 using Circle.Data;
 using Circle.Common;
 using Circle.Common.SCWeb;
@@ -28,7 +26,7 @@ public abstract class NwSCWebCmdQuestStartBase : NwSCWebCmdRaidBase
         gameData.questData = new QuestData();
         QuestData questData = gameData.questData;
 
-        JsonData wJsonData = jsonData["data"];
+        JsonData wJsonData = jsonData;
 
         // ブースター可能クエストIDリストの取得
         gameData.questData.userBoosterQuestEnableIds.Clear();

@@ -318,7 +318,7 @@ public class NwSCWebCmdQuizGet : NwSCWebCmdBase
             {
                 // The answer rate is read through GetInt and does not affect the result, so a bad
                 // or absent rate does not reject the question.
-                GetInt(ref rawQuizData.quizAnswerRate, jsonQuizData[keyQuizAnswerRate]);
+                GetInt(ref rawQuizData.quizAnswerRate, jsonQuizData, keyQuizAnswerRate);
             }
 
             // クイズのアンサー解析
@@ -351,7 +351,7 @@ public class NwSCWebCmdQuizGet : NwSCWebCmdBase
             {
                 // The tag is optional: a missing-type or non-string tag becomes an empty string
                 // instead of rejecting the question.
-                if (!ParseStringValue(jsonQuizData[keyQuizTag], ref rawQuizData.tag))
+                if (!IsContain(jsonQuizData, keyQuizTag) || !ParseStringValue(jsonQuizData[keyQuizTag], ref rawQuizData.tag))
                 {
                     rawQuizData.tag = string.Empty;
                 }

@@ -18,9 +18,7 @@ public class NwSCWebCmdRaidHelp : NwSCWebCmdBase
     /// </summary>
     public NwSCWebCmdRaidHelp()
     {
-        // Uses the same all-players endpoint as NwSCWebCmdRaidHelpAll, so both send identical
-        // requests.
-        urlData = new UrlData("/verified/raid/help/all/send", false, true, true, false);
+        urlData = new UrlData("/verified/raid/help/send", false, true, true, false);
     }
 
     /// <summary>

@@ -18,7 +18,6 @@ public class NwSCWebCmdRaidHelpAll : NwSCWebCmdBase
     /// </summary>
     public NwSCWebCmdRaidHelpAll()
     {
-        // The endpoint matches NwSCWebCmdRaidHelp, so the two commands differ only by class name.
         urlData = new UrlData("/verified/raid/help/all/send", false, true, true, false);
     }
 

@@ -193,10 +193,36 @@ namespace GameServer
             }
             else
             {
-                reply["data"] = handler(request["api_param"]);
-                reply["error"] = Error(0, "");
+                try
+                {
+                    reply["data"] = handler(request["api_param"]);
+                    reply["error"] = Error(0, "");
+                }
+                catch (ApiError refused)
+                {
+                    reply["error"] = Error(refused.Code, refused.Message);
+                }
             }
             Reply(context, 200, new ScwebEncrypter(Encoding.UTF8.GetBytes(reply.ToJson()), key).Get());
+        }
+
+        /// <summary>Thrown by a handler to answer this error code instead of a reply.</summary>
+        public class ApiError : Exception
+        {
+            public readonly int Code;
+            public ApiError(int code, string message) : base(message) { Code = code; }
+        }
+
+        /// <summary>A JSON array of the given items.</summary>
+        public static JsonData ArrayOf(params JsonData[] items) { return ArrayOf((IEnumerable<JsonData>)items); }
+
+        public static JsonData ArrayOf(IEnumerable<JsonData> items)
+        {
+            var array = new JsonData();
+            array.SetJsonType(JsonType.Array);
+            foreach (var item in items)
+                array.Add(item);
+            return array;
         }
 
         /// <summary>An empty JSON object, to fill.</summary>

@@ -193,3 +193,11 @@ namespace UnityEngine.SceneManagement
         }
     }
 }
+
+namespace UnityEngine.Assertions
+{
+    public class AssertionException : Exception
+    {
+        public AssertionException(string message, string userMessage) : base(message + " " + userMessage) { }
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// レイド・クエスト系コマンドの共通の基底
+/// </summary>
+public abstract class NwSCWebCmdRaidBase : NwSCWebCmdBase
+{
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// 端末に残すユーザーの設定
+/// </summary>
+public class UserSaveData
+{
+	// スタミナ回復のプッシュ通知を受け取るか
+	public bool IsPushLife { get; set; } = true;
+
+	// 討伐スタミナ回復のプッシュ通知を受け取るか
+	public bool IsPushEventLife { get; set; } = true;
+}
