@@ -112,6 +112,46 @@ namespace UnityEngine
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
+    /// <summary>
+    /// A blank placeholder clip playing for its length: what Animation, ParticleSystem and
+    /// AudioSource share. A struct, so an instantiated copy plays on its own.
+    /// </summary>
+    internal struct Playback
+    {
+        bool autoStarted;
+        bool playing;
+        float remaining;
+
+        public bool Playing { get { return playing; } }
+
+        // Plays as soon as the object is live, as Unity does, before any script asks.
+        public void AutoStart(bool automatic, Action play)
+        {
+            if (autoStarted)
+                return;
+            autoStarted = true;
+            if (automatic)
+                play();
+        }
+
+        public void Play(float length)
+        {
+            playing = true;
+            remaining = length;
+        }
+
+        public void Stop() { playing = false; }
+
+        public void Tick(float delta)
+        {
+            if (!playing)
+                return;
+            remaining -= delta;
+            if (remaining <= 0f)
+                playing = false;
+        }
+    }
+
     public class AnimationClip : Object
     {
         public float length = 1f;
@@ -121,43 +161,26 @@ namespace UnityEngine
     {
         public AnimationClip clip;
         public bool playAutomatically = true;
-        float remaining;
-        bool playing;
-        bool autoStarted;
+        Playback playback;
 
-        public bool isPlaying { get { AutoStart(); return playing; } }
-
-        // Plays as soon as the object is live, as Unity does, before any script asks.
-        void AutoStart()
-        {
-            if (autoStarted)
-                return;
-            autoStarted = true;
-            if (playAutomatically)
-                Play();
-        }
+        public bool isPlaying { get { playback.AutoStart(playAutomatically, () => Play()); return playback.Playing; } }
 
         public bool Play()
         {
             if (clip == null)
                 return false;
-            playing = true;
-            remaining = clip.length;
+            playback.Play(clip.length);
             return true;
         }
 
         public bool Play(string animation) { return Play(); }
 
-        public void Stop() { playing = false; }
+        public void Stop() { playback.Stop(); }
 
         void ITicking.Tick(float delta)
         {
-            AutoStart();
-            if (!playing)
-                return;
-            remaining -= delta;
-            if (remaining <= 0f)
-                playing = false;
+            playback.AutoStart(playAutomatically, () => Play());
+            playback.Tick(delta);
         }
     }
 
@@ -165,34 +188,18 @@ namespace UnityEngine
     {
         public bool playOnAwake = true;
         public float duration = 1f;
-        float remaining;
-        bool playing;
-        bool autoStarted;
+        Playback playback;
 
-        public bool isPlaying { get { AutoStart(); return playing; } }
+        public bool isPlaying { get { playback.AutoStart(playOnAwake, Play); return playback.Playing; } }
 
-        // Plays as soon as the object is live, as Unity does, before any script asks.
-        void AutoStart()
-        {
-            if (autoStarted)
-                return;
-            autoStarted = true;
-            if (playOnAwake)
-                Play();
-        }
+        public void Play() { playback.Play(duration); }
 
-        public void Play() { playing = true; remaining = duration; }
-
-        public void Stop() { playing = false; }
+        public void Stop() { playback.Stop(); }
 
         void ITicking.Tick(float delta)
         {
-            AutoStart();
-            if (!playing)
-                return;
-            remaining -= delta;
-            if (remaining <= 0f)
-                playing = false;
+            playback.AutoStart(playOnAwake, Play);
+            playback.Tick(delta);
         }
     }
 
@@ -209,40 +216,25 @@ namespace UnityEngine
         public bool loop;
         public bool mute;
         public bool playOnAwake;
-        float remaining;
-        bool playing;
-        bool autoStarted;
+        Playback playback;
 
-        public bool isPlaying { get { AutoStart(); return playing; } }
-
-        // Plays as soon as the object is live, as Unity does, before any script asks.
-        void AutoStart()
-        {
-            if (autoStarted)
-                return;
-            autoStarted = true;
-            if (playOnAwake)
-                Play();
-        }
+        public bool isPlaying { get { playback.AutoStart(playOnAwake, Play); return playback.Playing; } }
 
         public void Play()
         {
-            playing = clip != null;
-            remaining = clip == null ? 0f : clip.length;
+            if (clip != null)
+                playback.Play(clip.length);
         }
 
         public void PlayOneShot(AudioClip one) { }
 
-        public void Stop() { playing = false; }
+        public void Stop() { playback.Stop(); }
 
         void ITicking.Tick(float delta)
         {
-            AutoStart();
-            if (!playing || loop)
-                return;
-            remaining -= delta;
-            if (remaining <= 0f)
-                playing = false;
+            playback.AutoStart(playOnAwake, Play);
+            if (!loop)
+                playback.Tick(delta);
         }
     }
 }
