@@ -283,8 +283,7 @@ namespace GameServer
         // This player's side of each link: the other player, as an array of details.
         JsonData FriendDetails(IEnumerable<FriendLink> links, bool friend, bool achivement)
         {
-            var list = new JsonData();
-            list.SetJsonType(JsonType.Array);
+            var list = ArrayOf();
             foreach (var link in links.Where(l => l.From == UserId || l.To == UserId))
             {
                 var user = FriendUsers[link.From == UserId ? link.To : link.From];

@@ -213,12 +213,8 @@ namespace GameServer
             var sets = Object();
             foreach (var set in ProgressFlags)
             {
-                var flags = new JsonData();
-                flags.SetJsonType(JsonType.Array);
-                foreach (int flag in set.Value)
-                    flags.Add(flag);
                 sets[set.Key.ToString()] = Object();
-                sets[set.Key.ToString()]["flag"] = flags;
+                sets[set.Key.ToString()]["flag"] = ArrayOf(set.Value.Select(flag => (JsonData)flag));
             }
             var data = Object();
             data["user_progress"] = sets;
@@ -292,12 +288,8 @@ namespace GameServer
             userPoint["last_update_unixtime"] = point.LastUpdateUnixtime;
             userQuest["user_action_point"] = userPoint;
 
-            var boosters = new JsonData();
-            boosters.SetJsonType(JsonType.Array);
-            foreach (int id in BoosterQuestEnableIds)
-                boosters.Add(id);
             var data = Object();
-            data["user_booster_quest_enable_ids"] = boosters;
+            data["user_booster_quest_enable_ids"] = ArrayOf(BoosterQuestEnableIds.Select(id => (JsonData)id));
             data["user_quest"] = userQuest;
             return data;
         }
