@@ -70,7 +70,16 @@ namespace Player
             yield return GameController.WaitForReady();
             Console.WriteLine("[boot] ready, frame rate " + Application.targetFrameRate);
             if (ServerUrl != null)
-                LogIn(ServerUrl, "player", Guid.NewGuid().ToString());
+            {
+                // The device UUID is made and saved at the first start and registered with from then on.
+                var save = UserDataLoader.SaveData;
+                if (string.IsNullOrEmpty(save.UUID))
+                {
+                    save.UUID = Guid.NewGuid().ToString();
+                    UserDataLoader.Save(save);
+                }
+                LogIn(ServerUrl, "player", save.UUID);
+            }
         }
 
         /// <summary>Points the game at the server and logs in: the bridge call, then the registration finish.</summary>
@@ -84,7 +93,11 @@ namespace Player
                 var auth = NetworkSCWebSetting.Instance.Auth;
                 Console.WriteLine("[login] bridge: " + native.ErrorCode + ", shared key " + auth.SharedSecurityKey + ", native session " + auth.NativeSessionId);
                 if (native.ErrorCode == Circle.Common.SCWeb.NetworkSCWebError.NoError)
-                    manager.Finish(finish => Console.WriteLine("[login] register finish: " + finish.ErrorCode));
+                    manager.Finish(finish =>
+                    {
+                        Console.WriteLine("[login] register finish: " + finish.ErrorCode + ", uuid " + uuid);
+                        Circle.Common.SCWeb.NetworkSCWebManager.SetRegistaered(finish.ErrorCode == Circle.Common.SCWeb.NetworkSCWebError.NoError);
+                    });
             });
         }
 

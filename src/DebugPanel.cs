@@ -1,3 +1,4 @@
+using Circle;
 using Circle.Common;
 using Circle.Common.SCWeb;
 using Circle.Data;

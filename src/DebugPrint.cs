@@ -93,5 +93,9 @@ public class DebugPrint : MonoBehaviour
 
     void OnGUI()
     {
+        foreach (var printData in printList)
+        {
+            GUI.Label(new Rect(printData.x, printData.y, Screen.width, Screen.height), printData.str, style);
+        }
     }
 }

@@ -9,4 +9,10 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 	public GameData GameData = new GameData();
 
 	public Circle.Data.UnitMaster.UnitMaster UnitMaster { get { return GameMaster.GetData<Circle.Data.UnitMaster.UnitMaster>(); } }
+
+	// 演出の設定 (マスターデータ)
+	public GameSetting GameSetting { get { return GameMaster.GetData<GameSetting>(); } }
+
+	// アプリ内の Web ビュー
+	public WebViewManager webViewManager = new WebViewManager();
 }

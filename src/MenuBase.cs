@@ -287,6 +287,8 @@ public class MenuBase : MonoBehaviour
     /// </summary>
     private void PanelInScale()
     {
+        // 右(下)のObjectは動かさないので終わった数に入れておく
+        finishedCount = rdObjNum;
         for (int i = 0; i < objNum; ++i)
         {
             // 初期位置
@@ -323,10 +325,9 @@ public class MenuBase : MonoBehaviour
         switch (outAnimMode)
         {
             case AnimMode.None: // 位置移動をなしの場合はそのまま退場処理
-                isBusyAnim = false;
-
-                if (parentCanvas != null) parentCanvas.blocksRaycasts = true;
-                OnEndOutAnim();
+                // 最後の1つが終わったのと同じ終了処理 (親位置の復帰、閉じた状態、コールバック)
+                finishedCount = objNum + rdObjNum - 1;
+                OnEndOutAnimEach();
                 break;
             case AnimMode.Up:
                 // objs move by the given offset and rightDownSideObjs by its negative, mirroring
@@ -355,11 +356,9 @@ public class MenuBase : MonoBehaviour
     {
         SetActiveAll(false);
 
-        if (parentCanvas != null) parentCanvas.blocksRaycasts = true;
-        isMenuReady = false;
-        isMenuOpen = false;
-
-        OnEndOutAnim();
+        // 最後の1つが終わったのと同じ終了処理 (親位置の復帰、閉じた状態、コールバック)
+        finishedCount = objNum + rdObjNum - 1;
+        OnEndOutAnimEach();
     }
 
     // パネルを退出させるときにずらす座標
@@ -393,6 +392,8 @@ public class MenuBase : MonoBehaviour
 
     private void PanelOutScale()
     {
+        // 右(下)のObjectは動かさないので終わった数に入れておく
+        finishedCount = rdObjNum;
         for (int i = 0; i < objNum; ++i)
         {
             // スケールアニメーション

@@ -1,4 +1,6 @@
 using UnityEngine;
+using DG.Tweening;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -21,5 +23,14 @@ public class SequenceManager : SingletonMonoBehaviour<SequenceManager>
 	public void ChangeScene(Scene scene)
 	{
 		SceneManager.LoadScene(scene.ToString());
+	}
+
+	/// <summary>
+	/// 前面パネルを表示し、その Image の不透明度を alpha まで time 秒で変える
+	/// </summary>
+	public Tween Fade(float alpha, float time)
+	{
+		frontPanel.SetActive(true);
+		return frontPanel.GetComponent<Image>().DOFade(alpha, time);
 	}
 }

@@ -1,10 +1,44 @@
+using System.IO;
+using LitJson;
+using UnityEngine;
+
 /// <summary>
-/// ユーザーの設定 (UserSaveData) の置き場所。ビルドの中に保存する呼び出し元がまだないので、
-/// 起動中のメモリに初期値で持つ
+/// ユーザーの設定 (UserSaveData) を端末に保存するローダー。Application.persistentDataPath の
+/// ファイルに JSON で置き、最初に使うときに読み込む。ファイルがなければ初期値
 /// </summary>
 public static class UserDataLoader
 {
-	static UserSaveData saveData = new UserSaveData();
+	static UserSaveData saveData;
+	static string loadedFrom;
 
-	public static UserSaveData SaveData { get { return saveData; } }
+	static string FilePath { get { return Path.Combine(Application.persistentDataPath, "usersave.json"); } }
+
+	public static UserSaveData SaveData
+	{
+		get
+		{
+			// 保存先が変わったら読み直す
+			if (saveData == null || loadedFrom != FilePath)
+			{
+				loadedFrom = FilePath;
+				saveData = File.Exists(FilePath) ? JsonMapper.ToObject<UserSaveData>(File.ReadAllText(FilePath)) : new UserSaveData();
+			}
+			return saveData;
+		}
+	}
+
+	public static void Save(UserSaveData data)
+	{
+		saveData = data;
+		loadedFrom = FilePath;
+		Directory.CreateDirectory(Application.persistentDataPath);
+		File.WriteAllText(FilePath, JsonMapper.ToJson(data));
+	}
+
+	// 保存した設定を消し、初期値に戻す
+	public static void Delete()
+	{
+		File.Delete(FilePath);
+		saveData = null;
+	}
 }

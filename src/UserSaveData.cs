@@ -8,4 +8,10 @@ public class UserSaveData
 
 	// 討伐スタミナ回復のプッシュ通知を受け取るか
 	public bool IsPushEventLife { get; set; } = true;
+
+	// この端末のユーザーを表す UUID。登録のときに作る
+	public string UUID { get; set; } = string.Empty;
+
+	// シーンごとのチュートリアルを見たか (id 1〜10 を 0〜9 に。1 で見た)
+	public int[] TutorialForScenes { get; set; }
 }

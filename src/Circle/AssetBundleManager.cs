@@ -21,5 +21,13 @@ namespace Circle
 
 			callback(request.asset as T);
 		}
+
+		/// <summary>
+		/// バンドル bundleName のアセット assetName をすぐに読み込む。見つからなければ null
+		/// </summary>
+		public T LoadAsset<T>(string bundleName, string assetName) where T : UnityEngine.Object
+		{
+			return Resources.Load<T>(bundleName + "/" + assetName);
+		}
 	}
 }

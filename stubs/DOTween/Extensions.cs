@@ -1,4 +1,5 @@
-// Stand-in for DOTween's extension methods: the Transform shortcuts (DOLocalMove, DOScale), the
+// Stand-in for DOTween's extension methods: the shortcuts (DOLocalMove, DOScale, DOLocalMoveX,
+// Image.DOFade, TextMeshProUGUI.DOMaxVisibleCharacters), the
 // chained settings (SetDelay, SetEase, OnComplete, OnUpdate) and a sequence's Append and
 // AppendInterval.
 using UnityEngine;
@@ -30,6 +31,45 @@ namespace DG.Tweening
             {
                 var start = target.localScale;
                 return t => target.localScale = Vector3.LerpUnclamped(start, endValue, t);
+            });
+        }
+
+        /// <summary>Moves localPosition.x to endValue.</summary>
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                var start = target.localPosition.x;
+                return t =>
+                {
+                    var value = Mathf.LerpUnclamped(start, endValue, t);
+                    target.localPosition = new Vector3(snapping ? Mathf.Round(value) : value, target.localPosition.y, target.localPosition.z);
+                };
+            });
+        }
+
+        /// <summary>Fades the image's alpha to endValue.</summary>
+        public static Tweener DOFade(this UnityEngine.UI.Image target, float endValue, float duration)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                var start = target.color.a;
+                return t =>
+                {
+                    var color = target.color;
+                    color.a = Mathf.LerpUnclamped(start, endValue, t);
+                    target.color = color;
+                };
+            });
+        }
+
+        /// <summary>Shows the text's characters up to endValue (DOTween Pro's TextMesh Pro shortcut).</summary>
+        public static Tweener DOMaxVisibleCharacters(this TMPro.TextMeshProUGUI target, int endValue, float duration)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                var start = target.maxVisibleCharacters;
+                return t => target.maxVisibleCharacters = (int)Mathf.Round(Mathf.LerpUnclamped(start, endValue, t));
             });
         }
     }

@@ -17,5 +17,8 @@ namespace TMPro
                 Show(this, shown);
             }
         }
+
+        /// <summary>How many characters of the text are shown.</summary>
+        public int maxVisibleCharacters = 99999;
     }
 }

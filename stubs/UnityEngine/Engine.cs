@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop: the live objects, the messages (Awake, OnEnable, Start,
-// Update, LateUpdate, OnDisable, OnDestroy, OnApplicationPause), coroutines and destruction at
+// Update, LateUpdate, OnGUI, OnDisable, OnDestroy, OnApplicationPause), coroutines and destruction at
 // the end of the frame. Engine.Step(delta) runs one frame; the player and the tests call it.
 using System;
 using System.Collections.Generic;
@@ -196,6 +196,9 @@ namespace UnityEngine
             foreach (var behaviour in live)
                 if (Runs(behaviour) && behaviour.started)
                     behaviour.CallMessage("LateUpdate", null);
+            foreach (var behaviour in live)
+                if (Runs(behaviour) && behaviour.started)
+                    behaviour.CallMessage("OnGUI", null);
             RunCoroutines(true);
             while (destroyQueue.Count > 0)
             {

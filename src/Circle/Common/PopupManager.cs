@@ -458,6 +458,7 @@ namespace Circle.Common
 
         protected override void OnEndInAnim ()
         {
+            base.OnEndInAnim ();
             // The now-loading indicator is hidden once the popup has finished animating in.
             ShowNowLoading (false);
             SetButtonEnabled (true);

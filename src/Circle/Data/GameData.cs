@@ -150,5 +150,9 @@ namespace Circle.Data
 			}
 			return value;
 		}
+
+		// デバッグパネルで決めるデバッグ設定。OK で有効、キャンセルで無効
+		public static bool isEnableDebugParam;
+		public static bool isSpeedUp;
 	}
 }

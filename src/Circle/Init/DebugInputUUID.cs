@@ -69,6 +69,7 @@ namespace Circle.Init
         /// </summary>
         protected override void OnEndOutAnim()
         {
+            base.OnEndOutAnim();
             this.onEndInputName(uuid);
         }
 

@@ -246,5 +246,14 @@ namespace Circle.Common.SCWeb
 			if (callback != null)
 				callback(request);
 		}
+
+		// この端末がサーバーに登録済みか。登録を終えたら true、アカウントを消したら false
+		static bool isRegistered;
+		public static bool IsRegistered { get { return isRegistered; } }
+
+		public static void SetRegistaered(bool isRegistered)
+		{
+			NetworkSCWebManager.isRegistered = isRegistered;
+		}
 	}
 }
