@@ -70,7 +70,8 @@ namespace Circle.Common
                 
                 UserDataLoader.Save(saveData);
 
-                contentItem.GetComponentInChildren<TextMeshProUGUI>().text = string.Empty;
+                // contentItem は上で非表示にしたので、非表示の子も探す
+                contentItem.GetComponentInChildren<TextMeshProUGUI>(true).text = string.Empty;
                 charaGo.SetActive(true);
                 timeIndex = 0;
                 // Starts at line 0. Each OnClickNextButton advances one line.
