@@ -9,4 +9,12 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 	public GameData GameData = new GameData();
 
 	public Circle.Data.UnitMaster.UnitMaster UnitMaster { get { return GameMaster.GetData<Circle.Data.UnitMaster.UnitMaster>(); } }
+
+	public Circle.Data.BgImageMaster BgImageMaster { get { return GetComponent<Circle.Data.BgImageMaster>(); } }
+
+	public Circle.Data.UnitImageMaster UnitImageMaster { get { return GetComponent<Circle.Data.UnitImageMaster>(); } }
+
+	public Circle.Data.UnitIconImageMaster UnitIconImageMaster { get { return GetComponent<Circle.Data.UnitIconImageMaster>(); } }
+
+	public Circle.Data.NpcAvatarMaster NpcAvatarMaster { get { return GetComponent<Circle.Data.NpcAvatarMaster>(); } }
 }

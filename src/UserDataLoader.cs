@@ -7,4 +7,11 @@ public static class UserDataLoader
 	static UserSaveData saveData = new UserSaveData();
 
 	public static UserSaveData SaveData { get { return saveData; } }
+
+	// 設定を保存する（ビルドには端末に書く処理がまだないので、起動中のメモリに持つ）
+	public static void Save(UserSaveData data = null)
+	{
+		if (data != null)
+			saveData = data;
+	}
 }

@@ -8,4 +8,7 @@ public class UserSaveData
 
 	// 討伐スタミナ回復のプッシュ通知を受け取るか
 	public bool IsPushEventLife { get; set; } = true;
+
+	// 初回のガチャバトルの説明を見たか
+	public bool HasFirstBattleGahcaDone { get; set; }
 }

@@ -21,5 +21,36 @@ namespace Circle
 
 			callback(request.asset as T);
 		}
+	
+		/// <summary>
+		/// バンドルを読み込む（中身は Resources に置かれているので、読み込み済みとして覚えるだけ）
+		/// </summary>
+		public IEnumerator LoadAssetBundle(string bundleName)
+		{
+			yield return null;
+		}
+
+		/// <summary>
+		/// バンドルを解放する
+		/// </summary>
+		public void UnloadAssetBundle(string bundleName)
+		{
+		}
+
+		/// <summary>
+		/// バンドル bundleName のアセット assetName を読む。見つからなければ null
+		/// </summary>
+		public T LoadAsset<T>(string bundleName, string assetName) where T : UnityEngine.Object
+		{
+			return Resources.Load<T>(bundleName + "/" + assetName);
+		}
+
+		/// <summary>
+		/// バンドル bundleName のアセット assetName とそのサブアセットを読む
+		/// </summary>
+		public T[] LoadAssetWithSubAssets<T>(string bundleName, string assetName) where T : UnityEngine.Object
+		{
+			return Resources.LoadAll<T>(bundleName + "/" + assetName);
+		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using Circle.Data;
+using BattleData = Circle.Data.BattleData;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using Extensions;
 using TMPro;
 using UnityEngine;
 using Rect = UnityEngine.Rect;

@@ -11,6 +11,7 @@ using Gamelogic;
 
 using Circle.Common;
 using Circle.Data;
+using UnitMaster = Circle.Data.UnitMaster;
 
 using Object = UnityEngine.Object;
 

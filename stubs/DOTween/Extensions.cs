@@ -1,6 +1,7 @@
 // Stand-in for DOTween's extension methods: the Transform shortcuts (DOLocalMove, DOScale), the
 // chained settings (SetDelay, SetEase, OnComplete, OnUpdate) and a sequence's Append and
 // AppendInterval.
+using System.Linq;
 using UnityEngine;
 
 namespace DG.Tweening
@@ -34,8 +35,103 @@ namespace DG.Tweening
         }
     }
 
+    public static class ShortcutExtensionsMore
+    {
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                var start = target.position;
+                return t => target.position = Vector3.LerpUnclamped(start, endValue, t);
+            });
+        }
+
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                var start = target.localPosition;
+                return t => target.localPosition = new Vector3(start.x, start.y + (endValue - start.y) * t, start.z);
+            });
+        }
+
+        /// <summary>Moves through the waypoints in turn (straight between them), one equal share of the time each.</summary>
+        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                var points = new[] { target.position }.Concat(path).ToArray();
+                return t =>
+                {
+                    float f = Mathf.Clamp01(t) * (points.Length - 1);
+                    int i = Mathf.Min((int)f, points.Length - 2);
+                    target.position = Vector3.LerpUnclamped(points[i], points[i + 1], f - i);
+                };
+            });
+        }
+
+        /// <summary>Shakes the position by up to strength, vibrato times a second, fading out, and ends where it began.</summary>
+        public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
+        {
+            var tween = new Tweener(target, duration, () =>
+            {
+                var start = target.localPosition;
+                return t =>
+                {
+                    float power = t >= 1f ? 0f : strength * (fadeOut ? 1f - t : 1f);
+                    target.localPosition = start + new Vector3(Random.Range(-power, power), Random.Range(-power, power), 0f);
+                };
+            });
+            tween.ease = Ease.Linear;
+            return tween;
+        }
+
+        public static Tweener DOFade(this UnityEngine.UI.Graphic target, float endValue, float duration)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                var start = target.color.a;
+                return t => { var c = target.color; c.a = start + (endValue - start) * t; target.color = c; };
+            });
+        }
+
+        public static Tweener DOColor(this UnityEngine.UI.Graphic target, Color endValue, float duration)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                var start = target.color;
+                return t => target.color = Color.Lerp(start, endValue, t);
+            });
+        }
+    }
+
     public static class TweenSettingsExtensions
     {
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
+        {
+            t.loops = loops;
+            t.loopType = loopType;
+            return t;
+        }
+
+        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t.onStart = action;
+            return t;
+        }
+
+        public static Sequence Join(this Sequence s, Tween t)
+        {
+            s.Add(t, 0f, true);
+            return s;
+        }
+
+        public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
+        {
+            s.Add(new Tweener(null, 0f, () => p => { }).OnComplete(callback), 0f);
+            return s;
+        }
+
         /// <summary>Waits that many seconds before starting; in a sequence the delay is part of the tween's slot.</summary>
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {

@@ -13,6 +13,15 @@ namespace DG.Tweening
     public delegate void TweenCallback();
 
     /// <summary>The eases the scripts name, and OutQuad, DOTween's default for a tween.</summary>
+    public delegate T DOGetter<out T>();
+    public delegate void DOSetter<in T>(T pNewValue);
+
+    public enum LoopType { Restart, Yoyo }
+
+    public enum PathType { Linear, CatmullRom }
+
+    public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
+
     public enum Ease
     {
         Linear,
@@ -29,6 +38,16 @@ namespace DG.Tweening
             var sequence = new Sequence();
             Play(sequence);
             return sequence;
+        }
+
+        /// <summary>Tweens a value through a getter and a setter.</summary>
+        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
+        {
+            return new Tweener(null, duration, () =>
+            {
+                float start = getter();
+                return t => setter(start + (endValue - start) * t);
+            });
         }
 
         internal static void Play(Tween tween) { TweenRunner.Get().tweens.Add(tween); }
@@ -94,6 +113,10 @@ namespace DG.Tweening
         internal Ease ease;
         internal TweenCallback onUpdate;
         internal TweenCallback onComplete;
+        internal TweenCallback onStart;
+        internal int loops = 1;
+        internal LoopType loopType;
+        bool started;
         /// <summary>The object the tween moves; a destroyed target kills the tween, as DOTween's safe mode does.</summary>
         internal UnityEngine.Object target;
         internal bool killed;
@@ -127,12 +150,31 @@ namespace DG.Tweening
         {
             if (!IsPlaying || time < delay)
                 return;
-            float position = Math.Min(time - delay, Duration);
+            if (!started)
+            {
+                started = true;
+                if (onStart != null)
+                    onStart();
+            }
+            // loops < 0 はいつまでも繰り返す。Yoyo は奇数回目を逆に戻る
+            float total = time - delay;
+            bool finished = loops >= 0 && total >= Duration * Math.Max(loops, 1);
+            int cycle = 0;
+            float position = Duration;
+            if (finished)
+                cycle = Math.Max(loops, 1) - 1;
+            else if (Duration > 0f)
+            {
+                cycle = (int)(total / Duration);
+                position = total - cycle * Duration;
+            }
+            if (loopType == LoopType.Yoyo && cycle % 2 == 1)
+                position = Duration - position;
             float t = Duration > 0f ? position / Duration : 1f;
             Apply(Duration * DOTween.Evaluate(ease, t));
             if (onUpdate != null)
                 onUpdate();
-            if (position >= Duration)
+            if (finished)
             {
                 completed = true;
                 DOTween.Stop(this);
@@ -141,7 +183,9 @@ namespace DG.Tweening
             }
         }
 
-        /// <summary>Jumps to the end, calling OnUpdate and OnComplete; a finished or killed tween is left alone.</summary>
+        /// <summary>A yield instruction that waits until this tween completes or is killed.</summary>
+        public CustomYieldInstruction WaitForCompletion() { return new WaitUntil(() => !IsPlaying); }
+
         public void Complete()
         {
             elapsed = FullDuration;
@@ -191,35 +235,36 @@ namespace DG.Tweening
     /// <summary>Tweens and intervals played one after another; the tweens it holds are stepped by it alone.</summary>
     public sealed class Sequence : Tween
     {
-        // A null tween is an interval of the given length.
+        // A null tween is an interval of the given length; each item starts at its own time.
         readonly List<KeyValuePair<Tween, float>> items = new List<KeyValuePair<Tween, float>>();
+        readonly List<float> starts = new List<float>();
 
         internal Sequence()
         {
             ease = Ease.Linear;
         }
 
-        internal void Add(Tween tween, float interval)
+        internal void Add(Tween tween, float interval, bool join = false)
         {
             if (tween != null)
                 DOTween.Stop(tween);
+            starts.Add(join && starts.Count > 0 ? starts[starts.Count - 1] : Duration);
             items.Add(new KeyValuePair<Tween, float>(tween, interval));
         }
 
         static float Length(KeyValuePair<Tween, float> item) { return item.Key == null ? item.Value : item.Key.FullDuration; }
 
-        internal override float Duration { get { return items.Sum(i => Length(i)); } }
+        internal override float Duration { get { return items.Select((i, n) => starts[n] + Length(i)).DefaultIfEmpty(0f).Max(); } }
 
         internal override void Apply(float position)
         {
-            float start = 0f;
-            foreach (var item in items.ToList())
+            var list = items.ToList();
+            for (int n = 0; n < list.Count; n++)
             {
-                if (position < start)
+                if (position < starts[n])
                     break;
-                if (item.Key != null)
-                    item.Key.Goto(position - start);
-                start += Length(item);
+                if (list[n].Key != null)
+                    list[n].Key.Goto(position - starts[n]);
             }
         }
 

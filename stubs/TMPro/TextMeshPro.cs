@@ -7,6 +7,7 @@ namespace TMPro
     public class TextMeshProUGUI : MaskableGraphic
     {
         string shown = "";
+        public UnityEngine.Color32 faceColor = new UnityEngine.Color32(255, 255, 255, 255);
 
         public string text
         {

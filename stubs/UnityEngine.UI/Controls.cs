@@ -7,6 +7,7 @@ namespace UnityEngine.UI
     public class Selectable : Behaviour
     {
         public bool interactable { get; set; } = true;
+        public bool IsInteractable() { return interactable && enabled; }
     }
 
     public class Button : Selectable

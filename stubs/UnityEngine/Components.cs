@@ -29,6 +29,7 @@ namespace UnityEngine
         public bool enabled = true;
         public string sortingLayerName = "Default";
         public int sortingOrder;
+        public Material material = new Material();
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
     }
 
@@ -86,6 +87,14 @@ namespace UnityEngine
         }
 
         public void SetTrigger(string name) { parameters[name] = true; }
+        /// <summary>Sets a trigger by hash: the placeholder clip the clip table names for it starts.</summary>
+        public void SetTrigger(int id)
+        {
+            var name = AnimatorClips.Table.Keys.FirstOrDefault(k => StringToHash(k) == id) ?? id.ToString();
+            SetTrigger(name);
+            Play(name);
+            pendingEvents = AnimatorClips.Events(name);
+        }
         public void ResetTrigger(string name) { parameters.Remove(name); }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
@@ -96,13 +105,56 @@ namespace UnityEngine
 
         public T GetBehaviour<T>() where T : StateMachineBehaviour { return behaviours.OfType<T>().FirstOrDefault(); }
 
+        /// <summary>Back to the entry state with no clip events pending (as when its object is deactivated).</summary>
+        public void Rebind() { state = "Entry"; stateTime = 0f; pendingEvents = null; parameters.Clear(); }
+
+        string[] pendingEvents;
+
         void ITicking.Tick(float delta)
         {
             stateTime += delta * speed;
+            if (pendingEvents != null && stateTime >= clipLength)
+            {
+                // クリップの最後のアニメーションイベントを、Unity と同じく名前でこのオブジェクトに送る
+                var events = pendingEvents;
+                pendingEvents = null;
+                foreach (var name in events)
+                    gameObject.SendMessage(name);
+            }
             var info = GetCurrentAnimatorStateInfo(0);
             foreach (var behaviour in behaviours.ToList())
                 behaviour.OnStateUpdate(this, info, 0);
         }
+    }
+
+    /// <summary>
+    /// The placeholder clip table (src/Resources/AnimatorClips.txt): per trigger, the animation
+    /// event methods its clip calls at its end. Lines read "Trigger: Event1 Event2".
+    /// </summary>
+    public static class AnimatorClips
+    {
+        static Dictionary<string, string[]> table;
+
+        public static Dictionary<string, string[]> Table
+        {
+            get
+            {
+                if (table == null)
+                {
+                    table = new Dictionary<string, string[]>();
+                    var asset = Resources.Load<TextAsset>("AnimatorClips");
+                    foreach (var line in asset == null ? new string[0] : asset.text.Split('\n'))
+                    {
+                        var parts = line.Split(':');
+                        if (parts.Length == 2 && !line.StartsWith("#"))
+                            table[parts[0].Trim()] = parts[1].Split(new[] { ' ', '\t', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+                    }
+                }
+                return table;
+            }
+        }
+
+        public static string[] Events(string trigger) { string[] events; return Table.TryGetValue(trigger, out events) ? events : null; }
     }
 
     public class StateMachineBehaviour : ScriptableObject
@@ -188,6 +240,7 @@ namespace UnityEngine
     {
         public bool playOnAwake = true;
         public float duration = 1f;
+        public Color startColor = Color.white;
         Playback playback;
 
         public bool isPlaying { get { playback.AutoStart(playOnAwake, Play); return playback.Playing; } }
@@ -236,5 +289,21 @@ namespace UnityEngine
             if (!loop)
                 playback.Tick(delta);
         }
+    }
+
+    public class Canvas : Behaviour
+    {
+        public int sortingOrder;
+    }
+
+    public class Shader : Object
+    {
+        /// <summary>A shader by name (a blank placeholder: nothing is drawn).</summary>
+        public static Shader Find(string name) { return new Shader { name = name }; }
+    }
+
+    public class Material : Object
+    {
+        public Shader shader = Shader.Find("Default");
     }
 }

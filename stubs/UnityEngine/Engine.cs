@@ -102,6 +102,9 @@ namespace UnityEngine
                 bool now = pair.Key.activeInHierarchy;
                 if (now == pair.Value)
                     continue;
+                if (!now)
+                    foreach (var animator in pair.Key.components.OfType<Animator>())
+                        animator.Rebind();
                 foreach (var behaviour in pair.Key.components.OfType<MonoBehaviour>().ToList())
                 {
                     if (now)

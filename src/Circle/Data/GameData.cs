@@ -150,5 +150,8 @@ namespace Circle.Data
 			}
 			return value;
 		}
+	
+		// ガチャの抽選結果（演出とボスバトルが読む）
+		public GachaResult gachaResult = new GachaResult();
 	}
 }

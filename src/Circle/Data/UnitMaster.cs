@@ -15,6 +15,9 @@ namespace Circle.Data.UnitMaster
 		public int PowerUp;				// 1レベルごとの攻撃力の伸び
 		public int ReinforceLife;		// 強化1回ごとの体力の伸び
 		public int ReinforcePower;		// 強化1回ごとの攻撃力の伸び
+		public Element Element = Element.Fire;	// 属性
+		public Rarity Rarity = Rarity.N;	// レアリティ
+		public UnitSize Size = UnitSize.M;	// 画像の大きさ
 	}
 
 	public class UnitMaster : ScriptableObject
@@ -37,5 +40,38 @@ namespace Circle.Data.UnitMaster
 			var unit = GetUnit(id);
 			return unit.Power + unit.PowerUp * (level - 1) + unit.ReinforcePower * reinforce;
 		}
+	}
+
+	// 属性（1始まり）
+	public enum Element
+	{
+		Fire = 1,
+		Water = 2,
+		Wood = 3,
+		Light = 4,
+		Dark = 5,
+	}
+
+	// レアリティ（N < R < SR < SRP < UR < URP の順）
+	public enum Rarity
+	{
+		N = 1,
+		R = 2,
+		SR = 3,
+		SRP = 4,
+		UR = 5,
+		URP = 6,
+		SRMin = SR,
+		SRMax = SRP,
+		URMin = UR,
+		URMax = URP,
+	}
+
+	// ユニット画像の大きさ
+	public enum UnitSize
+	{
+		M,
+		L,
+		X,
 	}
 }

@@ -246,5 +246,10 @@ namespace Circle.Common.SCWeb
 			if (callback != null)
 				callback(request);
 		}
+	
+		public void GachaDraw(int mstLotId, int count, CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdGachaDraw(mstLotId, count), callback);
+		}
 	}
 }
