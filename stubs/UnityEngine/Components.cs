@@ -106,12 +106,20 @@ namespace UnityEngine
         public T GetBehaviour<T>() where T : StateMachineBehaviour { return behaviours.OfType<T>().FirstOrDefault(); }
 
         /// <summary>Back to the entry state with no clip events pending (as when its object is deactivated).</summary>
-        public void Rebind() { state = "Entry"; stateTime = 0f; pendingEvents = null; parameters.Clear(); }
+        public void Rebind() { state = "Entry"; stateTime = 0f; pendingEvents = null; parameters.Clear(); entered = false; }
 
         string[] pendingEvents;
+        bool entered;
 
         void ITicking.Tick(float delta)
         {
+            if (!entered)
+            {
+                // 現れた時の既定のクリップ（Entry）
+                entered = true;
+                if (state == "Entry")
+                    pendingEvents = AnimatorClips.Events("Entry");
+            }
             stateTime += delta * speed;
             if (pendingEvents != null && stateTime >= clipLength)
             {
