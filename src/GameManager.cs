@@ -15,4 +15,11 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
 	// アプリ内の Web ビュー
 	public WebViewManager webViewManager = new WebViewManager();
+	public Circle.Data.BgImageMaster BgImageMaster { get { return GetComponent<Circle.Data.BgImageMaster>(); } }
+
+	public Circle.Data.UnitImageMaster UnitImageMaster { get { return GetComponent<Circle.Data.UnitImageMaster>(); } }
+
+	public Circle.Data.UnitIconImageMaster UnitIconImageMaster { get { return GetComponent<Circle.Data.UnitIconImageMaster>(); } }
+
+	public Circle.Data.NpcAvatarMaster NpcAvatarMaster { get { return GetComponent<Circle.Data.NpcAvatarMaster>(); } }
 }

@@ -27,12 +27,13 @@ public static class UserDataLoader
 		}
 	}
 
-	public static void Save(UserSaveData data)
+	// data を省くと今の設定を保存する
+	public static void Save(UserSaveData data = null)
 	{
-		saveData = data;
+		saveData = data ?? SaveData;
 		loadedFrom = FilePath;
 		Directory.CreateDirectory(Application.persistentDataPath);
-		File.WriteAllText(FilePath, JsonMapper.ToJson(data));
+		File.WriteAllText(FilePath, JsonMapper.ToJson(saveData));
 	}
 
 	// 保存した設定を消し、初期値に戻す

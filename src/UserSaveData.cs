@@ -14,4 +14,6 @@ public class UserSaveData
 
 	// シーンごとのチュートリアルを見たか (id 1〜10 を 0〜9 に。1 で見た)
 	public int[] TutorialForScenes { get; set; }
+	// 初回のガチャバトルの説明を見たか
+	public bool HasFirstBattleGahcaDone { get; set; }
 }

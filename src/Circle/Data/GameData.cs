@@ -154,5 +154,8 @@ namespace Circle.Data
 		// デバッグパネルで決めるデバッグ設定。OK で有効、キャンセルで無効
 		public static bool isEnableDebugParam;
 		public static bool isSpeedUp;
+
+		// ガチャの抽選結果（演出とボスバトルが読む）
+		public GachaResult gachaResult = new GachaResult();
 	}
 }

@@ -255,5 +255,10 @@ namespace Circle.Common.SCWeb
 		{
 			NetworkSCWebManager.isRegistered = isRegistered;
 		}
+
+		public void GachaDraw(int mstLotId, int count, CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdGachaDraw(mstLotId, count), callback);
+		}
 	}
 }
