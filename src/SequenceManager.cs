@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using DG.Tweening;
 
 /// <summary>
 /// シーン遷移と画面前面のパネルを扱うマネージャー
@@ -21,5 +22,13 @@ public class SequenceManager : SingletonMonoBehaviour<SequenceManager>
 	public void ChangeScene(Scene scene)
 	{
 		SceneManager.LoadScene(scene.ToString());
+	}
+
+	/// <summary>
+	/// 前面パネルの透明度を sec 秒で alpha にする
+	/// </summary>
+	public Tween Fade(float alpha, float sec)
+	{
+		return frontPanel.GetComponent<UnityEngine.UI.Image>().DOFade(alpha, sec);
 	}
 }

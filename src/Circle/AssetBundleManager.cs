@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 
 namespace Circle
@@ -20,6 +22,52 @@ namespace Circle
 			yield return request;
 
 			callback(request.asset as T);
+		}
+
+		// ダウンロード済み（キャッシュ済み）を記録する PlayerPrefs のキー
+		const string CachedKey = "AssetBundleCached_";
+
+		/// <summary>
+		/// 全バンドルの名前。Resources の下のフォルダがひとつのバンドル
+		/// </summary>
+		public string[] GetAllAssetBndules()
+		{
+			return Directory.GetDirectories(Resources.Root).Select(dir => Path.GetFileName(dir)).OrderBy(name => name).ToArray();
+		}
+
+		/// <summary>
+		/// まだダウンロードしていないバンドルだけを返す
+		/// </summary>
+		public string[] GetNoCachedAssetBundles(string[] bundleNames)
+		{
+			return bundleNames.Where(name => PlayerPrefs.GetInt(CachedKey + name, 0) == 0).ToArray();
+		}
+
+		/// <summary>
+		/// バンドルの合計サイズ（バイト）
+		/// </summary>
+		public long GetAssetBundleSize(string[] bundleNames)
+		{
+			return bundleNames.Sum(name => BundleFiles(name).Sum(file => new FileInfo(file).Length));
+		}
+
+		/// <summary>
+		/// バンドルをダウンロードする。中身を1ファイルずつ読み、読み終えたらキャッシュ済みと記録する
+		/// </summary>
+		public IEnumerator DownloadAssetBundle(string bundleName)
+		{
+			foreach (string file in BundleFiles(bundleName))
+			{
+				File.ReadAllBytes(file);
+				yield return null;
+			}
+			PlayerPrefs.SetInt(CachedKey + bundleName, 1);
+			PlayerPrefs.Save();
+		}
+
+		string[] BundleFiles(string bundleName)
+		{
+			return Directory.GetFiles(Path.Combine(Resources.Root, bundleName), "*", SearchOption.AllDirectories);
 		}
 	}
 }

@@ -32,6 +32,16 @@ namespace DG.Tweening
                 return t => target.localScale = Vector3.LerpUnclamped(start, endValue, t);
             });
         }
+
+        /// <summary>Fades an image's alpha to endValue.</summary>
+        public static Tweener DOFade(this UnityEngine.UI.Image target, float endValue, float duration)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                var start = target.color;
+                return t => target.color = new Color(start.r, start.g, start.b, Mathf.LerpUnclamped(start.a, endValue, t));
+            });
+        }
     }
 
     public static class TweenSettingsExtensions

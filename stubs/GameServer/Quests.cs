@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Circle.Common.SCWeb;
 using LitJson;
 
 namespace GameServer
@@ -148,7 +149,7 @@ namespace GameServer
             apis["/verified/quest/open_ticket/use"] = param =>
             {
                 if (OpenTickets <= 0)
-                    throw new InvalidOperationException("no open ticket");
+                    throw new ApiError((int)NetworkSCWebError.ShortageValue, "扉の鍵がありません");
                 OpenTickets--;
                 CurrentQuest = TicketQuest;
                 CurrentQuest.LimitUnixtime = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + TicketOpenSeconds;
@@ -186,7 +187,9 @@ namespace GameServer
                     FriendTrnUserId = (int)param["friend_trn_user_id"],
                     UseSupplyFlg = (int)param["use_supply_flg"],
                 };
-                var raid = Raids.First(r => r.TrnUserId == attack.ToTrnUserId && r.TrnUserRaidId == attack.ToTrnUserRaidId);
+                var raid = Raids.FirstOrDefault(r => r.TrnUserId == attack.ToTrnUserId && r.TrnUserRaidId == attack.ToTrnUserRaidId);
+                if (raid == null)
+                    throw new ApiError((int)NetworkSCWebError.WebError, "レイドが見つかりません");
                 raid.TotalAttackCount++;
                 RaidAttacks.Add(attack);
                 return Object();
@@ -297,7 +300,9 @@ namespace GameServer
         // The help request goes out on the channels asked; each can be used once per raid.
         JsonData RaidHelp(bool publicHelp, bool friendHelp)
         {
-            var raid = Raids.Last(r => r.TrnUserId == UserId);
+            var raid = Raids.LastOrDefault(r => r.TrnUserId == UserId);
+            if (raid == null)
+                throw new ApiError((int)NetworkSCWebError.WebError, "レイドが見つかりません");
             if (publicHelp)
                 raid.HelpPublicEnableFlg = 0;
             if (friendHelp)

@@ -257,5 +257,14 @@ namespace GameServer
                 listener.Stop();
             listener.Close();
         }
+
+        /// <summary>The item of that id; an id the player doesn't have is refused.</summary>
+        public static T Known<T>(Dictionary<int, T> items, int id)
+        {
+            T item;
+            if (!items.TryGetValue(id, out item))
+                throw new ApiError((int)NetworkSCWebError.WebError, "存在しないデータです (id " + id + ")");
+            return item;
+        }
     }
 }

@@ -111,7 +111,11 @@ namespace GameServer
         {
             apis["/verified/register/name/set"] = param =>
             {
+                int now = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                if (LimitChangeNameUnixtime > now)
+                    throw new ApiError(NameChangeLimited, "名前は変更してから一定の期間は変更できません");
                 UserName = (string)param["name"];
+                LimitChangeNameUnixtime = now + NameChangeIntervalSeconds;
                 return Object();
             };
             apis["/verified/ranking/reward/get"] = param => RankingRewardGet((int)param["mst_ranking_id"]);
@@ -155,7 +159,7 @@ namespace GameServer
         // 購入: 代価を払い（課金通貨は無償分から）、品物を受け取り、残高と購入回数を返す
         JsonData ShopBuy(int commodityId)
         {
-            var commodity = Commodities[commodityId];
+            var commodity = Known(Commodities, commodityId);
             var price = commodity.Payable;
             if (price.Type == (int)CollectionRewardTypeType.RealMoney)
             {

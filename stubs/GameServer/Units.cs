@@ -3,6 +3,7 @@
 // game's own unit master (src/Resources/UnitMaster.json), as a server shares the master data.
 using System;
 using System.Collections.Generic;
+using Circle.Common.SCWeb;
 using LitJson;
 using UnitMasterData = Circle.Data.UnitMaster.UnitMaster;
 
@@ -105,11 +106,11 @@ namespace GameServer
         {
             unitMaster = UnityEngine.Resources.Load<UnitMasterData>("UnitMaster");
 
-            // 強化: 指定の段数（上限まで）レベルを上げて遊玉を払う。払えなければ上げない。as_possible_flg なら払える段数だけ上げる
+            // 強化: 指定の段数（上限まで）レベルを上げて遊玉を払う。払えなければ断る。as_possible_flg なら払える段数だけ上げる
             apis["/verified/card/grow"] = param =>
             {
                 int id = (int)param["mst_card_id"];
-                var unit = Units[id];
+                var unit = Known(Units, id);
                 int levels = Math.Min((int)param["grow_level"], unit.LevelMax - unit.Level);
                 if ((int)param["as_possible_flg"] == 1)
                 {
@@ -117,7 +118,7 @@ namespace GameServer
                         levels--;
                 }
                 else if (GrowCost(unit.Level, levels) > GameMoney)
-                    levels = 0;
+                    throw new ApiError((int)NetworkSCWebError.ShortageValue, "遊玉が足りません");
                 int cost = GrowCost(unit.Level, levels);
                 int life = unitMaster.GetLife(id, unit.Level, unit.Reinforce);
                 int power = unitMaster.GetPower(id, unit.Level, unit.Reinforce);
@@ -173,11 +174,13 @@ namespace GameServer
                 return data;
             };
 
-            // 限界突破: レベル上限を一段広げ、遊玉を払う（上限に達しているか払えなければ何もしない）
+            // 限界突破: レベル上限を一段広げ、遊玉を払う（上限に達していれば何もせず、払えなければ断る）
             apis["/verified/card/limit_break"] = param =>
             {
                 int id = (int)param["mst_card_id"];
-                var unit = Units[id];
+                var unit = Known(Units, id);
+                if (unit.LevelMaxExtend < UnitLevelMaxExtendLimit && GameMoney < UnitBreakCost)
+                    throw new ApiError((int)NetworkSCWebError.ShortageValue, "遊玉が足りません");
                 var pays = ArrayOf();
                 int added = 0;
                 if (unit.LevelMaxExtend < UnitLevelMaxExtendLimit && GameMoney >= UnitBreakCost)
@@ -246,7 +249,7 @@ namespace GameServer
             apis["/verified/facility/generate"] = param =>
             {
                 int id = (int)param["mst_facility_id"];
-                var facility = Facilities[id];
+                var facility = Known(Facilities, id);
                 int hours = (UnitsNow() - facility.LastUpdateUnixtime) / 3600;
                 int amount = Math.Min(FacilityStock(facility.Level), hours * GeneratePerHour(facility.Level));
                 GameMoney += amount;
@@ -261,15 +264,17 @@ namespace GameServer
                 return data;
             };
 
-            // 施設のレベルアップ: 価格の遊玉を払って一段上げる（最大か払えなければ何もしない）
+            // 施設のレベルアップ: 価格の遊玉を払って一段上げる（最大なら何もせず、払えなければ断る）
             apis["/verified/facility/levelup"] = param =>
             {
                 int id = (int)param["mst_facility_id"];
-                var facility = Facilities[id];
+                var facility = Known(Facilities, id);
                 var result = Object();
                 result["pay_results"] = ArrayOf();
                 result["get_results"] = ArrayOf();
                 int price = LevelUpPrice(facility.Level);
+                if (facility.Level < facility.LevelMax && GameMoney < price)
+                    throw new ApiError((int)NetworkSCWebError.ShortageValue, "遊玉が足りません");
                 if (facility.Level < facility.LevelMax && GameMoney >= price)
                 {
                     GameMoney -= price;

@@ -34,8 +34,6 @@ namespace Game.Tests
         [Fact]
         public void RefreshAndTicketUseLoadTheQuestAndAContinuePaysRealMoney()
         {
-            // Loaded before (CircleNotification.SetNotification reads both staminas after a quest reply).
-            Data.userActionPointList["2"] = new UserActionPointList { id = "2", currentValue = 5, valueMax = 5 };
             server.BoosterQuestEnableIds.Add(7);
             Assert.Equal(NetworkSCWebError.NoError, Send(Manager.QuestRefresh).ErrorCode);
             Assert.Equal(1, Data.questData.chapter.mstChapterId);

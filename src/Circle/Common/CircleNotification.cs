@@ -146,7 +146,7 @@ namespace Circle.Common
             Manager.Instance.CancelAllNotifications();
 
             UserSaveData saveData = UserDataLoader.SaveData;
-            if (saveData.IsPushLife && gameData.userActionPointList.Count > 0)
+            if (saveData.IsPushLife && gameData.userActionPointList.ContainsKey("1"))
             {
                 string pointId = "1";
                 // No alert is scheduled when this stamina is already full.
@@ -163,7 +163,7 @@ namespace Circle.Common
                 }
             }
 
-            if (saveData.IsPushEventLife && gameData.userActionPointList.Count > 0)
+            if (saveData.IsPushEventLife && gameData.userActionPointList.ContainsKey("2"))
             {
                 string pointId = "2";
                 if (gameData.userActionPointList[pointId].valueMax > gameData.GetCurrentActionPoint(pointId))

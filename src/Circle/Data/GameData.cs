@@ -150,5 +150,15 @@ namespace Circle.Data
 			}
 			return value;
 		}
+
+		// プレイヤー名と、次に名前を変更できる時間（Unix 時間）
+		public string playerName = string.Empty;
+		public int limitChangeNameUnixtime;
+
+		// 自分のアバターの表示データ
+		public TownAvatarData myAvatarData = new TownAvatarData();
+
+		// サーバー時間と端末時間の差（秒）
+		public static double ServerTimeOffset;
 	}
 }

@@ -3,6 +3,8 @@ using System;
 using Circle.Common.SCWeb;
 using Circle.Data;
 using Circle.Common;
+using SCError = Circle.Common.SCWeb.NetworkSCWebError;
+using CompletedSCWebDelegate = Circle.Common.SCWeb.NetworkSCWebManager.CompletedSCWebDelegate;
 
 namespace Circle.Init
 {
@@ -309,11 +311,19 @@ namespace Circle.Init
 			Debug.Log("再登録");
 			PopupManager.ShowNowLoading(true);
 			var param = inputInitConfirm.avatarParam;
-			// Runs once the server replies. It copies the confirmed values into both local models,
-			// then refetches the avatar before leaving for Status.
+			// Runs once the server replies. On success it copies the confirmed values into both local
+			// models, then refetches the avatar before leaving for Status.
 			CompletedSCWebDelegate callback = delegate(NwSCWebRequestBase req)
 	        {
 				PopupManager.ShowNowLoading(false);
+				// エラーの時は変更前のデータに戻し、エラーを表示して Status に戻る
+				if (req.ErrorCode != SCError.NoError)
+				{
+					CopyAvatarData(preAvatar, GameManager.Instance.GameData.avatarData);
+					CopyAvatarParts(preAvatarParts, GameManager.Instance.GameData.myAvatarData.parts);
+					PopupManager.Instance.ShowPopupYes("エラー:" + req.ErrorCode, req.ErrorMessage, delegate(int num) { BackToStatus(); });
+					return;
+				}
 				// 現在のアバター情報更新
 				// AvatarParts
 				var parts = GameManager.Instance.GameData.myAvatarData.parts;

@@ -246,5 +246,25 @@ namespace Circle.Common.SCWeb
 			if (callback != null)
 				callback(request);
 		}
+
+		public void TutorialStarter(int starterNo, CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdTutorialStarter(starterNo), callback);
+		}
+
+		public void AvatarGet(CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdAvatarGet(), callback);
+		}
+
+		public void ChangeAvatar(int gender, int headBase, int eyeBase, int bodyColor, int pupilColor, int hairBase, int hairColor, int changeType, CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdAvatarChange(gender, headBase, eyeBase, bodyColor, pupilColor, hairBase, hairColor, changeType), callback);
+		}
+
+		public void ChangeGender(int gender, int headBase, int eyeBase, int bodyColor, int pupilColor, int hairBase, int hairColor, CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdGenderChange(gender, headBase, eyeBase, bodyColor, pupilColor, hairBase, hairColor), callback);
+		}
 	}
 }
