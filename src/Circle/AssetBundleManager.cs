@@ -19,6 +19,8 @@ namespace Circle
 		public IEnumerator LoadAssetAsync<T>(string bundleName, string assetName, Action<T> callback) where T : UnityEngine.Object
 		{
 			ResourceRequest request = Resources.LoadAsync<T>(bundleName + "/" + assetName);
+			// バンドルからの読み込みは次のフレーム以降に終わる
+			yield return null;
 			yield return request;
 
 			callback(request.asset as T);

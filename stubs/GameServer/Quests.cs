@@ -149,7 +149,7 @@ namespace GameServer
             apis["/verified/quest/open_ticket/use"] = param =>
             {
                 if (OpenTickets <= 0)
-                    throw new ApiError((int)NetworkSCWebError.ShortageValue, "扉の鍵がありません");
+                    throw new ApiError((int)NetworkSCWebError.ShortageValue, "開放チケットがありません");
                 OpenTickets--;
                 CurrentQuest = TicketQuest;
                 CurrentQuest.LimitUnixtime = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + TicketOpenSeconds;
