@@ -15,6 +15,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
 	// アプリ内の Web ビュー
 	public WebViewManager webViewManager = new WebViewManager();
+
 	public Circle.Data.BgImageMaster BgImageMaster { get { return GetComponent<Circle.Data.BgImageMaster>(); } }
 
 	public Circle.Data.UnitImageMaster UnitImageMaster { get { return GetComponent<Circle.Data.UnitImageMaster>(); } }
@@ -22,4 +23,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 	public Circle.Data.UnitIconImageMaster UnitIconImageMaster { get { return GetComponent<Circle.Data.UnitIconImageMaster>(); } }
 
 	public Circle.Data.NpcAvatarMaster NpcAvatarMaster { get { return GetComponent<Circle.Data.NpcAvatarMaster>(); } }
+
+	// ChangeName シーンでアバター変更を行うか（false なら名前変更）
+	public bool IsChangeAvatar { get; set; }
 }

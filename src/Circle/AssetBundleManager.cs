@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 
 namespace Circle
@@ -17,11 +19,12 @@ namespace Circle
 		public IEnumerator LoadAssetAsync<T>(string bundleName, string assetName, Action<T> callback) where T : UnityEngine.Object
 		{
 			ResourceRequest request = Resources.LoadAsync<T>(bundleName + "/" + assetName);
+			// バンドルからの読み込みは次のフレーム以降に終わる
+			yield return null;
 			yield return request;
 
 			callback(request.asset as T);
 		}
-
 
 		/// <summary>
 		/// バンドルを読み込む（中身は Resources に置かれているので、読み込み済みとして覚えるだけ）
@@ -52,6 +55,52 @@ namespace Circle
 		public T[] LoadAssetWithSubAssets<T>(string bundleName, string assetName) where T : UnityEngine.Object
 		{
 			return Resources.LoadAll<T>(bundleName + "/" + assetName);
+		}
+
+		// ダウンロード済み（キャッシュ済み）を記録する PlayerPrefs のキー
+		const string CachedKey = "AssetBundleCached_";
+
+		/// <summary>
+		/// 全バンドルの名前。Resources の下のフォルダがひとつのバンドル
+		/// </summary>
+		public string[] GetAllAssetBndules()
+		{
+			return Directory.GetDirectories(Resources.Root).Select(dir => Path.GetFileName(dir)).OrderBy(name => name).ToArray();
+		}
+
+		/// <summary>
+		/// まだダウンロードしていないバンドルだけを返す
+		/// </summary>
+		public string[] GetNoCachedAssetBundles(string[] bundleNames)
+		{
+			return bundleNames.Where(name => PlayerPrefs.GetInt(CachedKey + name, 0) == 0).ToArray();
+		}
+
+		/// <summary>
+		/// バンドルの合計サイズ（バイト）
+		/// </summary>
+		public long GetAssetBundleSize(string[] bundleNames)
+		{
+			return bundleNames.Sum(name => BundleFiles(name).Sum(file => new FileInfo(file).Length));
+		}
+
+		/// <summary>
+		/// バンドルをダウンロードする。中身を1ファイルずつ読み、読み終えたらキャッシュ済みと記録する
+		/// </summary>
+		public IEnumerator DownloadAssetBundle(string bundleName)
+		{
+			foreach (string file in BundleFiles(bundleName))
+			{
+				File.ReadAllBytes(file);
+				yield return null;
+			}
+			PlayerPrefs.SetInt(CachedKey + bundleName, 1);
+			PlayerPrefs.Save();
+		}
+
+		string[] BundleFiles(string bundleName)
+		{
+			return Directory.GetFiles(Path.Combine(Resources.Root, bundleName), "*", SearchOption.AllDirectories);
 		}
 	}
 }

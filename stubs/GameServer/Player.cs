@@ -22,6 +22,7 @@ namespace GameServer
             AddShopApis();
             AddNotificationApis();
             AddGachaApis();
+            AddAvatarApis();
         }
     }
 }
