@@ -43,4 +43,10 @@ public static class ExtensionClass
         return new Rect(rect.x * scaleSize.x, rect.y * scaleSize.y, rect.width * scaleSize.x, rect.height * scaleSize.y);
     }
 #endregion
+
+	// 自分自身がアクティブか
+	public static bool GetActive(this GameObject obj)
+	{
+		return obj.activeSelf;
+	}
 }

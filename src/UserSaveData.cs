@@ -8,4 +8,7 @@ public class UserSaveData
 
 	// 討伐スタミナ回復のプッシュ通知を受け取るか
 	public bool IsPushEventLife { get; set; } = true;
+
+	// マルチプレイで端末を振動させるか
+	public bool IsMultiPlayVibration { get; set; } = true;
 }

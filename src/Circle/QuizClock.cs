@@ -39,7 +39,7 @@ namespace Circle
         {
             //本来のGamelogicのClockではUnity.Time.deltaTimeを参照している為、
             //ポーズ中であっても時間が進んでしまう為、unscaledを使った時間を参照する。
-            return Time.unscaledDeltaTime;
+            return UnityEngine.Time.unscaledDeltaTime;
         }
 
     }

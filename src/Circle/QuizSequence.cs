@@ -827,9 +827,11 @@ namespace Circle
             stateMachine.CurrentState = State.QuestionIn;
         }
 
+        /// <summary>
+        /// The title stays up for its own 2.1 s show and fade; EnterHide hides it at the end of the round.
+        /// </summary>
         void LeaveFrameIn()
         {
-            titlePanel.HidePanel();
         }
 
         void EnterQuestionIn()
@@ -863,6 +865,7 @@ namespace Circle
         {
             QuizClient.Instance.WriteLogPoint(PhotonLogger.LogPoint.WaitQuizAnswer);
             questionPanel.TimeBar.AddTimeOutCallback(OnTimeOut);
+            StartCountdownTimer();
         }
 
         void UpdateWaitAnswer()

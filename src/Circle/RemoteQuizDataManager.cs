@@ -67,7 +67,7 @@ namespace Circle
             Debug.Log("*** NwCmdQuizGetリクエスト完了");
 
             // SCWebエラーチェック
-            if (lastRequest.ErrorCode != NwSCWebErrorCode.SUCCESS) {
+            if (lastRequest.ErrorCode != NetworkSCWebError.NoError) {
                 CallFailedCallback(lastRequest);
                 return;
             }
@@ -155,6 +155,12 @@ namespace Circle
                 quizRecord.rank = rawQuizData.star;
                 quizRecord.question = rawQuizData.sentence;
                 quizRecord.answerRate = rawQuizData.quizAnswerRate;
+
+                // quiz_anser が配列でなかった問題は答えが無いので捨てる
+                if (rawQuizData.answers == null)
+                {
+                    return false;
+                }
 
                 bool convertSucceed = false;
                 switch (quizRecord.style)

@@ -119,8 +119,9 @@ namespace Circle
             }
 
             //デルタで減らすと誤差が貯まるので、直接計算して割り出す。
+            // TimeInSeconds is the ceiling, so decimalSec runs from 0 down to -1 within each second.
             float decimalSec = countdownClock.Time - countdownClock.TimeInSeconds;
-            circleImage.fillAmount = 1.0f - Mathf.Clamp01(decimalSec);
+            circleImage.fillAmount = Mathf.Clamp01(1.0f + decimalSec);
         }
 
         void HideImage()

@@ -99,6 +99,10 @@ namespace DG.Tweening
         internal bool killed;
         internal bool completed;
         float elapsed;
+        /// <summary>How many times it plays (-1: for ever), and whether each repeat runs backwards (Yoyo).</summary>
+        internal int loops = 1;
+        internal LoopType loopType;
+        bool backwards;
 
         internal bool IsPlaying { get { return !killed && !completed; } }
 
@@ -119,6 +123,14 @@ namespace DG.Tweening
                 return;
             }
             elapsed += delta;
+            while (loops != 1 && Duration > 0f && elapsed - delay >= Duration)
+            {
+                elapsed -= Duration;
+                if (loops > 0)
+                    loops--;
+                if (loopType == LoopType.Yoyo)
+                    backwards = !backwards;
+            }
             Goto(elapsed);
         }
 
@@ -129,6 +141,8 @@ namespace DG.Tweening
                 return;
             float position = Math.Min(time - delay, Duration);
             float t = Duration > 0f ? position / Duration : 1f;
+            if (backwards)
+                t = 1f - t;
             Apply(Duration * DOTween.Evaluate(ease, t));
             if (onUpdate != null)
                 onUpdate();

@@ -102,6 +102,14 @@ namespace GameServer
                 new QuizEntry { Id = 2, Genre = 2, Subgenre = 3, Style = 1, Star = 2, Sentence = "1+1は？", Answers = new[] { "2", "1", "3", "11" }, AnswerRate = 99 },
                 new QuizEntry { Id = 3, Genre = 1, Subgenre = 2, Style = 2, Star = 3, Tag = "歴史", Sentence = "鎌倉幕府を開いたのは？", Answers = new[] { "源頼朝", "足利尊氏", "徳川家康", "織田信長" }, AnswerRate = 64 },
             },
+            // 最初のクエストの単独バトル: 四択、数字(正解を順に)、○×、入力の各形式
+            [101] = new List<QuizEntry>
+            {
+                new QuizEntry { Id = 11, Genre = 1, Subgenre = 1, Style = 1, Star = 1, Sentence = "日本の首都は？", Answers = new[] { "東京", "大阪", "京都", "名古屋" }, AnswerRate = 92 },
+                new QuizEntry { Id = 12, Genre = 2, Subgenre = 1, Style = 2, Star = 2, Sentence = "小さい順に選べ", Answers = new[] { "1", "2", "3", "4", "5", "6", "", "" }, AnswerRate = 70 },
+                new QuizEntry { Id = 13, Genre = 3, Subgenre = 1, Style = 3, Star = 1, Sentence = "クジラは魚である", Answers = new[] { "×" }, AnswerRate = 81 },
+                new QuizEntry { Id = 14, Genre = 4, Subgenre = 1, Style = 4, Star = 3, Sentence = "日本の国花は？(カタカナ)", Answers = new[] { "サクラ", "キク", "カナ", "桜" }, AnswerRate = 55 },
+            },
         };
 
         /// <summary>Raw JSON values appended to every quiz_list as they are (to send entries the client must drop).</summary>

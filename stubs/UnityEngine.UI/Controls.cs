@@ -22,5 +22,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public bool blocksRaycasts = true;
+        public float alpha = 1f;
     }
 }

@@ -150,5 +150,8 @@ namespace Circle.Data
 			}
 			return value;
 		}
+
+		// クエストの参加者(プレイヤー番号 0～5 順)
+		public List<QuestHelperDetail> questPlayers = new List<QuestHelperDetail>();
 	}
 }
