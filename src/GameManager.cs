@@ -26,4 +26,9 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
 	// ChangeName シーンでアバター変更を行うか（false なら名前変更）
 	public bool IsChangeAvatar { get; set; }
+
+	// Photon のルームにいなければシングルプレイ。ルームではマスタークライアントがホスト
+	public bool IsSingleplayMode() { return !PhotonNetwork.inRoom; }
+	public bool IsMultiplayHost() { return PhotonNetwork.inRoom && PhotonNetwork.isMasterClient; }
+	public bool IsMultiplayGuest() { return PhotonNetwork.inRoom && !PhotonNetwork.isMasterClient; }
 }

@@ -167,5 +167,8 @@ namespace Circle.Data
 
 		// サーバー時間と端末時間の差（秒）
 		public static double ServerTimeOffset;
+
+		// クエストの参加者(プレイヤー番号 0～5 順)
+		public List<QuestHelperDetail> questPlayers = new List<QuestHelperDetail>();
 	}
 }
