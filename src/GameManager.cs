@@ -9,4 +9,29 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 	public GameData GameData = new GameData();
 
 	public Circle.Data.UnitMaster.UnitMaster UnitMaster { get { return GameMaster.GetData<Circle.Data.UnitMaster.UnitMaster>(); } }
+
+	// 曜日クエストの曜日コード("01"〜"08")。チャプターIDの2〜3桁目と比べる
+	public string WeekChapterType = string.Empty;
+
+	// 自分のレイドが見つかって救援依頼を出せるとき true。依頼を出す画面が戻す
+	public bool SendRelief { get; set; }
+
+	public Circle.Data.BgImageMaster BgImageMaster { get { return GetComponent<Circle.Data.BgImageMaster>(); } }
+	public SubmissionMaster SubmissionMaster { get { return GameMaster.GetData<SubmissionMaster>(); } }
+	public ItemSupplyMaster ItemSupplyMaster { get { return GameMaster.GetData<ItemSupplyMaster>(); } }
+	public ItemSupplyIconImageMaster ItemSupplyIconImageMaster { get { return GameMaster.GetData<ItemSupplyIconImageMaster>(); } }
+
+	/// <summary>
+	/// unixtime から今までの秒数。unixtime がまだ先なら負
+	/// </summary>
+	public static long GetDiffTime(int unixtime)
+	{
+		return GameData.GetUnixtimeNow() - unixtime;
+	}
+
+	// イベントAは最初のチャプターだけを使う
+	public ChapterList EventAChapter() { return System.Linq.Enumerable.FirstOrDefault(GameData.eventAChapterList.Values); }
+	public ChapterList[] EventBChapter() { return System.Linq.Enumerable.ToArray(GameData.eventBChapterList.Values); }
+	public ChapterList[] EventCChapter() { return System.Linq.Enumerable.ToArray(GameData.eventCChapterList.Values); }
+	public ChapterList[] GetCurrentWeekChapter() { return System.Linq.Enumerable.ToArray(GameData.currentWeekChapterList.Values); }
 }

@@ -7,4 +7,11 @@ public static class UserDataLoader
 	static UserSaveData saveData = new UserSaveData();
 
 	public static UserSaveData SaveData { get { return saveData; } }
+
+	/// <summary>
+	/// 設定を保存する。起動中のメモリに持っているので、書き出す先はまだない
+	/// </summary>
+	public static void Save()
+	{
+	}
 }

@@ -8,4 +8,10 @@ public class UserSaveData
 
 	// 討伐スタミナ回復のプッシュ通知を受け取るか
 	public bool IsPushEventLife { get; set; } = true;
+
+	// イベントシナリオの再生済みフラグ(キーはシナリオID)と、イベントごとに最後に見たシナリオ
+	public System.Collections.Generic.Dictionary<int, bool> EventScenarioNewFlag { get; set; }
+	public int EventALastScenarioId { get; set; }
+	public int EventBLastScenarioId { get; set; }
+	public int EventCLastScenarioId { get; set; }
 }

@@ -21,5 +21,30 @@ namespace Circle
 
 			callback(request.asset as T);
 		}
-	}
+	
+		/// <summary>
+		/// バンドルを使えるようにする。中身は Resources にあるので読み込むものはなく、次のフレームで終わる
+		/// </summary>
+		public IEnumerator LoadAssetBundle(string bundleName, Action<bool> callback = null)
+		{
+			yield return null;
+			if (callback != null)
+				callback(true);
+		}
+
+		public void UnloadAssetBundle(string bundleName)
+		{
+		}
+
+		public T LoadAsset<T>(string bundleName, string assetName) where T : UnityEngine.Object
+		{
+			return Resources.Load<T>(bundleName + "/" + assetName);
+		}
+
+		// 見つからなければ空の配列
+		public T[] LoadAssetWithSubAssets<T>(string bundleName, string assetName) where T : UnityEngine.Object
+		{
+			return Resources.LoadAll<T>(bundleName + "/" + assetName);
+		}
+}
 }

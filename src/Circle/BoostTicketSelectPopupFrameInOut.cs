@@ -2,8 +2,6 @@ using UnityEngine;
 
 using DG.Tweening;
 
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 
 
 namespace Circle

@@ -400,8 +400,11 @@ namespace Circle
 				break;
 			case EventType.EventC:
 				this.cornerButton.SetActive(true);
-				eventCList.OnClickDeside ();
-				eventCReliefList.OnClickDeside ();
+				if (this.eventCRelief.activeSelf) {
+					eventCReliefList.OnClickDeside ();
+				} else {
+					eventCList.OnClickDeside ();
+				}
 				break;
 
 			}

@@ -11,14 +11,13 @@ namespace Circle
 			string titleText = string.Empty;
 
 			if (type == QuestType.Event_Chapter) {
-				// A chapter id of 0 or less leaves the title empty. quest is used as an index into
-				// the chapter's quest list.
+				// A chapter id of 0 or less leaves the title empty.
 				if (chapter > 0) {
 					titleText = GameManager.Instance.GameData.eventChapterList [chapter.ToString ()].name;
 				}
 			} else {
 				if (chapter > 0) {
-					titleText = GameManager.Instance.GameData.eventChapterList [chapter.ToString ()].quest[quest].name;
+					titleText = GameManager.Instance.GameData.eventChapterList [chapter.ToString ()].quest.Find (q => q.questNo == quest).name;
 				}
 			}
 			title.text = titleText;

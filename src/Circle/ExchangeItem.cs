@@ -47,6 +47,7 @@ namespace Circle
 			callback = (Action)Delegate.Combine(callback, new Action(SetExchangeLimit));
 			// Only the first gettable decides the flow: type 5 opens the unit popup, every other
 			// type the yes/no confirmation.
+			exchangeButton.onClick.RemoveAllListeners();
 			switch (item.gettables[0].type)
 			{
 			case 5:
@@ -155,7 +156,7 @@ namespace Circle
 				PopupManager.Instance.ShowPopupYes(string.Empty, GameData.GetGameMoney(itemInfo.payable.gameMoney.id).name + "ptが足りません", OnReceiveItem);
 				SoundManager.Instance.Play("se_popup_01");
 			}
-			else if (req.ErrorCode == NetworkSCWebError.None)
+			else if (req.ErrorCode == NetworkSCWebError.NoError)
 			{
 				// Deducts locally so the balance is right before MoneyRefresh returns.
 				GameData.GetGameMoney(itemInfo.payable.gameMoney.id).currentValue -= itemInfo.payable.rewardValue;

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine.UI;
 using TMPro;
+using Logic.Util;
 
 namespace Circle
 {
@@ -197,10 +198,7 @@ namespace Circle
                 nextPointRewardName.gameObject.SetActive(true);
                 // Only the first reward is drawn, so rewards must not be empty.
                 nextPointReward.InitRewardIcon(nextReward.rewards[0], true, null, null, null, true, false);
-                if (nextReward.rewards.Count > 1)
-                {
-                    nextPointRewardName.text += "etc.";
-                }
+                nextPointRewardName.text = RewardIcon.GetName(nextReward.rewards[0]) + (nextReward.rewards.Count > 1 ? "etc." : string.Empty);
                 // With a goal of 500 and a total of 320 this reads "あと180Pt!!".
                 nextPointNum.text = String.Format("←この報酬まであと{0:#,###,##0}Pt!!", (nextReward.score - totalScore));
             }
@@ -348,7 +346,7 @@ namespace Circle
             //次のステージが10話以下ならば、ゴールマークを表示する
             if(list.quest.Count <= QuestNumMax)
             {
-                stageGoalPanels[list.quest.Count].SetActive(true);
+                stageGoalPanels[list.quest.Count - 1].SetActive(true);
             }
 
 

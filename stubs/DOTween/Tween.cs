@@ -19,6 +19,8 @@ namespace DG.Tweening
         OutQuad,
         InOutQuint,
         OutBack,
+        InQuad,
+        OutCubic,
     }
 
     public static class DOTween
@@ -55,6 +57,11 @@ namespace DG.Tweening
                 const float overshoot = 1.70158f;
                 t -= 1f;
                 return t * t * ((overshoot + 1f) * t + overshoot) + 1f;
+            case Ease.InQuad:
+                return t * t;
+            case Ease.OutCubic:
+                t -= 1f;
+                return t * t * t + 1f;
             default:
                 return t;
             }
@@ -98,7 +105,13 @@ namespace DG.Tweening
         internal UnityEngine.Object target;
         internal bool killed;
         internal bool completed;
-        float elapsed;
+        internal float elapsed;
+        internal TweenCallback onStart;
+        internal bool started;
+        /// <summary>Plays this many times (-1: for ever), each time from the start again.</summary>
+        internal int loops = 1;
+        /// <summary>From(): runs from the given end value back to where the target is.</summary>
+        internal bool isFrom;
 
         internal bool IsPlaying { get { return !killed && !completed; } }
 
@@ -128,10 +141,24 @@ namespace DG.Tweening
             if (!IsPlaying || time < delay)
                 return;
             float position = Math.Min(time - delay, Duration);
+            if (!started)
+            {
+                started = true;
+                if (onStart != null)
+                    onStart();
+            }
             float t = Duration > 0f ? position / Duration : 1f;
             Apply(Duration * DOTween.Evaluate(ease, t));
             if (onUpdate != null)
                 onUpdate();
+            if (position >= Duration && loops != 1)
+            {
+                if (loops > 0)
+                    loops--;
+                elapsed = 0f;
+                Restart();
+                return;
+            }
             if (position >= Duration)
             {
                 completed = true;
@@ -139,6 +166,13 @@ namespace DG.Tweening
                 if (onComplete != null)
                     onComplete();
             }
+        }
+
+        internal virtual void Restart()
+        {
+            var sequence = this as Sequence;
+            if (sequence != null)
+                sequence.RestartItems();
         }
 
         /// <summary>Jumps to the end, calling OnUpdate and OnComplete; a finished or killed tween is left alone.</summary>
@@ -208,19 +242,52 @@ namespace DG.Tweening
 
         static float Length(KeyValuePair<Tween, float> item) { return item.Key == null ? item.Value : item.Key.FullDuration; }
 
-        internal override float Duration { get { return items.Sum(i => Length(i)); } }
+        readonly HashSet<Tween> joined = new HashSet<Tween>();
+
+        // Where each item starts: after everything before it, or with the item before it when joined.
+        List<float> Starts(out float end)
+        {
+            var starts = new List<float>();
+            float last = 0f;
+            end = 0f;
+            foreach (var item in items)
+            {
+                float start = item.Key != null && joined.Contains(item.Key) ? last : end;
+                starts.Add(start);
+                last = start;
+                end = Math.Max(end, start + Length(item));
+            }
+            return starts;
+        }
+
+        internal override float Duration { get { float end; Starts(out end); return end; } }
 
         internal override void Apply(float position)
         {
-            float start = 0f;
-            foreach (var item in items.ToList())
-            {
-                if (position < start)
-                    break;
+            float end;
+            var starts = Starts(out end);
+            var all = items.ToList();
+            for (int i = 0; i < all.Count; i++)
+                if (all[i].Key != null && position >= starts[i])
+                    all[i].Key.Goto(position - starts[i]);
+        }
+
+        internal void RestartItems()
+        {
+            foreach (var item in items)
                 if (item.Key != null)
-                    item.Key.Goto(position - start);
-                start += Length(item);
-            }
+                {
+                    item.Key.completed = false;
+                    item.Key.elapsed = 0f;
+                    item.Key.Restart();
+                }
+        }
+
+        /// <summary>Adds a tween to play at the same time as the last one added.</summary>
+        internal void Join(Tween tween)
+        {
+            Add(tween, 0f);
+            joined.Add(tween);
         }
 
         internal void KillItems()

@@ -109,6 +109,24 @@ namespace UnityEngine
                 request.Abort();
         }
 
+        /// <summary>The downloaded image as a blank placeholder of its size (read from a PNG header; 1x1 otherwise).</summary>
+        public Texture2D texture
+        {
+            get
+            {
+                var data = bytes;
+                bool png = data.Length >= 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G';
+                return png ? new Texture2D(data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19], data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23]) : new Texture2D(1, 1);
+            }
+        }
+
+        public bool LoadImageIntoTexture(Texture2D tex)
+        {
+            var image = texture;
+            tex.Resize(image.width, image.height);
+            return true;
+        }
+
         public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }
 
         public static string EscapeURL(string s, Encoding e) { return System.Web.HttpUtility.UrlEncode(s, e); }

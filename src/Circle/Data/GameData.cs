@@ -150,5 +150,35 @@ namespace Circle.Data
 			}
 			return value;
 		}
-	}
+	
+		// イベント: チャプター一覧(キーはチャプターID)。eventChapterList は全イベントのチャプター
+		public Dictionary<string, ChapterList> eventWeekChapterList = new Dictionary<string, ChapterList>();
+		public Dictionary<string, ChapterList> currentWeekChapterList = new Dictionary<string, ChapterList>();
+		public Dictionary<string, ChapterList> eventAChapterList = new Dictionary<string, ChapterList>();
+		public Dictionary<string, ChapterList> eventBChapterList = new Dictionary<string, ChapterList>();
+		public Dictionary<string, ChapterList> eventCChapterList = new Dictionary<string, ChapterList>();
+		public Dictionary<string, ChapterList> eventChapterList = new Dictionary<string, ChapterList>();
+
+		// イベントA: 交換所の商品、スコア報酬、クリアしたばかりのステージ(-1 はなし)
+		public List<ComcommodityList> eventAExchangeList = new List<ComcommodityList>();
+		public List<ScoreReward> eventAScoreRewardList = new List<ScoreReward>();
+		public int eventAPreStageNo = -1;
+		public List<EnableRankingList> enableRankingList = new List<EnableRankingList>();
+
+		// レイド
+		public string trnUserId = string.Empty;
+		public RaidDetail userRaid = new RaidDetail();
+		public RaidQuestData raidQuestResultData = new RaidQuestData();
+		public List<RaidHelpList> raidHelpList = new List<RaidHelpList>();
+
+		// 支給品、ゲーム内通貨(キーは通貨ID)、町に出る自分のアバター
+		public List<SupplyList> userSupplyList = new List<SupplyList>();
+		public Dictionary<string, UserGameMoneyList> userGameMoneyList = new Dictionary<string, UserGameMoneyList>();
+		public TownAvatarData myAvatarData = new TownAvatarData();
+
+		public static UserGameMoneyList GetGameMoney(string id)
+		{
+			return GameManager.Instance.GameData.userGameMoneyList[id];
+		}
+}
 }

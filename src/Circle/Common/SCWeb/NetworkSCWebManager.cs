@@ -246,5 +246,25 @@ namespace Circle.Common.SCWeb
 			if (callback != null)
 				callback(request);
 		}
-	}
+	
+		public void ShopRefresh(CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdShopRefresh(), callback);
+		}
+
+		public void SupplyRefresh(CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdSupplyRefresh(), callback);
+		}
+
+		public void MoneyRefresh(CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdMoneyRefresh(), callback);
+		}
+
+		public void EventRefresh(CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdEventRefresh(), callback);
+		}
+}
 }
