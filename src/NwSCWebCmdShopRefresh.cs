@@ -69,9 +69,9 @@ public class NwSCWebCmdShopRefresh : NwSCWebCmdBase
 			GetStr(ref commodity.comment, item, "comment");
 			GetInt(ref commodity.stock, item, "stock");
 			commodity.payable = CopyJsonToReward(item["payable"], new GetRewardList());
-			foreach (JsonData gettable in item["gettables"])
+			foreach (KeyValuePair<string, JsonData> gettable in item["gettables"])
 			{
-				commodity.gettables.Add(CopyJsonToReward(gettable, new GetRewardList()));
+				commodity.gettables.Add(CopyJsonToReward(gettable.Value, new GetRewardList()));
 			}
 			commodities.Add(commodity);
 		}

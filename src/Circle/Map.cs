@@ -49,10 +49,14 @@ namespace Circle
 			});
 		}
 
+		// 交換所の商品とポイントを取り直してからイベントAのマップを開く
 		public void OpenEventA(int chapterId, int questNo)
 		{
-			setEventA.gameObject.SetActive(true);
-			setEventA.SetDetail(chapterId, questNo);
+			NetworkSCWebManager.Instance.ShopRefresh(shop => NetworkSCWebManager.Instance.MoneyRefresh(money =>
+			{
+				setEventA.gameObject.SetActive(true);
+				setEventA.SetDetail(chapterId, questNo);
+			}));
 		}
 
 		public void OpenEventB(int chapterId, int questNo)
@@ -89,8 +93,13 @@ namespace Circle
 			OpenRaidStamina(raid.mstChapterId);
 		}
 
-		// 討伐スタミナの選択。スタミナがなければ 0 で挑む選択だけになる
+		// 支給品を取り直してから討伐スタミナを選ぶ。スタミナがなければ 0 で挑む選択だけになる
 		void OpenRaidStamina(int chapterId)
+		{
+			NetworkSCWebManager.Instance.SupplyRefresh(req => ShowRaidStamina(chapterId));
+		}
+
+		void ShowRaidStamina(int chapterId)
 		{
 			foreach (var frame in supplyFrames)
 			{
