@@ -20,4 +20,10 @@ public class UserSaveData
 
 	// マルチプレイで端末を振動させるか
 	public bool IsMultiPlayVibration { get; set; } = true;
+
+	// イベントシナリオの再生済みフラグ(キーはシナリオID)と、イベントごとに最後に見たシナリオ
+	public System.Collections.Generic.Dictionary<int, bool> EventScenarioNewFlag { get; set; }
+	public int EventALastScenarioId { get; set; }
+	public int EventBLastScenarioId { get; set; }
+	public int EventCLastScenarioId { get; set; }
 }

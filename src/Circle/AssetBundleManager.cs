@@ -29,9 +29,11 @@ namespace Circle
 		/// <summary>
 		/// バンドルを読み込む（中身は Resources に置かれているので、読み込み済みとして覚えるだけ）
 		/// </summary>
-		public IEnumerator LoadAssetBundle(string bundleName)
+		public IEnumerator LoadAssetBundle(string bundleName, Action<bool> callback = null)
 		{
 			yield return null;
+			if (callback != null)
+				callback(true);
 		}
 
 		/// <summary>

@@ -28,6 +28,8 @@ namespace DG.Tweening
         OutQuad,
         InOutQuint,
         OutBack,
+        InQuad,
+        OutCubic,
     }
 
     public static class DOTween
@@ -74,6 +76,11 @@ namespace DG.Tweening
                 const float overshoot = 1.70158f;
                 t -= 1f;
                 return t * t * ((overshoot + 1f) * t + overshoot) + 1f;
+            case Ease.InQuad:
+                return t * t;
+            case Ease.OutCubic:
+                t -= 1f;
+                return t * t * t + 1f;
             default:
                 return t;
             }
@@ -211,6 +218,8 @@ namespace DG.Tweening
         readonly float duration;
         readonly Func<Action<float>> startup;
         Action<float> setter;
+        /// <summary>From(): runs from the given end value back to where the target is.</summary>
+        internal bool isFrom;
 
         /// <param name="startup">Reads the start value and returns what sets the value for an eased 0..1.</param>
         internal Tweener(UnityEngine.Object target, float duration, Func<Action<float>> startup)

@@ -23,6 +23,7 @@ namespace GameServer
             AddNotificationApis();
             AddGachaApis();
             AddAvatarApis();
+            AddEventApis();
         }
     }
 }

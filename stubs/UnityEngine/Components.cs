@@ -299,11 +299,6 @@ namespace UnityEngine
         }
     }
 
-    public class Canvas : Behaviour
-    {
-        public int sortingOrder;
-    }
-
     public class Shader : Object
     {
         /// <summary>A shader by name (a blank placeholder: nothing is drawn).</summary>

@@ -222,6 +222,7 @@ namespace Game.Tests
             Assert.Equal(NetworkSCWebError.ShortageValue, Send(cb => Manager.FacilityLevelUp(1, cb)).ErrorCode);
             Send(Manager.QuestTicketUse);
             Assert.Equal(NetworkSCWebError.ShortageValue, Send(Manager.QuestTicketUse).ErrorCode);
+            server.Raids.Clear();
             Assert.Equal(NetworkSCWebError.WebError, Send(Manager.RaidHelp).ErrorCode);
         }
     }

@@ -280,5 +280,25 @@ namespace Circle.Common.SCWeb
 		{
 			Send(new NwSCWebCmdGenderChange(gender, headBase, eyeBase, bodyColor, pupilColor, hairBase, hairColor), callback);
 		}
+
+		public void ShopRefresh(CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdShopRefresh(), callback);
+		}
+
+		public void SupplyRefresh(CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdSupplyRefresh(), callback);
+		}
+
+		public void MoneyRefresh(CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdMoneyRefresh(), callback);
+		}
+
+		public void EventRefresh(CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdEventRefresh(), callback);
+		}
 	}
 }
