@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Circle.Common.SCWeb;
+using Prime31;
 using UnityEngine;
 
 namespace Payment
@@ -104,6 +105,14 @@ namespace Payment
                 instance = this;
                 this.Products = new List<ProductData>();
                 base.Awake();
+                // ストアの応答をこのマネージャーの処理につなぐ（初期化できたら商品一覧を問い合わせる）
+                GoogleIABManager.billingSupportedEvent += RequestProductData;
+                GoogleIABManager.queryInventorySucceededEvent += (purchases, skus) => { unusedPurchaseData = purchases; UpdateProductList(ProductDataManager.GetProductList(skus)); };
+                GoogleIABManager.queryInventoryFailedEvent += error => GetListFailed(ErrorType.GetListFailed);
+                GoogleIABManager.purchaseSucceededEvent += SaveReceiptData;
+                GoogleIABManager.purchaseFailedEvent += (error, response) => Error(ErrorType.PurchaseFailed);
+                GoogleIABManager.consumePurchaseSucceededEvent += OnOnConsumeSuccess;
+                GoogleIABManager.consumePurchaseFailedEvent += OnOnConsumeFailure;
             }
 		}
 

@@ -98,6 +98,9 @@ namespace UnityEngine
         public static void OpenURL(string url) { Console.WriteLine("[open-url] " + url); }
 
         public static void Quit() { Console.WriteLine("[quit]"); }
+
+        /// <summary>The name of the scene loaded last (Unity's old name for it).</summary>
+        public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
     }
 
     public static class PlayerPrefs

@@ -171,6 +171,7 @@ namespace Circle.Common
 
 		protected override void OnEndInAnim()
 		{
+			base.OnEndInAnim();
 			PopupManager.ShowNowLoading(false);
 
 			this.SetButtonEnabled(true);

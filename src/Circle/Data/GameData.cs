@@ -150,5 +150,19 @@ namespace Circle.Data
 			}
 			return value;
 		}
+
+		// 課金商品の一覧（DepositGet で取得）
+		public DepositProduct depositProduct = new DepositProduct();
+
+		// 自分のユーザーID
+		public string trnUserId = string.Empty;
+
+		// ディープリンク（SNSマルチプレイのお誘い）: 新しいリンクを受け取ったか、お誘いの相手とパス
+		public static bool isNewSchemeGet;
+		public static int schemeUserId;
+		public static int schemePass;
+
+		// SNSマルチプレイのお誘いのお知らせを、出さない画面でも出す
+		public static bool forceNotice;
 	}
 }

@@ -246,5 +246,10 @@ namespace Circle.Common.SCWeb
 			if (callback != null)
 				callback(request);
 		}
+
+		public void DepositGet(CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdDepositGet(), callback);
+		}
 	}
 }
