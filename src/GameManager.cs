@@ -55,4 +55,34 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 	public ChapterList[] EventBChapter() { return System.Linq.Enumerable.ToArray(GameData.eventBChapterList.Values); }
 	public ChapterList[] EventCChapter() { return System.Linq.Enumerable.ToArray(GameData.eventCChapterList.Values); }
 	public ChapterList[] GetCurrentWeekChapter() { return System.Linq.Enumerable.ToArray(GameData.currentWeekChapterList.Values); }
+
+	// ディープリンクの URL (...?user_id=N&pass=N) からお誘いの相手とパスを読み直す
+	public void RegetScheme()
+	{
+		ClearCurrentScheme();
+		string url = LH.DeepLink.DeepLinkManager.Url;
+		foreach (string pair in url.Substring(url.IndexOf('?') + 1).Split('&'))
+		{
+			string[] keyValue = pair.Split('=');
+			if (keyValue[0] == "user_id") int.TryParse(keyValue[keyValue.Length - 1], out GameData.schemeUserId);
+			if (keyValue[0] == "pass") int.TryParse(keyValue[keyValue.Length - 1], out GameData.schemePass);
+		}
+	}
+
+	public void ClearCurrentScheme()
+	{
+		GameData.schemeUserId = 0;
+		GameData.schemePass = 0;
+	}
+
+	public void ClearNewScheme()
+	{
+		GameData.isNewSchemeGet = false;
+	}
+
+	public void ClearAllScheme()
+	{
+		ClearCurrentScheme();
+		ClearNewScheme();
+	}
 }

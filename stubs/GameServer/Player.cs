@@ -24,6 +24,7 @@ namespace GameServer
             AddGachaApis();
             AddAvatarApis();
             AddEventApis();
+            AddDepositApis();
         }
     }
 }

@@ -300,5 +300,10 @@ namespace Circle.Common.SCWeb
 		{
 			Send(new NwSCWebCmdEventRefresh(), callback);
 		}
+
+		public void DepositGet(CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdDepositGet(), callback);
+		}
 	}
 }
