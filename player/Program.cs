@@ -79,6 +79,7 @@ namespace Player
             var manager = Circle.Common.SCWeb.NetworkSCWebManager.Instance;
             manager.networkConfig.BaseURL = serverUrl.Substring(serverUrl.IndexOf("//") + 2) + "game/connect";
             Circle.Data.GameData.UrlBridgeRoot = serverUrl + "bridge";
+            VELBEVEX.Network.NetworkSetting.ApiServerAddress = serverUrl.TrimEnd('/');
             manager.CreateNative(nativeToken, uuid, native =>
             {
                 var auth = NetworkSCWebSetting.Instance.Auth;
@@ -146,7 +147,7 @@ namespace Player
             object instance = null;
             if (!method.IsStatic)
             {
-                instance = UnityEngine.Object.FindObjectOfType(type);
+                instance = typeof(UnityEngine.Object).IsAssignableFrom(type) ? UnityEngine.Object.FindObjectOfType(type) : Kept(type);
                 if (instance == null)
                     throw new InvalidOperationException("no live " + type.Name);
             }
@@ -168,6 +169,17 @@ namespace Player
                 return null;
             }
             return method.ReturnType == typeof(void) ? null : result ?? "null";
+        }
+
+        /// <summary>One kept instance per plain (non-component) class, for calls to its methods.</summary>
+        static readonly Dictionary<Type, object> kept = new Dictionary<Type, object>();
+
+        static object Kept(Type type)
+        {
+            object instance;
+            if (!kept.TryGetValue(type, out instance))
+                kept[type] = instance = Activator.CreateInstance(type);
+            return instance;
         }
 
         static IEnumerator RunAndTell(IEnumerator routine, string name)

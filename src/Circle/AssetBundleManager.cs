@@ -21,5 +21,20 @@ namespace Circle
 
 			callback(request.asset as T);
 		}
+
+		// アセットバージョンリストの読み込み：リトライを続ける時間、1回の待ち時間、リトライの間隔（秒）
+		public static float TimeLimit = 30f;
+		public static float TimeOut = 10f;
+		public static float RetryInterval = 1f;
+
+		/// <summary>
+		/// 読み込み失敗のダイアログを出し、リトライが押されるまで待つ
+		/// </summary>
+		public static IEnumerator ShowRetryDialog()
+		{
+			bool retry = false;
+			Circle.Common.PopupManager.Instance.ShowPopup("通信エラー", "データの読み込みに失敗しました", Circle.Common.PopupMode.Custom, (int id) => { retry = true; }, "リトライ", string.Empty, string.Empty, false, false);
+			yield return new WaitUntil(() => retry);
+		}
 	}
 }

@@ -6,6 +6,7 @@ using System.Text;
 using System.Collections.Generic;
 using System;
 using System.Runtime.Serialization;
+using Logic.Util;
 
 namespace Circle
 {

@@ -212,12 +212,12 @@ namespace MsgPack
 	      return (char)reader.ValueUnsigned;
 	    }
 	  }
-
-	  // Reached when the wire type doesn't fit the requested primitive; the mismatch is logged
-	  // before throwing.
-	  NwLogger.AddLog(string.Format("Type not match: {0}<->{1}", t, reader.Type));
-	  throw new NotSupportedException();
 	}
+
+	// Reached when the wire type doesn't fit the requested primitive; the mismatch is logged
+	// before throwing.
+	NwLogger.AddLog(string.Format("Type not match: {0}<->{1}", t, reader.Type));
+	throw new NotSupportedException();
       }
 
       UnpackDelegate unpacker;

@@ -25,7 +25,7 @@ namespace VELBEVEX
                    var dirRoute = sb.ToString();
                    if (dirRoute == dir)
                        break;
-                   if(!Directory.Exists(dirRoute))
+                   if(dirRoute.Length > 0 && !Directory.Exists(dirRoute))
                    {
                        Directory.CreateDirectory(dirRoute);
                    }

@@ -117,6 +117,10 @@ namespace GameServer
                 Bridge(context, body.ToArray());
             else if (path == "/game/connect")
                 Game(context, body.ToArray());
+            else if (path == "/sample/" || path == "/sample2/")
+                Sample(context, path, body.ToArray());
+            else if (path.StartsWith("/assets/"))
+                Assets(context, path);
             else
                 Reply(context, 404, Encoding.UTF8.GetBytes("no such address"));
         }

@@ -37,8 +37,8 @@ namespace UnityEngine
                         request.UserAgent = header.Value;
                     else if (string.Equals(header.Key, "Accept", StringComparison.OrdinalIgnoreCase))
                         request.Accept = header.Value;
-                    else
-                        request.Headers[header.Key] = header.Value;
+                    else // a name with characters HTTP does not allow in one (items[0]) goes URL-escaped
+                        request.Headers[Uri.EscapeDataString(header.Key)] = header.Value;
                 }
             }
             catch (Exception e)

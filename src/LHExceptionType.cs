@@ -1,0 +1,6 @@
+/// <summary>
+/// LHException が持つ内部エラーのタイプ
+/// </summary>
+public enum LHExceptionType
+{
+}
