@@ -15,4 +15,9 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
 	// アプリ内の Web ビュー
 	public WebViewManager webViewManager = new WebViewManager();
+
+	// ユニット画面と図鑑で読むマスター
+	public UnitIconImageMaster UnitIconImageMaster { get { return GameMaster.GetData<UnitIconImageMaster>(); } }
+	public ItemGameMoneyMaster ItemGameMoneyMaster { get { return GameMaster.GetData<ItemGameMoneyMaster>(); } }
+	public LeaderSkillMaster LeaderSkillMaster { get { return GameMaster.GetData<LeaderSkillMaster>(); } }
 }

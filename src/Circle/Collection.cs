@@ -154,7 +154,7 @@ namespace Circle
             Circle.Common.PopupManager.ShowNowLoading(false);
 
             //エラーかどうかを確認
-            if (NwSCWebRequestBase.NwSCWebResponse.Success != req.ErrorCode)
+            if (Circle.Common.SCWeb.NetworkSCWebError.NoError != req.ErrorCode)
             {
                 // On error the grid is never built.
                 Circle.Common.PopupManager.Instance.ShowPopup("エラー", req.ErrorMessage, Circle.Common.PopupMode.CloseCloseIcon,

@@ -3,7 +3,8 @@ namespace Circle {
 	using UnityEngine.UI;
 	using TMPro;
 	using System.Collections.Generic;
-	using CircleBackButton;
+	using UnitMaster = Circle.Data.UnitMaster;
+	using Circle.MainGame;
 	using Circle.Common;
 	using Circle.Data;
 	using Circle.Common.SCWeb;
@@ -112,7 +113,7 @@ namespace Circle {
 		}
 
 		public void CallbackUnitResonance( NwSCWebRequestBase req ){
-			if( req.ErrorCode != NwErrorCode.NONE ){
+			if( req.ErrorCode != NetworkSCWebError.NoError ){
 				Circle.Common.PopupManager.ShowNowLoading (false);
 				SoundManager.Instance.Play ("se_popup_01");
 

@@ -3,7 +3,6 @@ using Circle;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using MsgPack;
 using Circle.UI;
 using TMPro;
 

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using P31RestKit;
 using Circle.Common;
 using Circle.Common.SCWeb;
 using Circle.Data;
+using Circle.MainGame;
 
 namespace Circle
 {
@@ -1321,7 +1321,7 @@ namespace Circle
         /// </summary>
         public void CallbackDeckSet(NwSCWebRequestBase req)
         {
-            if (req.ErrorCode != GameERROR.ERROR_CODE_OK)
+            if (req.ErrorCode != NetworkSCWebError.NoError)
             {
                 PopupManager.ShowNowLoading(false);
                 SoundManager.Instance.Play("se_popup_01");

@@ -5,6 +5,7 @@ using System;
 using System.Linq;
 using Circle.Common;
 using Circle.Common.SCWeb;
+using Circle.MainGame;
 
 namespace Circle
 {
@@ -371,7 +372,7 @@ namespace Circle
 		{
 			// On a server error, no local data, level or points are touched; the player only sees
 			// the error popup.
-			if(req.ErrorCode != NwSCWebErrorCode.None)
+			if(req.ErrorCode != NetworkSCWebError.NoError)
 			{
 				PopupManager.ShowNowLoading(false);
 				SoundManager.Instance.Play("se_popup_01");

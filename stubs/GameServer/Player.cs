@@ -21,6 +21,7 @@ namespace GameServer
             AddQuestApis();
             AddShopApis();
             AddNotificationApis();
+            AddUnitTeamApis();
         }
     }
 }

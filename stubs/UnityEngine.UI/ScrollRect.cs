@@ -5,5 +5,6 @@ namespace UnityEngine.UI
     public class ScrollRect : Behaviour
     {
         public float verticalNormalizedPosition { get; set; }
+        public RectTransform content;
     }
 }

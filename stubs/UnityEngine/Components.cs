@@ -22,6 +22,9 @@ namespace UnityEngine
         public float depth;
         public Color backgroundColor = Color.black;
         public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")) ?? Object.FindObjectOfType<Camera>(); } }
+
+        // 画面座標をワールド座標へ（この代替では画面とワールドが同じ座標）
+        public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
     }
 
     public class Renderer : Component
@@ -237,4 +240,7 @@ namespace UnityEngine
                 playback.Tick(delta);
         }
     }
+
+    // 2D の当たり判定。接触は OnTriggerEnter2D/Exit2D をテストやプレイヤーが呼んで起こす
+    public class Collider2D : Behaviour { }
 }

@@ -164,6 +164,9 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
+
+        // 古い Unity の書き方。自身がアクティブか
+        public bool GetActive() { return activeSelf; }
     }
 
     public class Component : Object

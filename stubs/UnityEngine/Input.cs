@@ -16,5 +16,32 @@ namespace UnityEngine
             int frame;
             return pressedFrame.TryGetValue(button, out frame) && frame == Engine.Frame;
         }
+
+        /// <summary>Releases a mouse button during the next frame.</summary>
+        public static void ReleaseMouseButton(int button) { releasedFrame[button] = Engine.Frame + 1; }
+
+        static readonly Dictionary<int, int> releasedFrame = new Dictionary<int, int>();
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            int frame;
+            return releasedFrame.TryGetValue(button, out frame) && frame == Engine.Frame;
+        }
+
+        // 画面上の指やマウスの位置（この代替には指がないので touchCount は 0）
+        public static Vector3 mousePosition;
+        public static int touchCount { get { return 0; } }
+        public static Touch GetTouch(int index) { throw new System.ArgumentOutOfRangeException("index"); }
+    }
+}
+
+namespace UnityEngine
+{
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public TouchPhase phase;
+        public Vector2 position;
     }
 }

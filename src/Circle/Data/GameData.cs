@@ -154,5 +154,21 @@ namespace Circle.Data
 		// デバッグパネルで決めるデバッグ設定。OK で有効、キャンセルで無効
 		public static bool isEnableDebugParam;
 		public static bool isSpeedUp;
+
+		// ゲーム内通貨の所持数（キーは通貨ID。"5" が強化Pt、"55"/"56" が SR/UR の共鳴素材）
+		public Dictionary<string, UserGameMoneyList> userGameMoneyList = new Dictionary<string, UserGameMoneyList>();
+
+		// 図鑑に載った（入手したことのある）ユニットID
+		public List<int> collectionList = new List<int>();
+
+		// 8 チームの編成
+		public List<UserDeckList> userDeckList = new List<UserDeckList>
+		{
+			new UserDeckList(), new UserDeckList(), new UserDeckList(), new UserDeckList(),
+			new UserDeckList(), new UserDeckList(), new UserDeckList(), new UserDeckList(),
+		};
+
+		// 共鳴の結果
+		public UnitReinforceResult unitReinforceResult = new UnitReinforceResult();
 	}
 }

@@ -15,6 +15,12 @@ namespace Circle.Data.UnitMaster
 		public int PowerUp;				// 1レベルごとの攻撃力の伸び
 		public int ReinforceLife;		// 強化1回ごとの体力の伸び
 		public int ReinforcePower;		// 強化1回ごとの攻撃力の伸び
+		public string OpenDate;			// 図鑑の解禁日
+		public int CollectionId;		// 図鑑の並び
+		public int ReinforceMax;		// 共鳴の上限
+		public int LeaderSkillId;
+		public Rarity Rarity;
+		public Element Element;
 	}
 
 	public class UnitMaster : ScriptableObject
@@ -37,5 +43,107 @@ namespace Circle.Data.UnitMaster
 			var unit = GetUnit(id);
 			return unit.Power + unit.PowerUp * (level - 1) + unit.ReinforcePower * reinforce;
 		}
+
+		public List<int> MaxLevels = new List<int>();		// レアリティごとのレベル上限
+		public List<int> PowerUpCosts = new List<int>();	// レアリティごとの強化Ptの単価（×レベル）
+
+		public Dictionary<int, Unit> GetUnitMaster()
+		{
+			var dict = new Dictionary<int, Unit>();
+			foreach (var unit in units)
+				dict[unit.Id] = unit;
+			return dict;
+		}
+
+		public int GetMaxLevel(int rarity)
+		{
+			return MaxLevels[rarity];
+		}
+
+		// from から to までレベルを上げる強化Pt。1レベルごとに「単価×そのレベル」
+		public int GetPowerUpCost(int from, int to, int rarity)
+		{
+			int cost = 0;
+			for (int level = from; level < to; level++)
+				cost += PowerUpCosts[rarity] * level;
+			return cost;
+		}
+
+		public int CalcReinforceLife(int id, int reinforce)
+		{
+			return GetUnit(id).ReinforceLife * reinforce;
+		}
+
+		public int CalcReinforcePower(int id, int reinforce)
+		{
+			return GetUnit(id).ReinforcePower * reinforce;
+		}
+
+		// 共鳴 reinforce 回目の情報。上限を超えると null
+		public UnitReinforce GetUnitReinforce(int id, int reinforce)
+		{
+			if (reinforce > GetUnit(id).ReinforceMax)
+				return null;
+			return new UnitReinforce { ReinforceCount = reinforce, Life = CalcReinforceLife(id, reinforce), Power = CalcReinforcePower(id, reinforce) };
+		}
+
+		// 期間中のボーナスがあるユニット
+		public bool IsBonusUnit(int id)
+		{
+			UnitBonusList list;
+			long now = GameData.GetUnixtimeNow();
+			return GameManager.Instance.GameData.unitBonusList.TryGetValue(id, out list)
+				&& list.unitBonusDetail.Exists(d => d.startUnixtime <= now && now < d.endUnixtime);
+		}
+
+		public float GetBonusPointRate(int id, int level, int reinforce)
+		{
+			var detail = GetBonusDetail(id, reinforce);
+			return detail == null ? 1f : detail.pointScale / 100f;
+		}
+
+		public float GetBonusPowerRate(int id, int level, int reinforce)
+		{
+			var detail = GetBonusDetail(id, reinforce);
+			return detail == null ? 1f : detail.powerScale / 100f;
+		}
+
+		// 期間中で、共鳴回数が届いている一番上の段のボーナス
+		UnitBonusDetail GetBonusDetail(int id, int reinforce)
+		{
+			UnitBonusList list;
+			if (!IsBonusUnit(id) || !GameManager.Instance.GameData.unitBonusList.TryGetValue(id, out list))
+				return null;
+			long now = GameData.GetUnixtimeNow();
+			UnitBonusDetail found = null;
+			foreach (var detail in list.unitBonusDetail)
+			{
+				if (detail.startUnixtime <= now && now < detail.endUnixtime && detail.reinforceCount <= reinforce
+					&& (found == null || detail.reinforceCount > found.reinforceCount))
+					found = detail;
+			}
+			return found;
+		}
+	}
+
+	// レアリティ（並び順が強さの順）。共鳴素材は SR 帯と UR 帯で分かれる
+	public enum Rarity
+	{
+		N = 1, R, SR, SRP, UR, URP,
+		SRMin = SR, SRMax = SRP, URMin = UR, URMax = URP,
+	}
+
+	// 属性（1 が UnitDetail.UnitTokkouElement[0]）
+	public enum Element
+	{
+		Fire = 1, Water, Wood, Light, Dark,
+	}
+
+	// 共鳴 1 段の情報
+	public class UnitReinforce
+	{
+		public int ReinforceCount;
+		public int Life;
+		public int Power;
 	}
 }

@@ -255,5 +255,25 @@ namespace Circle.Common.SCWeb
 		{
 			NetworkSCWebManager.isRegistered = isRegistered;
 		}
+	
+		public void CollectionGet(CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdCollectionGet(), callback);
+		}
+
+		public void DeckSet(int deckNo, int mstCardId1, int mstCardId2, int mstCardId3, int mstCardId4, int mstCardId5, int mstCardId6, CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdDeckSet(deckNo, new int[] { mstCardId1, mstCardId2, mstCardId3, mstCardId4, mstCardId5, mstCardId6 }), callback);
+		}
+
+		public void UnitReinforce(int mstUnitId, CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdUnitReinforce(mstUnitId), callback);
+		}
+
+		public void MoneyRefresh(CompletedSCWebDelegate callback)
+		{
+			Send(new NwSCWebCmdMoneyRefresh(), callback);
+		}
 	}
 }
