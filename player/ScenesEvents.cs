@@ -22,13 +22,6 @@ namespace Player
             return Enumerable.Range(0, count).Select(i => Part<T>(parent, name + i, more)).ToArray();
         }
 
-        static GameObject Button(GameObject parent, string name)
-        {
-            var button = Child(parent, name, typeof(Image), typeof(Button));
-            Child(button, "Text", typeof(TextMeshProUGUI));
-            return button;
-        }
-
         static void Event()
         {
             var root = Root("Map", typeof(Canvas), typeof(Map));

@@ -85,4 +85,8 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 		ClearCurrentScheme();
 		ClearNewScheme();
 	}
+
+	// ユニット画面と図鑑で読むマスター
+	public ItemGameMoneyMaster ItemGameMoneyMaster { get { return GameMaster.GetData<ItemGameMoneyMaster>(); } }
+	public LeaderSkillMaster LeaderSkillMaster { get { return GameMaster.GetData<LeaderSkillMaster>(); } }
 }

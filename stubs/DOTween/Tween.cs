@@ -30,6 +30,7 @@ namespace DG.Tweening
         OutBack,
         InQuad,
         OutCubic,
+        OutExpo,
     }
 
     public static class DOTween
@@ -81,6 +82,8 @@ namespace DG.Tweening
             case Ease.OutCubic:
                 t -= 1f;
                 return t * t * t + 1f;
+            case Ease.OutExpo:
+                return t >= 1f ? 1f : 1f - (float)Math.Pow(2, -10 * t);
             default:
                 return t;
             }

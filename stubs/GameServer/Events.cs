@@ -131,6 +131,8 @@ namespace GameServer
                 money["game_money"] = GameMoneyJson();
                 money["value"] = GameMoney;
                 data["user_game_money_list"] = ArrayOf(money);
+                foreach (var material in Materials)
+                    data["user_game_money_list"].Add(UserGameMoney(material.Key, "共鳴素材", material.Value));
                 return data;
             };
             // {} -> the events on now, the player's raid and the help asked of the player, rankings, staminas

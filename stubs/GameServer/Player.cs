@@ -25,6 +25,7 @@ namespace GameServer
             AddAvatarApis();
             AddEventApis();
             AddDepositApis();
+            AddUnitTeamApis();
         }
     }
 }

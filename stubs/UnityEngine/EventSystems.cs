@@ -1,11 +1,12 @@
-// Stand-in for Unity's pointer events (UnityEngine.EventSystems) as far as the gacha show calls them:
-// the drag handlers and the pointer data the player or a test hands to them, and
+// Stand-in for Unity's pointer events (UnityEngine.EventSystems) as far as the scripts call them:
+// the pointer and drag handlers and the pointer data the player or a test hands to them, and
 // RectTransformUtility's screen-to-local mapping (no camera projection: a screen point is a world
-// point, and local is taken from the rect's world position). Issue 13 writes the same types; the
-// merge unifies them.
+// point, and local is taken from the rect's world position).
 namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 
     public interface IBeginDragHandler : IEventSystemHandler
     {

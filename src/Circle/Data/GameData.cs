@@ -210,5 +210,18 @@ namespace Circle.Data
 
 		// SNSマルチプレイのお誘いのお知らせを、出さない画面でも出す
 		public static bool forceNotice;
+
+		// 図鑑に載った（入手したことのある）ユニットID
+		public List<int> collectionList = new List<int>();
+
+		// 8 チームの編成
+		public List<UserDeckList> userDeckList = new List<UserDeckList>
+		{
+			new UserDeckList(), new UserDeckList(), new UserDeckList(), new UserDeckList(),
+			new UserDeckList(), new UserDeckList(), new UserDeckList(), new UserDeckList(),
+		};
+
+		// 共鳴の結果
+		public UnitReinforceResult unitReinforceResult = new UnitReinforceResult();
 	}
 }

@@ -3,31 +3,6 @@ using UnityEngine;
 
 namespace Circle.MainGame
 {
-	public enum TutorialProcessType
-	{
-		None,
-		Battle01AnswerSelect01,
-	}
-
-	/// <summary>
-	/// バトルチュートリアルの今の手順。None ならチュートリアル中ではない
-	/// </summary>
-	public class TutorialProcessManager : MonoBehaviour
-	{
-		public TutorialProcessType process = TutorialProcessType.None;
-
-		public bool GetIsTutorialProcess()
-		{
-			return process != TutorialProcessType.None;
-		}
-
-		public void GotoNextProcess(TutorialProcessType next)
-		{
-			Debug.LogFormat("tutorial process : {0} -> {1}", process, next);
-			process = next;
-		}
-	}
-
 	/// <summary>
 	/// バトル開始の演出とチュートリアルバトルの進行数
 	/// </summary>
