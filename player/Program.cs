@@ -205,6 +205,8 @@ namespace Player
 
         static object Parse(string word, Type type)
         {
+            if (word == "null" && !type.IsValueType)
+                return null;
             if (type == typeof(string))
                 return word == "\"\"" ? "" : word;
             if (type.IsEnum)

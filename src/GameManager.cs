@@ -9,4 +9,8 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 	public GameData GameData = new GameData();
 
 	public Circle.Data.UnitMaster.UnitMaster UnitMaster { get { return GameMaster.GetData<Circle.Data.UnitMaster.UnitMaster>(); } }
+
+	public AvatarPartsMaster AvatarPartsMaster { get { return GameMaster.GetData<AvatarPartsMaster>(); } }
+	public AvatarPartsIconImageMaster AvatarPartsIconImageMaster { get { return GameMaster.GetData<AvatarPartsIconImageMaster>(); } }
+	public AreaMaster AreaMaster { get { return GameMaster.GetData<AreaMaster>(); } }
 }

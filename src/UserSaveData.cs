@@ -8,4 +8,8 @@ public class UserSaveData
 
 	// 討伐スタミナ回復のプッシュ通知を受け取るか
 	public bool IsPushEventLife { get; set; } = true;
+
+	// エリアごとのクリアフラグとはじめのデモを見たフラグ (AreaMaster の並び)
+	public bool[] IsAreaClearFlag { get; set; } = new bool[10];
+	public bool[] IsAreaDemoFlag { get; set; } = new bool[10];
 }

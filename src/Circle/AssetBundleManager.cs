@@ -21,5 +21,20 @@ namespace Circle
 
 			callback(request.asset as T);
 		}
+
+		/// <summary>バンドルを読み込み、読み終えたら callback を呼ぶ。中身は Resources にあるので読み込むものはない</summary>
+		public IEnumerator LoadAssetBundle(string bundleName, Action callback)
+		{
+			yield return null;
+			if (callback != null) {
+				callback();
+			}
+		}
+
+		/// <summary>バンドル bundleName のアセット assetName。見つからなければ null</summary>
+		public T LoadAsset<T>(string bundleName, string assetName) where T : UnityEngine.Object
+		{
+			return Resources.Load<T>(bundleName + "/" + assetName);
+		}
 	}
 }

@@ -87,5 +87,26 @@ namespace Circle
 		{
 			GetComponent<Animator>().Play(state, 0);
 		}
+	
+		// 瞳の色
+		Color pupilColor = Color.white;
+
+		public void SetPupilColor(Color color)
+		{
+			pupilColor = color;
+		}
+
+		public Color GetPupilColor()
+		{
+			return pupilColor;
+		}
+
+		/// <summary>アバターの絵全体をその色で染める (奥のアバターを暗くする)</summary>
+		public void SetAvatarColorPupil(GameObject avatar, Color32 color)
+		{
+			foreach (var renderer in avatar.GetComponentsInChildren<SpriteRenderer>(true)) {
+				renderer.color = color;
+			}
+		}
 	}
 }

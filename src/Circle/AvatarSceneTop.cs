@@ -657,7 +657,7 @@ namespace Circle {
 				Touch touch = Input.GetTouch (0);
 				if (TouchPhase.Began == touch.phase)	{
 					sceneManager.flickStartPos = new Vector2(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y);
-					Vector2 touchPos = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+					Vector2 touchPos = (Vector2)Camera.main.ScreenToWorldPoint(touch.position);
 					sceneManager.objFlickPoint.transform.position = new Vector3(touchPos.x, touchPos.y, gameObject.transform.position.z);
 				}
 			}

@@ -26,6 +26,7 @@ namespace Circle {
             // Stored once so Stop and Restart act on the same enumerator, and a restart resumes
             // where it paused.
             move = Move();
+            StartCoroutine(move);
         }
         
         IEnumerator Move() {

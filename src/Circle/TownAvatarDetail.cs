@@ -255,7 +255,7 @@ namespace Circle
 
             // Loading is already cleared, so both the retry popup and the result popups appear
             // without the loading overlay.
-            if (req.ErrorCode != NetworkErrorCode.NONE)
+            if (req.ErrorCode != NetworkSCWebError.NoError)
             {
                 PopupManager.Instance.ShowPopup("エラー", req.ErrorMessage + "\nリトライしますか？",
                     PopupMode.YesNo, this.CallbafckFriendApplyError);

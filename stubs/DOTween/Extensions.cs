@@ -1,4 +1,4 @@
-// Stand-in for DOTween's extension methods: the Transform shortcuts (DOLocalMove, DOScale), the
+// Stand-in for DOTween's extension methods: the Transform shortcuts (DOLocalMove, DOScale, DOKill), the
 // chained settings (SetDelay, SetEase, OnComplete, OnUpdate) and a sequence's Append and
 // AppendInterval.
 using UnityEngine;
@@ -31,6 +31,17 @@ namespace DG.Tweening
                 var start = target.localScale;
                 return t => target.localScale = Vector3.LerpUnclamped(start, endValue, t);
             });
+        }
+
+        /// <summary>Kills the playing tweens of this target; returns how many.</summary>
+        public static int DOKill(this Component target, bool complete = false)
+        {
+            if (TweenRunner.current == null)
+                return 0;
+            var killed = TweenRunner.current.tweens.FindAll(t => ReferenceEquals(t.target, target));
+            foreach (var t in killed)
+                t.Kill(complete);
+            return killed.Count;
         }
     }
 

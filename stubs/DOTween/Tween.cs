@@ -19,6 +19,7 @@ namespace DG.Tweening
         OutQuad,
         InOutQuint,
         OutBack,
+        OutExpo,
     }
 
     public static class DOTween
@@ -55,6 +56,8 @@ namespace DG.Tweening
                 const float overshoot = 1.70158f;
                 t -= 1f;
                 return t * t * ((overshoot + 1f) * t + overshoot) + 1f;
+            case Ease.OutExpo:
+                return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
             default:
                 return t;
             }

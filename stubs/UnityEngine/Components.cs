@@ -22,6 +22,13 @@ namespace UnityEngine
         public float depth;
         public Color backgroundColor = Color.black;
         public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")) ?? Object.FindObjectOfType<Camera>(); } }
+
+        /// <summary>An orthographic view: the screen's centre is the camera's position, its height 2 × orthographicSize.</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            float unit = 2f * orthographicSize / Screen.height;
+            return transform.position + new Vector3((position.x - Screen.width / 2f) * unit, (position.y - Screen.height / 2f) * unit, position.z);
+        }
     }
 
     public class Renderer : Component

@@ -150,5 +150,8 @@ namespace Circle.Data
 			}
 			return value;
 		}
+
+		// 通常クエストのチャプター (mstChapterId をキー)。街のデモの判定がエリアごとに数える
+		public Dictionary<string, ChapterList> chapterList = new Dictionary<string, ChapterList>();
 	}
 }

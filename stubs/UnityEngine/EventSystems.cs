@@ -1,0 +1,58 @@
+// Stand-in for UnityEngine.EventSystems' pointer events: PointerEventData and the pointer and drag
+// handler interfaces. With no screen to raycast, PointerInput stands in for the finger: it sends
+// the events to the first object, from the given one up its parents, that handles them.
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+
+    public class PointerEventData
+    {
+        public PointerEventData(EventSystem eventSystem) { }
+        /// <summary>The move since the last event.</summary>
+        public Vector2 delta;
+    }
+
+    public static class PointerInput
+    {
+        static T Handler<T>(GameObject target) where T : class, IEventSystemHandler
+        {
+            for (var t = target.transform; t != null; t = t.parent)
+                foreach (var c in t.gameObject.GetComponents<MonoBehaviour>())
+                    if (c is T && c.isActiveAndEnabled)
+                        return c as T;
+            return null;
+        }
+
+        static PointerEventData Data(float dx) { return new PointerEventData(EventSystem.current) { delta = new Vector2(dx, 0f) }; }
+
+        /// <summary>A finger down and up on the object without moving.</summary>
+        public static void Tap(GameObject target)
+        {
+            var down = Handler<IPointerDownHandler>(target);
+            if (down != null) down.OnPointerDown(Data(0f));
+            var up = Handler<IPointerUpHandler>(target);
+            if (up != null) up.OnPointerUp(Data(0f));
+        }
+
+        /// <summary>A finger down on the object, dragged dx pixels across in steps, then lifted.</summary>
+        public static void Drag(GameObject target, float dx)
+        {
+            var down = Handler<IPointerDownHandler>(target);
+            if (down != null) down.OnPointerDown(Data(0f));
+            var begin = Handler<IBeginDragHandler>(target);
+            if (begin != null) begin.OnBeginDrag(Data(dx / 4f));
+            var drag = Handler<IDragHandler>(target);
+            for (int i = 0; i < 4 && drag != null; i++)
+                drag.OnDrag(Data(dx / 4f));
+            var end = Handler<IEndDragHandler>(target);
+            if (end != null) end.OnEndDrag(Data(dx / 4f));
+            var up = Handler<IPointerUpHandler>(target);
+            if (up != null) up.OnPointerUp(Data(0f));
+        }
+    }
+}
