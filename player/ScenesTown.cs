@@ -137,8 +137,10 @@ namespace Player
             detail.objPartsIcon = new GameObject[10];
             for (int i = 0; i < 10; i++)
                 detail.objPartsIcon[i] = Child(detailObj, "PartsIcon_" + i, typeof(Image));
-            detail.objPartsNameBase = Labelled(detailObj, "PartsName");
-            detail.objPartsNameBase.SetActive(false);
+            // 名札の元は隠れた置き場の中で active: 複製は名札の親の下で見える
+            var templates = Child(detailObj, "Templates");
+            detail.objPartsNameBase = Labelled(templates, "PartsName");
+            templates.SetActive(false);
             Fill(detail);
             detailObj.SetActive(false);
             town.objPartsNameParent = Child(root, "PartsNames");
@@ -155,7 +157,6 @@ namespace Player
             Popup<ScenarioEventBasePopUp>(skip);
             skip.GetComponent<ScenarioEventSkipPopUp>().objButtonYes = Child(skip, "ButtonYes", typeof(Button));
             skip.GetComponent<ScenarioEventSkipPopUp>().objButtonNo = Child(skip, "ButtonNo", typeof(Button));
-            skip.SetActive(false);
 
             var bg = Child(root, "BGScroll", typeof(BGScroll));
             ((RectTransform)bg.transform).sizeDelta = new Vector2(800f, 600f);
