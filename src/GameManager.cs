@@ -89,4 +89,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 	// ユニット画面と図鑑で読むマスター
 	public ItemGameMoneyMaster ItemGameMoneyMaster { get { return GameMaster.GetData<ItemGameMoneyMaster>(); } }
 	public LeaderSkillMaster LeaderSkillMaster { get { return GameMaster.GetData<LeaderSkillMaster>(); } }
+	public AvatarPartsMaster AvatarPartsMaster { get { return GameMaster.GetData<AvatarPartsMaster>(); } }
+	public AvatarPartsIconImageMaster AvatarPartsIconImageMaster { get { return GameMaster.GetData<AvatarPartsIconImageMaster>(); } }
+	public AreaMaster AreaMaster { get { return GameMaster.GetData<AreaMaster>(); } }
 }

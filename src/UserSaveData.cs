@@ -26,4 +26,7 @@ public class UserSaveData
 	public int EventALastScenarioId { get; set; }
 	public int EventBLastScenarioId { get; set; }
 	public int EventCLastScenarioId { get; set; }
+	// エリアごとのクリアフラグとはじめのデモを見たフラグ (AreaMaster の並び)
+	public bool[] IsAreaClearFlag { get; set; } = new bool[10];
+	public bool[] IsAreaDemoFlag { get; set; } = new bool[10];
 }

@@ -23,8 +23,12 @@ namespace UnityEngine
         public Color backgroundColor = Color.black;
         public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")) ?? Object.FindObjectOfType<Camera>(); } }
 
-        // 画面座標をワールド座標へ（この代替では画面とワールドが同じ座標）
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
+        /// <summary>An orthographic view: the screen's centre is the camera's position, its height 2 × orthographicSize.</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            float unit = 2f * orthographicSize / Screen.height;
+            return transform.position + new Vector3((position.x - Screen.width / 2f) * unit, (position.y - Screen.height / 2f) * unit, position.z);
+        }
     }
 
     public class Renderer : Component
@@ -312,7 +316,4 @@ namespace UnityEngine
     {
         public Shader shader = Shader.Find("Default");
     }
-
-    // 2D の当たり判定。接触は OnTriggerEnter2D/Exit2D をテストやプレイヤーが呼んで起こす
-    public class Collider2D : Behaviour { }
 }

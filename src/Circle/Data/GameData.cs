@@ -137,6 +137,7 @@ namespace Circle.Data
 		{
 			UserActionPointList actionPoint = userActionPointList[id];
 			int value = actionPoint.currentValue;
+
 			// 回復速度 0 は回復しない（0 で割らない）
 			if (value >= actionPoint.valueMax || actionPoint.secondsPerPoint <= 0)
 			{
@@ -223,5 +224,8 @@ namespace Circle.Data
 
 		// 共鳴の結果
 		public UnitReinforceResult unitReinforceResult = new UnitReinforceResult();
+
+		// 通常クエストのチャプター (mstChapterId をキー)。街のデモの判定がエリアごとに数える
+		public Dictionary<string, ChapterList> chapterList = new Dictionary<string, ChapterList>();
 	}
 }
