@@ -81,6 +81,7 @@ namespace Player
                 board.itemButtons[i] = Fill(item);
             }
             Fill(board);
+            Battle(main);
             Fill(main);
         }
 

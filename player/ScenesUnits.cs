@@ -4,6 +4,7 @@
 // whose "Panel" holds one "Window"; list rows are prefabs with the named cells the scripts find.
 using Circle;
 using Circle.MainGame;
+using Unit = Circle.Unit;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -92,4 +92,6 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 	public AvatarPartsMaster AvatarPartsMaster { get { return GameMaster.GetData<AvatarPartsMaster>(); } }
 	public AvatarPartsIconImageMaster AvatarPartsIconImageMaster { get { return GameMaster.GetData<AvatarPartsIconImageMaster>(); } }
 	public AreaMaster AreaMaster { get { return GameMaster.GetData<AreaMaster>(); } }
+
+	public Circle.Data.EnemyMaster.EnemyMaster EnemyMaster { get { return GameMaster.GetData<Circle.Data.EnemyMaster.EnemyMaster>(); } }
 }

@@ -29,4 +29,6 @@ public class UserSaveData
 	// エリアごとのクリアフラグとはじめのデモを見たフラグ (AreaMaster の並び)
 	public bool[] IsAreaClearFlag { get; set; } = new bool[10];
 	public bool[] IsAreaDemoFlag { get; set; } = new bool[10];
+	// クエストを2倍速で進めるか
+	public bool IsQuesthighSpeed { get; set; }
 }

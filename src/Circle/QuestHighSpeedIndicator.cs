@@ -89,6 +89,8 @@ namespace Circle {
 
         // Use this for initialization
         void Start() {
+            // 保存された2倍速を表示だけでなく速さにも反映する
+            Time.timeScale = IsQuestHighSpeed() ? 2.0f : 1.0f;
             this.UpdateDisplayState();
         }
 

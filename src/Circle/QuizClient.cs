@@ -20,6 +20,41 @@ namespace Circle
 		public void AddLog(string log)
 		{
 			Debug.Log("[photon log] " + log);
+			logs.Add(log);
+		}
+
+		// 記録の対象（クエストかトレード）
+		public enum LogTarget
+		{
+			Quest,
+			Trade,
+		}
+
+		readonly System.Collections.Generic.List<string> logs = new System.Collections.Generic.List<string>();
+		readonly System.Collections.Generic.List<int> pings = new System.Collections.Generic.List<int>();
+
+		public string PhotonAccessPoint { get; set; }
+		public string PhotonRoomName { get; set; }
+		public string PhotonPin { get; set; }
+		public string RecordStartTime { get; set; }
+		public string PlayedQuestNo { get; set; }
+		public string PlayerMembers { get; set; }
+
+		public void AddPhotonPing(int ping)
+		{
+			pings.Add(ping);
+		}
+
+		/// <summary>
+		/// 接続先・部屋・記録点・ping・ログを persistentDataPath の photonlog_対象.txt に書き出す
+		/// </summary>
+		public void SaveLog(LogTarget target)
+		{
+			string path = System.IO.Path.Combine(Application.persistentDataPath, "photonlog_" + target + ".txt");
+			System.IO.File.WriteAllText(path, string.Format("AP:{0},Room:{1},Pin:{2},Start:{3},Quest:{4},Members:{5},Last:{6},Ping:{7}\n{8}\n",
+				PhotonAccessPoint, PhotonRoomName, PhotonPin, RecordStartTime, PlayedQuestNo, PlayerMembers, LastLogPoint,
+				string.Join(" ", pings), string.Join("\n", logs)));
+			Debug.Log("[photon log] saved " + path);
 		}
 	}
 

@@ -31,6 +31,8 @@ namespace DG.Tweening
         InQuad,
         OutCubic,
         OutExpo,
+        InBack,
+        OutElastic,
     }
 
     public static class DOTween
@@ -50,6 +52,16 @@ namespace DG.Tweening
             {
                 float start = getter();
                 return t => setter(start + (endValue - start) * t);
+            });
+        }
+
+        /// <summary>Tweens an int through a getter and a setter.</summary>
+        public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
+        {
+            return new Tweener(null, duration, () =>
+            {
+                int start = getter();
+                return t => setter((int)Math.Round(start + (endValue - start) * t));
             });
         }
 
@@ -84,6 +96,10 @@ namespace DG.Tweening
                 return t * t * t + 1f;
             case Ease.OutExpo:
                 return t >= 1f ? 1f : 1f - (float)Math.Pow(2, -10 * t);
+            case Ease.InBack:
+                return t * t * (2.70158f * t - 1.70158f);
+            case Ease.OutElastic:
+                return t <= 0f || t >= 1f ? t : (float)(Math.Pow(2, -10 * t) * Math.Sin((t * 10 - 0.75) * 2 * Math.PI / 3) + 1);
             default:
                 return t;
             }
@@ -223,6 +239,8 @@ namespace DG.Tweening
         Action<float> setter;
         /// <summary>From(): runs from the given end value back to where the target is.</summary>
         internal bool isFrom;
+        /// <summary>SetRelative(): the end value is added to where the target is.</summary>
+        internal bool isRelative;
 
         /// <param name="startup">Reads the start value and returns what sets the value for an eased 0..1.</param>
         internal Tweener(UnityEngine.Object target, float duration, Func<Action<float>> startup)
@@ -278,6 +296,14 @@ namespace DG.Tweening
                 if (list[n].Key != null)
                     list[n].Key.Goto(position - starts[n]);
             }
+        }
+
+        /// <summary>Places a tween at a given time, beside what is already there.</summary>
+        internal void InsertAt(float time, Tween tween)
+        {
+            DOTween.Stop(tween);
+            starts.Add(time);
+            items.Add(new KeyValuePair<Tween, float>(tween, 0f));
         }
 
         internal void KillItems()

@@ -45,6 +45,8 @@ namespace UnityEngine.UI
     {
         string shown = "";
         public int fontSize = 14;
+        public Font font;
+        public Material material;
 
         public virtual string text
         {

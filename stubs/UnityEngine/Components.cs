@@ -316,4 +316,9 @@ namespace UnityEngine
     {
         public Shader shader = Shader.Find("Default");
     }
+
+    /// <summary>A font (a blank placeholder: nothing is drawn).</summary>
+    public class Font : Object
+    {
+    }
 }

@@ -227,5 +227,15 @@ namespace Circle.Data
 
 		// 通常クエストのチャプター (mstChapterId をキー)。街のデモの判定がエリアごとに数える
 		public Dictionary<string, ChapterList> chapterList = new Dictionary<string, ChapterList>();
+
+		// ランキング上位(ランキングのポップアップが読む)
+		public List<RankerList> totalAroundList = new List<RankerList>();
+
+		// マルチプレイでホストが2倍速にしているか
+		public bool isHostPlayerQuesthighSpeedFlag;
+
+		// Photon の部屋の名前と暗証番号(接続先 photonAccessPoint と一緒に受け取る)
+		public static string photonRoomName = string.Empty;
+		public static string photonPin = string.Empty;
 	}
 }

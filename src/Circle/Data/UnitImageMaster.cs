@@ -14,5 +14,16 @@ namespace Circle.Data
 			AssetBundleManager abm = GameManager.Instance.GetComponent<AssetBundleManager>();
 			StartCoroutine(abm.LoadAssetAsync<Sprite>(this.assetBundleName, string.Format("unit{0:D4}", mstUnitId), callback));
 		}
+
+		// 攻撃のときの立ち絵の大きさ。大きい画像ほど縮める
+		public float GetImageScale(int mstUnitId)
+		{
+			switch (GameManager.Instance.UnitMaster.GetUnit(mstUnitId).Size)
+			{
+				case UnitMaster.UnitSize.L: return 0.75f;
+				case UnitMaster.UnitSize.X: return 0.5f;
+			}
+			return 1f;
+		}
 	}
 }

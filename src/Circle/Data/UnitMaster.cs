@@ -167,4 +167,21 @@ namespace Circle.Data.UnitMaster
 		L,
 		X,
 	}
+
+	// スキルの効果（BattleImageData の演出と同じ並び）
+	public enum SkillEffect
+	{
+		AttackUp,
+		Poison,
+		Paralysis,
+		Drain,
+		Blind,
+		Seal,
+		HpRecovery,
+		Damage,
+		Delay,
+		ComboPlus,
+		Shield,
+		Dispel,
+	}
 }

@@ -6,10 +6,8 @@ namespace Circle.MainGame
 
 	using DG.Tweening;
 	using Circle.Data.EnemyMaster;
-	using Circle.Data.SkillMaster;
 	using Circle.Data.ActiveSkillMaster;
 	using Circle.Data.EnemySkillMaster;
-	using Circle.Wave.ScriptData;
 	using Circle.Data.UnitMaster;
 
 	public class Enemies : MonoBehaviour

@@ -35,14 +35,16 @@ namespace Circle.MainGame
 	{
 		public int quizCount;                           //問題数
 		public QuizPlayerScore[] playerScores = new QuizPlayerScore[4];
+		int[] playerNos;
 
 		public QuizTeamScore()
 		{
 		}
 
 		//スコア結果作る
-		public void MakeupScore(QuizParamData quizParamData, int[] playerDamages,int[] characterType)
+		public void MakeupScore(QuizParamData quizParamData, int[] playerDamages,int[] characterType, int[] playerIndex)
 		{
+			playerNos = playerIndex;	//席のプレイヤー番号(クイズの結果はプレイヤー番号で引く)
 			quizCount = quizParamData.AllGenresQuizCounts;  //問題数は全プレイヤー共通
 
 			// Walks all four seats, so characterType, playerDamages and the quiz arrays each need
@@ -60,7 +62,7 @@ namespace Circle.MainGame
 				// zero time but keep their damage. Every other value counts as an ally.
 				if (characterType[i] != 1)
 				{
-					playerScores[i].MakeupScore(quizParamData.CorrectCounts[i], quizParamData.AccumulateCorrectAnswerTimes[i], playerDamages[i]);
+					playerScores[i].MakeupScore(quizParamData.CorrectCounts[playerIndex[i]], quizParamData.AccumulateCorrectAnswerTimes[playerIndex[i]], playerDamages[i]);
 				}
 				else
 				{
@@ -77,7 +79,7 @@ namespace Circle.MainGame
 			for (int i = 0; i < playerScores.Length; ++i)
 			{
 				// Throws if a seat has no score yet, which is the case before MakeupScore has run.
-				playerScores[i].Dump(i);
+				playerScores[i].Dump(playerNos[i]);
 			}
 			Debug.Log("+++++++++");
 		}
