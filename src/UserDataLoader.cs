@@ -1,17 +1,17 @@
 using System.IO;
-using LitJson;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 
 /// <summary>
 /// ユーザーの設定 (UserSaveData) を端末に保存するローダー。Application.persistentDataPath の
-/// ファイルに JSON で置き、最初に使うときに読み込む。ファイルがなければ初期値
+/// ファイルに BinaryFormatter で置き、最初に使うときに読み込む。ファイルがなければ初期値
 /// </summary>
 public static class UserDataLoader
 {
 	static UserSaveData saveData;
 	static string loadedFrom;
 
-	static string FilePath { get { return Path.Combine(Application.persistentDataPath, "usersave.json"); } }
+	static string FilePath { get { return Path.Combine(Application.persistentDataPath, "usersave.dat"); } }
 
 	public static UserSaveData SaveData
 	{
@@ -21,7 +21,11 @@ public static class UserDataLoader
 			if (saveData == null || loadedFrom != FilePath)
 			{
 				loadedFrom = FilePath;
-				saveData = File.Exists(FilePath) ? JsonMapper.ToObject<UserSaveData>(File.ReadAllText(FilePath)) : new UserSaveData();
+				if (!File.Exists(FilePath))
+					saveData = new UserSaveData();
+				else
+					using (var stream = File.OpenRead(FilePath))
+						saveData = (UserSaveData)new BinaryFormatter().Deserialize(stream);
 			}
 			return saveData;
 		}
@@ -33,7 +37,8 @@ public static class UserDataLoader
 		saveData = data ?? SaveData;
 		loadedFrom = FilePath;
 		Directory.CreateDirectory(Application.persistentDataPath);
-		File.WriteAllText(FilePath, JsonMapper.ToJson(saveData));
+		using (var stream = File.Create(FilePath))
+			new BinaryFormatter().Serialize(stream, saveData);
 	}
 
 	// 保存した設定を消し、初期値に戻す

@@ -1,6 +1,7 @@
 /// <summary>
 /// 端末に残すユーザーの設定
 /// </summary>
+[System.Serializable]
 public class UserSaveData
 {
 	// スタミナ回復のプッシュ通知を受け取るか

@@ -61,7 +61,7 @@ namespace Game.Tests
 
             Panel.OnClickResetButton();
             Assert.False(NetworkSCWebManager.IsRegistered);
-            Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "usersave.json")));
+            Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "usersave.dat")));
             Assert.Equal("", UserDataLoader.SaveData.UUID);
             Assert.Equal("", SoundManager.Instance.GetCurrentBGMName());
             Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<DebugPanel>() == null));

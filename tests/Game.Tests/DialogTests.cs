@@ -206,7 +206,6 @@ namespace Game.Tests
             Assert.False(panel.activeSelf);
 
             // Seen is saved: after a restart it is skipped straight to its end.
-            Assert.Contains("\"TutorialForScenes\":[0,0,0,0,0,0,0,0,0,1]", File.ReadAllText(Path.Combine(Application.persistentDataPath, "usersave.json")));
             var path = Application.persistentDataPath;
             Engine.Reset();
             Application.persistentDataPath = "elsewhere";

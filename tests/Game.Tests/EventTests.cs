@@ -31,6 +31,11 @@ namespace Game.Tests
             Assert.True(UserDataLoader.SaveData.EventScenarioNewFlag[501000]);
             Assert.Equal(501000, UserDataLoader.SaveData.EventALastScenarioId);
 
+            // The flag is read back from the saved file.
+            var path = Application.persistentDataPath;
+            Application.persistentDataPath = path + "-elsewhere";
+            Assert.Null(UserDataLoader.SaveData.EventScenarioNewFlag);
+            Application.persistentDataPath = path;
             OpenEvent(EventType.EventA);
             Assert.Single(console.ToString().Split('\n'), line => line.StartsWith("[scenario] 501000"));
         }
