@@ -105,7 +105,7 @@ namespace Player
         {
             var collection = Root("Collection", typeof(Collection)).GetComponent<Collection>();
             var scroll = Child(collection.gameObject, "Scroll", typeof(ScrollRect));
-            collection.objUnitListParent = Child(Child(scroll, "Viewport"), "Content");
+            collection.objUnitListParent = Child(scroll, "Content");   // 1マスの3つ上が ScrollRect
             collection.objTextUnitNum = Child(collection.gameObject, "objTextUnitNum", typeof(TextMeshProUGUI));
             collection.objTextUnitAvarage = Child(collection.gameObject, "objTextUnitAvarage", typeof(TextMeshProUGUI));
             collection.objUnitDetail = Child(collection.gameObject, "UnitDetail", typeof(UnitDetail));

@@ -59,10 +59,11 @@ namespace GameServer
         public const int UnitBreakCost = 1000;        // game money per limit break
         const int YudamaId = 5;                       // mst_game_money_id of 遊玉
 
-        /// <summary>The player's units by master id (the client's unit master has units 1..3).</summary>
+        /// <summary>The player's units by master id (units of the client's unit master, six for a full team).</summary>
         public readonly Dictionary<int, OwnedUnit> Units = new Dictionary<int, OwnedUnit>
         {
             { 1, new OwnedUnit() }, { 2, new OwnedUnit() }, { 3, new OwnedUnit() },
+            { 6, new OwnedUnit() }, { 7, new OwnedUnit() }, { 8, new OwnedUnit() },
         };
 
         /// <summary>Level bonuses by unit master id.</summary>

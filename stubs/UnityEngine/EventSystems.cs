@@ -61,6 +61,20 @@ namespace UnityEngine.EventSystems
             var up = Handler<IPointerUpHandler>(target);
             if (up != null) up.OnPointerUp(Data(0f));
         }
+
+        /// <summary>A finger down on the object and kept there (a long press until Release).</summary>
+        public static void Press(GameObject target)
+        {
+            var down = Handler<IPointerDownHandler>(target);
+            if (down != null) down.OnPointerDown(Data(0f));
+        }
+
+        /// <summary>The finger lifted from the object.</summary>
+        public static void Release(GameObject target)
+        {
+            var up = Handler<IPointerUpHandler>(target);
+            if (up != null) up.OnPointerUp(Data(0f));
+        }
     }
 }
 

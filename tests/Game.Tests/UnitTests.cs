@@ -28,7 +28,7 @@ namespace Game.Tests
 
             // Life and power come from the unit master; every unit is new until the flags are saved once.
             Assert.Equal(NetworkSCWebError.NoError, Send(Manager.UnitRefresh).ErrorCode);
-            Assert.Equal(new[] { 1, 2, 3 }, Data.userUnitList.Select(u => u.id));
+            Assert.Equal(new[] { 1, 2, 3, 6, 7, 8 }, Data.userUnitList.Select(u => u.id));
             var unit = Data.userUnitList[0];
             Assert.Equal(new[] { 6, 25, 150, 45, 1500, 1 }, new[] { unit.unitLevel, unit.unitLevelMax, unit.life, unit.power, unit.currentExp, unit.newFlg });
             Assert.Equal(1, Data.userUnitList[2].unitBonusCounts);

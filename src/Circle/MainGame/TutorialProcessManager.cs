@@ -37,8 +37,11 @@ namespace Circle.MainGame
 		{
 		}
 
+		// チュートリアル中でなければ進めない（画面を開くたびに呼ばれる）
 		public void GotoNextProcess(TutorialProcessType next)
 		{
+			if (!GetIsTutorialProcess())
+				return;
 			Debug.LogFormat("tutorial process : {0} -> {1}", process, next);
 			process = next;
 		}
