@@ -17,7 +17,8 @@ namespace GameServer
         public int Value;
         public int ValueMax;
         public int SecondsPerPoint;
-        public int LastUpdateUnixtime;
+        // The time Value was last worked out, as a real server sends it; from it the client adds what has recovered since.
+        public int LastUpdateUnixtime = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
     }
 
     /// <summary>A step of a quest: its type (0 none, 2 gacha, 4 battle, 7 helper), gold and enemies.</summary>

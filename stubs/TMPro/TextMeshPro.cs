@@ -1,5 +1,5 @@
 // Stand-in for TextMesh Pro's TextMeshProUGUI: it holds its text and colour, and prints each text
-// set as "[text] <object path>: <text>", as the UI Text stand-in does.
+// set as "[text] <object path>: <text>" (a text set again frame after frame, once), as the UI Text stand-in does.
 using UnityEngine.UI;
 
 namespace TMPro
@@ -7,6 +7,7 @@ namespace TMPro
     public class TextMeshProUGUI : MaskableGraphic
     {
         string shown = "";
+        int setFrame = -2;
         public UnityEngine.Color32 faceColor = new UnityEngine.Color32(255, 255, 255, 255);
 
         public string text
@@ -14,6 +15,7 @@ namespace TMPro
             get { return shown; }
             set
             {
+                if (setFrame >= (setFrame = UnityEngine.Time.frameCount) - 1 && shown == (value ?? "")) return;	// the same text set again frame after frame is printed once
                 shown = value ?? "";
                 Show(this, shown);
             }

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.UI's graphics (Graphic, Image, Text) and UnityEngine.EventSystems'
 // EventSystem. They hold their values; the console is the screen, so every text set is printed
-// as "[text] <object path>: <text>".
+// as "[text] <object path>: <text>" (a text set again frame after frame, once).
 using System;
 using System.Collections.Generic;
 
@@ -44,6 +44,7 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         string shown = "";
+        int setFrame = -2;
         public int fontSize = 14;
 
         public virtual string text
@@ -51,6 +52,7 @@ namespace UnityEngine.UI
             get { return shown; }
             set
             {
+                if (setFrame >= (setFrame = Time.frameCount) - 1 && shown == (value ?? "")) return;	// the same text set again frame after frame is printed once
                 shown = value ?? "";
                 Show(this, shown);
             }

@@ -90,9 +90,6 @@ namespace Game.Tests
         [Fact]
         public void QuestRepliesUploadTheTokenOnceAndScheduleStaminaAlertsUntilFull()
         {
-            var now = (int)GameData.GetUnixtimeNow();
-            server.ActionPoints["1"].LastUpdateUnixtime = now;
-            server.ActionPoints["2"].LastUpdateUnixtime = now;
             server.ActionPoints["2"].Value = 2;
             Func<IEnumerable<string>> scheduled = () => UTNotifications.Manager.Instance.Scheduled.Select(n => n.Id + ":" + n.TriggerInSeconds);
 

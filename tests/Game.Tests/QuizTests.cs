@@ -17,7 +17,6 @@ namespace Game.Tests
         /// <summary>Loads the first quest (its quiz weight is 101), then the quiz scene.</summary>
         void StartQuest()
         {
-            GameManager.Instance.GameData.userActionPointList["2"] = new UserActionPointList { id = "2", currentValue = 5, valueMax = 5 };
             Assert.Equal(NetworkSCWebError.NoError, Send(Manager.QuestRefresh).ErrorCode);
             SceneManager.LoadScene("Quiz");
         }
