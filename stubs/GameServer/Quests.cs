@@ -193,6 +193,9 @@ namespace GameServer
                     throw new ApiError((int)NetworkSCWebError.WebError, "レイドが見つかりません");
                 raid.TotalAttackCount++;
                 RaidAttacks.Add(attack);
+                // The attack spends the event stamina: one point, or all of it at full power.
+                ActionPoints["2"].Value -= attack.FullPowerFlg == 1 ? ActionPoints["2"].Value : 1;
+                ActionPoints["2"].LastUpdateUnixtime = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
                 return Object();
             };
             // {} -> user_raid: help asked of one player, of everyone (public and friends), or of friends

@@ -90,10 +90,10 @@ namespace Game.Tests
         [Fact]
         public void QuestRepliesUploadTheTokenOnceAndScheduleStaminaAlertsUntilFull()
         {
-            server.ActionPoints["2"].Value = 2;
             Func<IEnumerable<string>> scheduled = () => UTNotifications.Manager.Instance.Scheduled.Select(n => n.Id + ":" + n.TriggerInSeconds);
 
-            save.IsPushEventLife = false;
+            // The event stamina is loaded full: it gets no alert.
+            Send(Manager.EventRefresh);
             Send(Manager.QuestRefresh);
             Assert.True(RunUntil(() => PlayerPrefs.GetString("pushtoken", "") != ""));
             Assert.Equal(server.PushToken, PlayerPrefs.GetString("pushtoken", ""));
@@ -101,16 +101,16 @@ namespace Game.Tests
             // 20 points short at 180 s a point
             Assert.Equal(new[] { "1001:3600" }, scheduled());
 
-            // An event quest loads the event stamina: 3 points short at 1800 s a point.
-            server.CurrentQuest.ActionPointId = "2";
-            save.IsPushEventLife = true;
+            // A full-power raid attack spends all 5 event stamina points, at 1800 s a point.
+            Send(cb => Manager.RaidAttack(server.UserId, 1, 1, 0, 0, cb));
+            Send(Manager.EventRefresh);
             Send(Manager.QuestRefresh);
             Run(0.5f);
-            Assert.Equal(new[] { "1001:3600", "1002:5400" }, scheduled());
+            Assert.Equal(new[] { "1001:3600", "1002:9000" }, scheduled());
             Assert.Equal(1, server.Received.Count(api => api == "/verified/push/token/set"));
 
-            // A full stamina gets no alert, nor one the save data turns off.
-            server.ActionPoints["2"].Value = 5;
+            // No alert that the save data turns off.
+            save.IsPushEventLife = false;
             Send(Manager.QuestRefresh);
             Assert.Equal(new[] { "1001:3600" }, scheduled());
             save.IsPushLife = false;
