@@ -17,7 +17,8 @@ namespace GameServer
         public int Value;
         public int ValueMax;
         public int SecondsPerPoint;
-        public int LastUpdateUnixtime;
+        // The time Value was last worked out, as a real server sends it; from it the client adds what has recovered since.
+        public int LastUpdateUnixtime = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
     }
 
     /// <summary>A step of a quest: its type (0 none, 2 gacha, 4 battle, 7 helper), gold and enemies.</summary>
@@ -192,6 +193,9 @@ namespace GameServer
                     throw new ApiError((int)NetworkSCWebError.WebError, "レイドが見つかりません");
                 raid.TotalAttackCount++;
                 RaidAttacks.Add(attack);
+                // The attack spends the event stamina: one point, or all of it at full power.
+                ActionPoints["2"].Value -= attack.FullPowerFlg == 1 ? ActionPoints["2"].Value : 1;
+                ActionPoints["2"].LastUpdateUnixtime = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
                 return Object();
             };
             // {} -> user_raid: help asked of one player, of everyone (public and friends), or of friends
