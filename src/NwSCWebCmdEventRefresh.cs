@@ -4,8 +4,8 @@ using Circle.Common.SCWeb;
 using Circle.Data;
 
 /// <summary>
-/// 開催中のイベント(曜日、A、B、C)のチャプター、レイドと救援一覧、ランキング、イベントAのスコア報酬、
-/// 行動体力を取り直す
+/// 開催中のイベント(曜日、A、B、C)のチャプター、通常クエストのチャプター(エリア付き)、レイドと救援一覧、
+/// ランキング、イベントAのスコア報酬、行動体力を取り直す
 /// </summary>
 public class NwSCWebCmdEventRefresh : NwSCWebCmdRaidBase
 {
@@ -53,6 +53,7 @@ public class NwSCWebCmdEventRefresh : NwSCWebCmdRaidBase
 			gameData.eventAChapterList = GetChapters(data["event_a_chapter_list"], gameData.eventChapterList);
 			gameData.eventBChapterList = GetChapters(data["event_b_chapter_list"], gameData.eventChapterList);
 			gameData.eventCChapterList = GetChapters(data["event_c_chapter_list"], gameData.eventChapterList);
+			gameData.chapterList = GetChapters(data["chapter_list"], new Dictionary<string, ChapterList>());
 			ChapterList nowA = manager.EventAChapter();
 			if (lastA != null && nowA != null && lastA.mstChapterId == nowA.mstChapterId && nowA.quest[0].questNo > lastA.quest[0].questNo)
 			{
@@ -128,6 +129,7 @@ public class NwSCWebCmdEventRefresh : NwSCWebCmdRaidBase
 			GetInt(ref chapter.mstChapterId, item, "mst_chapter_id");
 			GetInt(ref chapter.chapterType, item, "chapter_type");
 			GetStr(ref chapter.name, item, "name");
+			GetStr(ref chapter.areaId, item, "area_id");
 			GetInt(ref chapter.limitUnixtime, item, "limit_unixtime");
 			foreach (JsonData bannerJson in item["event_banner_list"])
 			{

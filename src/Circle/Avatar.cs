@@ -52,10 +52,13 @@ namespace Circle
 			{ "頭アクセ", "顔アクセ", "体アクセ", "手アクセ", "背中アクセ" },
 		};
 
+		// 所持パーツとセットをサーバーから取り直してから表示する
 		void Start()
 		{
-			SetAvatar();
-			objAvatarScene[(int)eAvatarScene.Top].GetComponent<AvatarSceneTop>().Init();
+			Common.SCWeb.NetworkSCWebManager.Instance.AvatarGet(req => {
+				SetAvatar();
+				objAvatarScene[(int)eAvatarScene.Top].GetComponent<AvatarSceneTop>().Init();
+			});
 		}
 
 		/// <summary>所持パーツ一覧の 1 件</summary>

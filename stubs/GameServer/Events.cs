@@ -1,4 +1,4 @@
-// Part of the game server stand-in: the events (weekly, A, B, C) with their chapters, the raid and
+// Part of the game server stand-in: the events (weekly, A, B, C) with their chapters and the normal quests' chapters, the raid and
 // help list, the event ranking and score rewards, the event A exchange shop, and the refreshes of
 // the shop, supplies and money, answered from the player state below.
 using System;
@@ -28,6 +28,7 @@ namespace GameServer
     {
         public int ChapterId;
         public string Name;
+        public string AreaId = "";
         public string BannerUrl = "";
         public List<EventQuestState> Quests = new List<EventQuestState>();
     }
@@ -42,6 +43,8 @@ namespace GameServer
             new EventChapterState { ChapterId = 1020002, Name = "水の曜日ダンジョン 上級", Quests = { new EventQuestState { QuestNo = 1, Name = "深い水の洞窟", Cost = 20 } } },
             new EventChapterState { ChapterId = 1030001, Name = "森の曜日ダンジョン", Quests = { new EventQuestState { QuestNo = 1, Name = "森の小道", Cost = 10 } } },
         };
+        /// <summary>The normal quests' chapters opened so far, with their areas.</summary>
+        public readonly List<EventChapterState> Chapters = new List<EventChapterState> { new EventChapterState { ChapterId = 1, AreaId = "1", Name = "はじまりの森" } };
         public readonly List<EventChapterState> EventAChapters = new List<EventChapterState> { new EventChapterState { ChapterId = 501, Name = "星の迷宮" } };
         public readonly List<EventChapterState> EventBChapters = new List<EventChapterState>
         {
@@ -157,6 +160,7 @@ namespace GameServer
             data["event_a_chapter_list"] = ArrayOf(eventA.Select(ChapterJson));
             data["event_b_chapter_list"] = ArrayOf(EventBChapters.Select(ChapterJson));
             data["event_c_chapter_list"] = ArrayOf(EventCChapters.Select(ChapterJson));
+            data["chapter_list"] = ArrayOf(Chapters.Select(ChapterJson));
             var own = Raids.LastOrDefault(r => r.TrnUserId == UserId);
             if (own != null)
                 data["user_raid"] = RaidJson(own);
@@ -204,6 +208,7 @@ namespace GameServer
             var json = Object();
             json["mst_chapter_id"] = chapter.ChapterId;
             json["name"] = chapter.Name;
+            json["area_id"] = chapter.AreaId;
             var banner = Object();
             banner["type"] = 1;
             banner["image_url"] = chapter.BannerUrl;

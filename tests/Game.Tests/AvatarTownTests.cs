@@ -33,6 +33,9 @@ namespace Game.Tests
             var top = Live<AvatarSceneTop>();
             Assert.True(avatar.objButtonTrade.GetComponent<Button>().interactable);
             Assert.Equal("セット 1/5", Text(top.objTopDeckNum));
+            // The sets are the player's own, from the server: set 1 wears the straw hat, set 2 the knight's armour
+            Assert.Equal("101", top.objUnitTopDecks[0].transform.FindChild("IconMain_0").FindChild("UnitIcon").GetComponent<Image>().sprite.name);
+            Assert.Equal("302", top.objUnitTopDecks[1].transform.FindChild("IconMain_2").FindChild("UnitIcon").GetComponent<Image>().sprite.name);
 
             // A drag on the custom deck pages too; then the arrow
             PointerInput.Drag(GameObject.Find("DeckScroll"), -400f);
@@ -144,10 +147,12 @@ namespace Game.Tests
             Assert.False(skip.gameObject.activeSelf);
         }
 
-        static void AddChapters(string areaId, int count)
+        // The server opens chapters in an area; the refresh brings them to the town
+        void AddChapters(string areaId, int count)
         {
             for (int i = 0; i < count; i++)
-                GameManager.Instance.GameData.chapterList[areaId + "0" + i] = new ChapterList { areaId = areaId };
+                server.Chapters.Add(new GameServer.EventChapterState { ChapterId = server.Chapters.Count + 1, AreaId = areaId });
+            Send(cb => Manager.EventRefresh(cb));
         }
 
         [Fact]
@@ -156,7 +161,7 @@ namespace Game.Tests
             // No town tutorial yet: the move demo plays and the area demo waits for the next visit
             UserDataLoader.SaveData.IsAreaDemoFlag = new bool[10];
             UserDataLoader.SaveData.IsAreaClearFlag = new bool[10];
-            AddChapters("1", 1);
+            Send(cb => Manager.EventRefresh(cb)); // the first chapter, in area 1
             Enter("Town", Progress.N_TownUnlock);
             var town = Live<Town>();
             Assert.True(town.objMoveDemo.activeSelf);

@@ -115,6 +115,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EventAMapWalksOnceFromTheStageClearedSinceTheLastRefresh()
+        {
+            OpenEvent(EventType.EventA);
+            server.EventAStage = 2; // the server moved on, as a stage clear does
+            OpenEvent(EventType.EventA);
+            Object.FindObjectOfType<EventQuestController>().OnClickDeside();
+            Assert.True(RunUntil(() => Map.setEventA.gameObject.activeSelf));
+            var map = Map.setEventA;
+            Assert.True(map.stagePanels[0].activeSelf);
+            Assert.Equal("STAGE 1", map.stageNums[0].text);
+            Assert.Equal(40f, map.avatarParent.transform.localPosition.y);
+            Run(2f);
+            Assert.Equal(-40f, map.avatarParent.transform.localPosition.y);
+
+            // the next visit stands still at stage 2
+            map.SetDetail(501, 2);
+            Assert.False(map.stagePanels[0].activeSelf);
+        }
+
+        [Fact]
         public void EventBShowsRewardsAndSubQuestsWithMedals()
         {
             OpenEvent(EventType.EventB);
