@@ -25,10 +25,17 @@ namespace Game.Tests
             Run(1f);
         }
 
+        // The screen opens once the player's sets have come from the server
+        void EnterAvatar(params Progress[] flags)
+        {
+            Enter("Avatar", flags);
+            Assert.True(RunUntil(() => console.ToString().Contains("[avatar] objButtonBack enabled")));
+        }
+
         [Fact]
         public void AvatarTopPagesTheFiveSetsThenGreetsAndRelabelsTheTabs()
         {
-            Enter("Avatar", Progress.N_Scenario115);
+            EnterAvatar(Progress.N_Scenario115);
             var avatar = Live<Avatar>();
             var top = Live<AvatarSceneTop>();
             Assert.True(avatar.objButtonTrade.GetComponent<Button>().interactable);
@@ -53,7 +60,7 @@ namespace Game.Tests
         [Fact]
         public void PagingStaysInZeroToFourIsLockedWhileMovingAndSwipesOnlyFromTheFlickArea()
         {
-            Enter("Avatar");
+            EnterAvatar();
             var avatar = Live<Avatar>();
             var top = Live<AvatarSceneTop>();
             Assert.False(avatar.objButtonTrade.GetComponent<Button>().interactable);

@@ -43,11 +43,10 @@ namespace Game.Tests
             Assert.NotNull(popup);
             Assert.Contains("eventCReliefList/listText: 救援 1件", console.ToString());
             popup.OnClickAll();
-            Assert.True(RunUntil(() => server.Received.Contains("/verified/raid/help/all/send")));
-            Run(0.5f);
+            Assert.True(RunUntil(() => console.ToString().Contains("救援要請を送りました！")));
+            Assert.Contains("/verified/raid/help/all/send", server.Received);
             var raid = GameManager.Instance.GameData.userRaid;
             Assert.Equal(new[] { 0, 0 }, new[] { raid.helpPublicEnableFlg, raid.helpFriendEnableFlg });
-            Assert.Contains("救援要請を送りました！", console.ToString());
 
             // the same raid does not ask again; a dead raid never does
             OpenEvent(EventType.EventC);
