@@ -48,11 +48,10 @@ namespace Game.Tests
             Assert.NotNull(popup);
             Assert.Contains("eventCReliefList/listText: 救援 1件", console.ToString());
             popup.OnClickAll();
-            Assert.True(RunUntil(() => server.Received.Contains("/verified/raid/help/all/send")));
-            Run(0.5f);
+            Assert.True(RunUntil(() => console.ToString().Contains("救援要請を送りました！")));
+            Assert.Contains("/verified/raid/help/all/send", server.Received);
             var raid = GameManager.Instance.GameData.userRaid;
             Assert.Equal(new[] { 0, 0 }, new[] { raid.helpPublicEnableFlg, raid.helpFriendEnableFlg });
-            Assert.Contains("救援要請を送りました！", console.ToString());
 
             // the same raid does not ask again; a dead raid never does
             OpenEvent(EventType.EventC);
@@ -117,6 +116,26 @@ namespace Game.Tests
             Assert.True(RunUntil(() => GameManager.Instance.GameData.shopCommodityCountList[201].currentCount == 1 && server.Received.Last() == "/verified/quest/refresh"), "counted");
             Assert.True(RunUntil(() => cheap.itemLimitNum.text == "1"), "one left");
             Assert.Equal(1, server.CommodityCounts[201]);
+        }
+
+        [Fact]
+        public void EventAMapWalksOnceFromTheStageClearedSinceTheLastRefresh()
+        {
+            OpenEvent(EventType.EventA);
+            server.EventAStage = 2; // the server moved on, as a stage clear does
+            OpenEvent(EventType.EventA);
+            Object.FindObjectOfType<EventQuestController>().OnClickDeside();
+            Assert.True(RunUntil(() => Map.setEventA.gameObject.activeSelf));
+            var map = Map.setEventA;
+            Assert.True(map.stagePanels[0].activeSelf);
+            Assert.Equal("STAGE 1", map.stageNums[0].text);
+            Assert.Equal(40f, map.avatarParent.transform.localPosition.y);
+            Run(2f);
+            Assert.Equal(-40f, map.avatarParent.transform.localPosition.y);
+
+            // the next visit stands still at stage 2
+            map.SetDetail(501, 2);
+            Assert.False(map.stagePanels[0].activeSelf);
         }
 
         [Fact]
