@@ -35,7 +35,7 @@ namespace UnityEngine.EventSystems
             return null;
         }
 
-        static PointerEventData Data(float dx) { return new PointerEventData(EventSystem.current) { delta = new Vector2(dx, 0f) }; }
+        static PointerEventData Data(float dx, float dy = 0f, Vector2 position = default(Vector2)) { return new PointerEventData(EventSystem.current) { delta = new Vector2(dx, dy), position = position }; }
 
         /// <summary>A finger down and up on the object without moving.</summary>
         public static void Tap(GameObject target)
@@ -46,20 +46,21 @@ namespace UnityEngine.EventSystems
             if (up != null) up.OnPointerUp(Data(0f));
         }
 
-        /// <summary>A finger down on the object, dragged dx pixels across in steps, then lifted.</summary>
-        public static void Drag(GameObject target, float dx)
+        /// <summary>A finger down on the object at the screen origin, dragged dx pixels across (and dy
+        /// up) in four steps, then lifted: the end event is at (dx, dy) with the last step as delta.</summary>
+        public static void Drag(GameObject target, float dx, float dy = 0f)
         {
             var down = Handler<IPointerDownHandler>(target);
             if (down != null) down.OnPointerDown(Data(0f));
             var begin = Handler<IBeginDragHandler>(target);
-            if (begin != null) begin.OnBeginDrag(Data(dx / 4f));
+            if (begin != null) begin.OnBeginDrag(Data(dx / 4f, dy / 4f));
             var drag = Handler<IDragHandler>(target);
-            for (int i = 0; i < 4 && drag != null; i++)
-                drag.OnDrag(Data(dx / 4f));
+            for (int i = 1; i <= 4 && drag != null; i++)
+                drag.OnDrag(Data(dx / 4f, dy / 4f, new Vector2(dx, dy) * (i / 4f)));
             var end = Handler<IEndDragHandler>(target);
-            if (end != null) end.OnEndDrag(Data(dx / 4f));
+            if (end != null) end.OnEndDrag(Data(dx / 4f, dy / 4f, new Vector2(dx, dy)));
             var up = Handler<IPointerUpHandler>(target);
-            if (up != null) up.OnPointerUp(Data(0f));
+            if (up != null) up.OnPointerUp(Data(0f, 0f, new Vector2(dx, dy)));
         }
     }
 }
