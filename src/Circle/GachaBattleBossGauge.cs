@@ -152,7 +152,7 @@ namespace Circle
 			CreateStartEffect(HP2);
 
 			DestroyOverlayEffect();
-			CreateLastStarEffect(HP / 2);
+			CreateLastStarEffect(HP);
 			Blink1();
 
 			// Snaps the trailing value in case the tween has not quite reached HP.
