@@ -154,7 +154,11 @@ namespace Game.Tests
             Assert.Contains("BossName: 闇の魔王", log);
             Assert.Equal(1, Count("titleText: ガチャバトルとは？"));
             Assert.True(UserDataLoader.SaveData.HasFirstBattleGahcaDone);
-            Assert.Contains("\"HasFirstBattleGahcaDone\":true", File.ReadAllText(Path.Combine(Application.persistentDataPath, "usersave.json")));
+            var path = Application.persistentDataPath;
+            Application.persistentDataPath = path + "-elsewhere";
+            Assert.False(UserDataLoader.SaveData.HasFirstBattleGahcaDone);
+            Application.persistentDataPath = path;
+            Assert.True(UserDataLoader.SaveData.HasFirstBattleGahcaDone);
             // R and SR attack, the UR uses its skill; the win names the next boss and the leftover damage
             var damages = Regex.Matches(log, "DamageNumber\\(Clone\\)/text: (\\d+)").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).ToList();
             Assert.Equal(3, damages.Count);
