@@ -122,6 +122,18 @@ public class NwSCWebCmdRankingRewardGet : NwSCWebCmdBase
 					gameData.scoreRewardList.Add (scoreReward);
 				}
 			}
+
+			// ランキング上位のプレイヤー
+			gameData.totalAroundList.Clear ();
+			if (IsContain (jsonInner, new string[]{"total_around_list"})) {
+				foreach(LitJson.JsonData jsonRanker in jsonInner["total_around_list"]) {
+					Circle.Data.RankerList ranker = new Circle.Data.RankerList ();
+					GetInt(ref ranker.rank, jsonRanker, new string[]{"rank"});
+					GetInt(ref ranker.score, jsonRanker, new string[]{"score"});
+					CopyJsonToPeople(jsonRanker, ranker.peopleDetail);
+					gameData.totalAroundList.Add (ranker);
+				}
+			}
 		}
 
 		// SetError and the log run on success as well, with code 0, so the caller always gets the

@@ -67,8 +67,6 @@ namespace Circle
 	{
 		public static QuizClient Instance { get; private set; }
 
-		public readonly PhotonLogger Logger = new PhotonLogger();
-
 		void Awake()
 		{
 			Instance = this;
@@ -82,10 +80,10 @@ namespace Circle
 			}
 		}
 
+		// 記録点はバトルのマルチプレイログ(MultiplayLogRecorder)へ
 		public void WriteLogPoint(PhotonLogger.LogPoint logPoint)
 		{
-			Logger.LastLogPoint = logPoint;
-			Logger.AddLog(logPoint.ToString());
+			MainGame.MainGame.Instance.logRecorder.WriteLogPoint(logPoint);
 		}
 
 		public void SygnifyEnterQuiz()

@@ -136,6 +136,7 @@ namespace GameServer
             var data = Object();
             data["rank_reward_list"] = Object();
             data["score_reward_list"] = ArrayOf();
+            data["total_around_list"] = TotalAroundList();
             RankingRewardTable table;
             if (!RankingRewards.TryGetValue(rankingId, out table))
                 return data;

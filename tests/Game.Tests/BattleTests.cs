@@ -15,14 +15,21 @@ namespace Game.Tests
         static QuizSequence Quiz { get { return Object.FindObjectOfType<QuizSequence>(); } }
         static MainGame Main { get { return Object.FindObjectOfType<MainGame>(); } }
 
-        /// <summary>The owned units, a team of six saved on the server and kept as the team edit keeps it, the first quest, the quiz scene.</summary>
+        /// <summary>The owned units and the points, a team of six auto-filled and saved by the team edit, the first quest, the quiz scene.</summary>
         void StartBattle()
         {
-            GameManager.Instance.GameData.userActionPointList["2"] = new UserActionPointList { id = "2", currentValue = 5, valueMax = 5 };
-            Assert.Equal(Circle.Common.SCWeb.NetworkSCWebError.NoError, Send(cb => Manager.UnitRefresh(cb)).ErrorCode);
-            var team = new[] { 1, 2, 3, 1, 2, 3 };
-            Assert.Equal(Circle.Common.SCWeb.NetworkSCWebError.NoError, Send(cb => Manager.DeckSet(1, 1, 2, 3, 1, 2, 3, cb)).ErrorCode);
-            GameManager.Instance.GameData.userDeckList[0].mstCardIds = team;
+            Send(Manager.ProgressGet);
+            Send(Manager.UnitRefresh);
+            Send(Manager.MoneyRefresh);
+            SceneManager.LoadScene("Unit");
+            Run(0.5f);
+            var unit = Object.FindObjectOfType<Circle.Unit>();
+            unit.ButtonCustom();
+            Run(1f);
+            var custom = unit.objUnitScene[(int)Circle.Unit.SceneMode.Custom].GetComponent<UnitSceneCustom>();
+            custom.AutoSetDeck();
+            custom.ButtonDeckSave();
+            Assert.True(RunUntil(() => server.Decks[0][0] != 0));
             Assert.Equal(Circle.Common.SCWeb.NetworkSCWebError.NoError, Send(Manager.QuestRefresh).ErrorCode);
             SceneManager.LoadScene("Quiz");
         }
@@ -44,16 +51,20 @@ namespace Game.Tests
             Assert.Contains("[battle] スライム appears: hp 120/120", console.ToString());
             int hp = Main.TeamHp;
             Quiz.OnAnswerSelected(Button(Quiz.answer4PanelObject, "東京"));
-            Assert.True(RunUntil(() => console.ToString().Contains("[battle] player 0 unit 1 hits enemy 0"), 20f));
-            Assert.True(Main.enemies.GetHp(0) < 120);
+            Assert.True(RunUntil(() => console.ToString().Contains("[battle] スライム is defeated"), 20f));
+            Assert.Contains("[battle] player 0 unit 8 hits enemy 0", console.ToString());
             Assert.Equal(1, Main.ComboCount);
 
-            // 不正解: ユニットは落ち、連続正解は切れ、2ターン目にスライムが攻撃する
+            // 不正解: ユニットは落ち、連続正解は切れる。ゴブリンは3ターン目に攻撃し、倒れずに残る
             Assert.True(Asked("小さい順に選べ"));
             Quiz.OnAnswerSelected(Button(Quiz.answer6PanelObject, "3"));
-            Assert.True(RunUntil(() => Main.TeamHp < hp, 20f));
+            Assert.True(Asked("クジラは魚である"));
             Assert.Equal(0, Main.ComboCount);
-            Assert.Contains("[battle] スライム attacks: 30", console.ToString());
+            Assert.Equal(hp, Main.TeamHp);
+            Quiz.OnAnswerSelected(0);
+            Assert.True(RunUntil(() => Main.TeamHp < hp, 20f));
+            Assert.Contains("[battle] ゴブリン attacks: 60", console.ToString());
+            Assert.Equal(200, Main.enemies.GetHp(1));
         }
 
         [Fact]
@@ -99,6 +110,82 @@ namespace Game.Tests
             Assert.False(combo.gameObject.activeSelf);
             combo.SetNumber(120);
             Assert.Equal("99", combo.transform.Find("number").GetComponent<TMPro.TextMeshProUGUI>().text);
+        }
+
+        [Fact]
+        public void SpeedToggleFlipsTheSavedFlagAndTheTimeScaleAndASavedTwiceSpeedIsAppliedAfterAReload()
+        {
+            Send(Manager.QuestRefresh);
+            SceneManager.LoadScene("Quiz");
+            Run(0.5f);
+            Object.FindObjectOfType<QuestHighSpeedIndicator>().ToggleQuestHighSpeed();
+            Assert.True(UserDataLoader.SaveData.IsQuesthighSpeed);
+            Assert.Equal(2f, Time.timeScale);
+
+            // 出ると保存される。起動し直し(等速、設定はファイルから)てクイズに戻ると2倍速
+            SceneManager.LoadScene("Unit");
+            Run(0.5f);
+            Time.timeScale = 1f;
+            var saved = Application.persistentDataPath;
+            Application.persistentDataPath = saved + "-other";
+            Assert.False(UserDataLoader.SaveData.IsQuesthighSpeed);
+            Application.persistentDataPath = saved;
+            SceneManager.LoadScene("Quiz");
+            Run(0.5f);
+            Assert.Equal(2f, Time.timeScale);
+            Object.FindObjectOfType<QuestHighSpeedIndicator>().ToggleQuestHighSpeed();
+            Assert.False(UserDataLoader.SaveData.IsQuesthighSpeed);
+            Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
+        public void TheLogRecorderLogsTheBattleAndSavesItWhenTheSceneIsLeftMidBattleOnly()
+        {
+            var log = System.IO.Path.Combine(Application.persistentDataPath, "photonlog_Quest.txt");
+            Send(Manager.QuestRefresh);
+            SceneManager.LoadScene("Quiz");
+            Run(1f);
+            SceneManager.LoadScene("Unit");
+            Run(0.5f);
+            Assert.False(System.IO.File.Exists(log));
+
+            StartBattle();
+            Assert.True(Asked("日本の首都は？"));
+            SceneManager.LoadScene("Unit");
+            Run(0.5f);
+            var text = System.IO.File.ReadAllText(log);
+            Assert.Contains("Quest:chap:1,quest:1", text);
+            Assert.Contains("Last:WaitQuizAnswer", text);
+            Assert.Contains(">Quest<\nchap:1,quest:1\nL:WaitQuizAnswer,D:", text);
+        }
+
+        [Fact]
+        public void TheRankingListsTenRowsFromTheServerAndARowOpensTheTeamOrTheLeaderAndClosingCallsBack()
+        {
+            Send(cb => Manager.RankingRewardGet(1, cb));
+            SceneManager.LoadScene("Ranking");
+            Run(0.5f);
+            var ranker = Object.FindObjectOfType<PlayerRanker>();
+            bool closed = false;
+            ranker.SetRanker(Object.FindObjectOfType<Circle.UnitDetail>().gameObject, () => closed = true);
+            Run(1f);
+            Assert.Equal("ランカー1", ranker.userNames[0].text);
+            Assert.Equal("ランカー10", ranker.userNames[9].text);
+            Assert.Equal("1,200,000", ranker.userPoints[0].text);
+
+            ranker.OnOpenTeamInfo(2);
+            Assert.False(ranker.gameObject.activeSelf);
+            var info = Object.FindObjectOfType<TeamInfo>();
+            Assert.Equal("ランカー2", info.userName.text);
+            Assert.Equal("盗賊 Lv.18", info.units[0].text);
+            info.OnClickClose();
+            Assert.True(ranker.gameObject.activeSelf);
+
+            ranker.OnOpenLeaderUnitDetail(10);
+            var detail = Object.FindObjectOfType<Circle.UnitDetail>();
+            Assert.Equal("10/<color=#ffffff>20</color>", detail.objTextLevel.GetComponent<TMPro.TextMeshProUGUI>().text);
+            ranker.OnClosePopup();
+            Assert.True(RunUntil(() => closed && ranker == null));
         }
     }
 }
