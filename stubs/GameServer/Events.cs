@@ -243,22 +243,5 @@ namespace GameServer
             json["type"] = 0;
             return json;
         }
-
-        JsonData RaidJson(RaidState raid)
-        {
-            var json = Object();
-            json["trn_user_id"] = raid.TrnUserId;
-            json["trn_user_raid_id"] = raid.TrnUserRaidId;
-            json["mst_chapter_id"] = raid.MstChapterId;
-            json["quest_no"] = raid.QuestNo;
-            json["start_unixtime"] = raid.StartUnixtime;
-            json["limit_unixtime"] = raid.LimitUnixtime;
-            json["life"] = raid.Life;
-            json["help_friend_enable_flg"] = raid.HelpFriendEnableFlg;
-            json["help_public_enable_flg"] = raid.HelpPublicEnableFlg;
-            json["raid"] = Object();
-            json["raid"]["name"] = raid.Name;
-            return json;
-        }
     }
 }

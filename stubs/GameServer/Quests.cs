@@ -311,6 +311,13 @@ namespace GameServer
                 raid.HelpPublicEnableFlg = 0;
             if (friendHelp)
                 raid.HelpFriendEnableFlg = 0;
+            var data = Object();
+            data["user_raid"] = RaidJson(raid);
+            return data;
+        }
+
+        JsonData RaidJson(RaidState raid)
+        {
             var json = Object();
             json["trn_user_id"] = raid.TrnUserId;
             json["trn_user_raid_id"] = raid.TrnUserRaidId;
@@ -330,9 +337,7 @@ namespace GameServer
             json["raid_level"]["life"] = raid.RaidLife;
             json["raid_level"]["power"] = raid.Power;
             json["raid_level"]["mst_enemy_id"] = raid.MstEnemyId;
-            var data = Object();
-            data["user_raid"] = json;
-            return data;
+            return json;
         }
     }
 }

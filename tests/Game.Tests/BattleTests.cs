@@ -36,12 +36,6 @@ namespace Game.Tests
 
         bool Asked(string question) { return RunUntil(() => Quiz != null && Quiz.questionPanel.questionText.text == question && Quiz.questionPanel.TimeBar.AnswerTime > 0f); }
 
-        static int Button(GameObject panel, string label)
-        {
-            var buttons = panel.GetComponent<QuizAnswerPanel>().answerButtons;
-            return System.Array.FindIndex(buttons, b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text.EndsWith(label));
-        }
-
         [Fact]
         public void ACorrectAnswerAttacksTheEnemiesAndAWrongOneLetsThemStrikeBack()
         {
@@ -50,14 +44,14 @@ namespace Game.Tests
             Assert.Contains("見習い剣士 ★ Fire", console.ToString());
             Assert.Contains("[battle] スライム appears: hp 120/120", console.ToString());
             int hp = Main.TeamHp;
-            Quiz.OnAnswerSelected(Button(Quiz.answer4PanelObject, "東京"));
+            Quiz.OnAnswerSelected(QuizTests.Button(Quiz.answer4PanelObject, "東京"));
             Assert.True(RunUntil(() => console.ToString().Contains("[battle] スライム is defeated"), 20f));
             Assert.Contains("[battle] player 0 unit 8 hits enemy 0", console.ToString());
             Assert.Equal(1, Main.ComboCount);
 
             // 不正解: ユニットは落ち、連続正解は切れる。ゴブリンは3ターン目に攻撃し、倒れずに残る
             Assert.True(Asked("小さい順に選べ"));
-            Quiz.OnAnswerSelected(Button(Quiz.answer6PanelObject, "3"));
+            Quiz.OnAnswerSelected(QuizTests.Button(Quiz.answer6PanelObject, "3"));
             Assert.True(Asked("クジラは魚である"));
             Assert.Equal(0, Main.ComboCount);
             Assert.Equal(hp, Main.TeamHp);

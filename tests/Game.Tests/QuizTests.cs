@@ -24,7 +24,7 @@ namespace Game.Tests
         bool Asked(string question) { return RunUntil(() => Quiz != null && Quiz.questionPanel.questionText.text == question && Quiz.questionPanel.TimeBar.AnswerTime > 0f); }
 
         /// <summary>The label on a button of the panel now showing.</summary>
-        static int Button(GameObject panel, string label)
+        internal static int Button(GameObject panel, string label)
         {
             var buttons = panel.GetComponent<QuizAnswerPanel>().answerButtons;
             return System.Array.FindIndex(buttons, b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text.EndsWith(label));
