@@ -32,10 +32,17 @@ namespace Player
             // イベントページ
             var page = Child(root, "EventQuestController");
             var quest = page.AddComponent<EventQuestController>();
-            quest.dayweekList = Part<QuestListController>(page, "dayweekList");
-            quest.eventBList = Part<QuestListController>(page, "eventBList");
-            quest.eventCList = Part<QuestListController>(page, "eventCList");
-            quest.eventCReliefList = Part<ReliefListController>(page, "eventCReliefList");
+            // 一覧は開くビューの下。イベントCのクエスト一覧は選択画面、救援一覧は救援画面の下
+            quest.dayweekView = Child(page, "dayweekView");
+            quest.eventBView = Child(page, "eventBView");
+            quest.eventCView = Child(page, "eventCView");
+            quest.eventCSelect = Child(quest.eventCView, "eventCSelect");
+            quest.eventCRelief = Child(quest.eventCView, "eventCRelief");
+            quest.eventCTop = Child(quest.eventCView, "eventCTop");
+            quest.dayweekList = Part<QuestListController>(quest.dayweekView, "dayweekList");
+            quest.eventBList = Part<QuestListController>(quest.eventBView, "eventBList");
+            quest.eventCList = Part<QuestListController>(quest.eventCSelect, "eventCList");
+            quest.eventCReliefList = Part<ReliefListController>(quest.eventCRelief, "eventCReliefList");
             quest.backButton = Child(page, "backButton", typeof(Image));
             quest.desideButton = Button(page, "desideButton");
             quest.eventASelectedList = Child(page, "eventASelectedList", typeof(Image)).transform;

@@ -53,7 +53,8 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 	// イベントAは最初のチャプターだけを使う
 	public ChapterList EventAChapter() { return System.Linq.Enumerable.FirstOrDefault(GameData.eventAChapterList.Values); }
 	public ChapterList[] EventBChapter() { return System.Linq.Enumerable.ToArray(GameData.eventBChapterList.Values); }
-	public ChapterList[] EventCChapter() { return System.Linq.Enumerable.ToArray(GameData.eventCChapterList.Values); }
+	// イベントCの一覧は末尾の要素から並ぶ (EventQuestController は Length - 1 - 行 で読む)
+	public ChapterList[] EventCChapter() { return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Reverse(GameData.eventCChapterList.Values)); }
 	public ChapterList[] GetCurrentWeekChapter() { return System.Linq.Enumerable.ToArray(GameData.currentWeekChapterList.Values); }
 
 	// ディープリンクの URL (...?user_id=N&pass=N) からお誘いの相手とパスを読み直す

@@ -51,6 +51,7 @@ namespace GameServer
             new EventChapterState { ChapterId = 601, Name = "月の試練", Quests = { new EventQuestState { QuestNo = 1, Name = "月の試練 その1", Cost = 8,
                 Rewards = { new Gettable(CollectionRewardTypeType.RealMoney, 5) }, SubmissionRewards = { new Gettable(CollectionRewardTypeType.GameMoney, 2000) },
                 Submissions = new[] { new[] { 1, 1 }, new[] { 2, 0 }, new[] { 3, 1 } } } } },
+            new EventChapterState { ChapterId = 602, Name = "星の試練", Quests = { new EventQuestState { QuestNo = 1, Name = "星の試練 その1", Cost = 10, Rewards = { new Gettable(CollectionRewardTypeType.RealMoney, 10) } } } },
         };
         public readonly List<EventChapterState> EventCChapters = new List<EventChapterState>
         {
@@ -86,7 +87,7 @@ namespace GameServer
         void AddEventApis()
         {
             Commodities[201] = new Commodity { Name = "ジェム5個", CommodityType = 3, Stock = 2, Payable = new Gettable(CollectionRewardTypeType.GameMoney, 3000), Gettables = { new Gettable(CollectionRewardTypeType.RealMoney, 5) } };
-            Commodities[202] = new Commodity { Name = "ジェム50個", CommodityType = 3, Stock = 1, Payable = new Gettable(CollectionRewardTypeType.GameMoney, 50000), Gettables = { new Gettable(CollectionRewardTypeType.RealMoney, 50) } };
+            Commodities[202] = new Commodity { Name = "ジェム20個", CommodityType = 3, Stock = 1, Payable = new Gettable(CollectionRewardTypeType.GameMoney, 4000), Gettables = { new Gettable(CollectionRewardTypeType.RealMoney, 20) } };
             int now = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             Raids.Add(new RaidState { TrnUserId = UserId, TrnUserRaidId = 1, MstChapterId = 701, QuestNo = 1, StartUnixtime = now, LimitUnixtime = now + 3600, Life = 1000, RaidLife = 1000, Name = "炎の魔神" });
             Raids.Add(new RaidState { TrnUserId = 2000, TrnUserRaidId = 7, MstChapterId = 702, QuestNo = 1, StartUnixtime = now, LimitUnixtime = now + 3600, Life = 800, RaidLife = 1200, Name = "氷の魔神" });

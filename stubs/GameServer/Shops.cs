@@ -80,6 +80,9 @@ namespace GameServer
         };
         public readonly Dictionary<int, int> CommodityCounts = new Dictionary<int, int>();
 
+        /// <summary>The error code of a purchase refused because the stock is used up.</summary>
+        public const int SoldOut = 1002;
+
         /// <summary>Reward tables by mst_ranking_id.</summary>
         public readonly Dictionary<int, RankingRewardTable> RankingRewards = new Dictionary<int, RankingRewardTable>
         {
@@ -165,10 +168,14 @@ namespace GameServer
             return entry;
         }
 
-        // 購入: 代価を払い（課金通貨は無償分から）、品物を受け取り、残高と購入回数を返す
+        // 購入: 在庫が残っていれば代価を払い（課金通貨は無償分から）、品物を受け取り、残高と購入回数を返す
         JsonData ShopBuy(int commodityId)
         {
             var commodity = Known(Commodities, commodityId);
+            int count;
+            CommodityCounts.TryGetValue(commodityId, out count);
+            if (count >= commodity.Stock)
+                throw new ApiError(SoldOut, "在庫がありません");
             var price = commodity.Payable;
             if (price.Type == (int)CollectionRewardTypeType.RealMoney)
             {
@@ -193,8 +200,6 @@ namespace GameServer
                     GameMoney += gettable.Value;
                 results.Add(GetResultJson(gettable));
             }
-            int count;
-            CommodityCounts.TryGetValue(commodityId, out count);
             CommodityCounts[commodityId] = count + 1;
 
             var data = Object();

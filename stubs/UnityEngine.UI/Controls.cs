@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.UI's Selectable and Button (onClick as a UnityEvent, interactable) and
-// UnityEngine's CanvasGroup. They hold their values; a press is onClick.Invoke().
+// UnityEngine's CanvasGroup. They hold their values; a click on an active, interactable button
+// invokes onClick.
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -10,11 +12,17 @@ namespace UnityEngine.UI
         public bool IsInteractable() { return interactable && enabled; }
     }
 
-    public class Button : Selectable
+    public class Button : Selectable, IPointerClickHandler
     {
         public class ButtonClickedEvent : UnityEvent { }
 
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && IsInteractable())
+                onClick.Invoke();
+        }
     }
 }
 

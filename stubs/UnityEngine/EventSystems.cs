@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.EventSystems' pointer events: PointerEventData and the pointer and drag
-// handler interfaces. With no screen to raycast, PointerInput stands in for the finger: it sends
+// Stand-in for UnityEngine.EventSystems' pointer events: PointerEventData and the pointer, click and
+// drag handler interfaces. With no screen to raycast, PointerInput stands in for the finger: it sends
 // the events to the first object, from the given one up its parents, that handles them.
 // RectTransformUtility maps a screen point to a rect's local space with no camera projection (a
 // screen point is a world point, and local is taken from the rect's world position).
@@ -8,6 +8,7 @@ namespace UnityEngine.EventSystems
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
@@ -29,7 +30,7 @@ namespace UnityEngine.EventSystems
         static T Handler<T>(GameObject target) where T : class, IEventSystemHandler
         {
             for (var t = target.transform; t != null; t = t.parent)
-                foreach (var c in t.gameObject.GetComponents<MonoBehaviour>())
+                foreach (var c in t.gameObject.GetComponents<Behaviour>())
                     if (c is T && c.isActiveAndEnabled)
                         return c as T;
             return null;
@@ -37,13 +38,15 @@ namespace UnityEngine.EventSystems
 
         static PointerEventData Data(float dx, float dy = 0f, Vector2 position = default(Vector2)) { return new PointerEventData(EventSystem.current) { delta = new Vector2(dx, dy), position = position }; }
 
-        /// <summary>A finger down and up on the object without moving.</summary>
+        /// <summary>A finger down and up on the object without moving: a click.</summary>
         public static void Tap(GameObject target)
         {
             var down = Handler<IPointerDownHandler>(target);
             if (down != null) down.OnPointerDown(Data(0f));
             var up = Handler<IPointerUpHandler>(target);
             if (up != null) up.OnPointerUp(Data(0f));
+            var click = Handler<IPointerClickHandler>(target);
+            if (click != null) click.OnPointerClick(Data(0f));
         }
 
         /// <summary>A finger down on the object at the screen origin, dragged dx pixels across (and dy

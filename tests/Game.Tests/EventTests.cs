@@ -81,8 +81,22 @@ namespace Game.Tests
             Assert.False(popup.gameObject.activeSelf);
         }
 
+        static void Tap(string path) { Player.Program.Run("call UnityEngine.EventSystems.PointerInput.Tap " + path); }
+
+        const string Yes = "GameController(Clone)/PopupManager/Popup/Window/button2_1";
+
+        /// <summary>Taps a row's exchange button once the list is back, then the popup's yes.</summary>
+        void TapExchange(string item)
+        {
+            var button = "Map/EventPointExchange(Clone)/content/" + item + "/exchangeButton";
+            Assert.True(RunUntil(() => GameObject.Find(button) != null), "list");
+            Tap(button);
+            Assert.True(RunUntil(() => PopupManager.Instance.button2_1.isActiveAndEnabled), "asked");
+            Tap(Yes);
+        }
+
         [Fact]
-        public void ExchangeRefusesShortPointsAndEmptyStockAndBuysOtherwise()
+        public void ExchangeRowsAreTappedAndTheServerRefusesShortPointsAndEmptyStock()
         {
             OpenEvent(EventType.EventA);
             Object.FindObjectOfType<EventQuestController>().OnClickDeside();
@@ -92,30 +106,69 @@ namespace Game.Tests
             var dear = GameObject.Find("Item202").GetComponent<ExchangeItem>();
             var cheap = GameObject.Find("Item201").GetComponent<ExchangeItem>();
 
-            // 50,000 pt is more than held: the OK button is off
-            dear.OnClickItemExchange();
-            Assert.False(PopupManager.Instance.button2_1.interactable);
-            Press(PopupManager.Instance.button2_2);
+            // the second row is bought by a tap on its own button
+            TapExchange("Item202");
+            Assert.True(RunUntil(() => console.ToString().Contains("「ジェム20個」を\n交換し、獲得致しました！")), "bought");
+            Press(PopupManager.Instance.button1_1);
+            Assert.True(RunUntil(() => dear.itemLimitNum.text == "0"), "none left");
 
             // the server counts fewer points than the client: short, then all is refreshed
             server.GameMoney = 100;
-            cheap.OnClickItemExchange();
-            Press(PopupManager.Instance.button2_1);
+            TapExchange("Item201");
             Assert.True(RunUntil(() => console.ToString().Contains("遊玉ptが足りません")), "short");
-            server.GameMoney = 10000;
+            server.GameMoney = 6000;
+            int sent = server.Received.Count;
             Press(PopupManager.Instance.button1_1);
-            Assert.True(RunUntil(() => server.Received.Last() == "/verified/quest/refresh"), "refreshed");
-            Assert.Equal(new[] { "/verified/shop/refresh", "/verified/supply/refresh", "/verified/money/refresh", "/verified/quest/refresh" }, server.Received.Skip(server.Received.Count - 4));
+            Assert.True(RunUntil(() => server.Received.Skip(sent).Contains("/verified/quest/refresh")), "refreshed");
+            Assert.Equal(new[] { "/verified/shop/refresh", "/verified/supply/refresh", "/verified/money/refresh", "/verified/quest/refresh" }, server.Received.Skip(sent).Take(4));
 
-            // enough points: bought through ShopBuy, the row shows one fewer left
+            // the stock of two is bought; the row shows the server's count
+            for (int left = 1; left >= 0; left--)
+            {
+                TapExchange("Item201");
+                Assert.True(RunUntil(() => PopupManager.Instance.popupTitle.GetComponent<TMPro.TextMeshProUGUI>().text == "交換完了"), "bought " + left);
+                Press(PopupManager.Instance.button1_1);
+                Assert.True(RunUntil(() => cheap.itemLimitNum.text == left.ToString()), left + " left");
+            }
+            Assert.Equal(2, server.CommodityCounts[201]);
+
+            // sold out: the greyed yes takes no tap; pressed anyway, the server refuses
             Run(0.5f);
-            cheap.OnClickItemExchange();
-            Press(PopupManager.Instance.button2_1);
-            Assert.True(RunUntil(() => console.ToString().Contains("交換し、獲得致しました！")), "bought");
-            Press(PopupManager.Instance.button1_1);
-            Assert.True(RunUntil(() => GameManager.Instance.GameData.shopCommodityCountList[201].currentCount == 1 && server.Received.Last() == "/verified/quest/refresh"), "counted");
-            Assert.True(RunUntil(() => cheap.itemLimitNum.text == "1"), "one left");
-            Assert.Equal(1, server.CommodityCounts[201]);
+            sent = server.Received.Count;
+            TapExchange("Item201");
+            Run(0.5f);
+            Assert.Equal(sent, server.Received.Count);
+            PopupManager.Instance.OnPushButton1();
+            Assert.True(RunUntil(() => console.ToString().Contains("交換できませんでした")), "refused");
+            Assert.Contains("ERROR CODE=1002,MESSAGE=在庫がありません", console.ToString());
+            Assert.Equal(2, server.CommodityCounts[201]);
+            Assert.Equal(0, server.GameMoney);
+        }
+
+        [Fact]
+        public void EachListRowOpensTheChapterItStandsFor()
+        {
+            // event C: the player's raid is on row 0, its own chapter 701, by tap and by decide
+            OpenEvent(EventType.EventC);
+            Object.Destroy(Object.FindObjectOfType<ReliefRequest>().gameObject);
+            Assert.Contains("stagePanel/title: 魔神の祭壇", console.ToString());
+            var page = Object.FindObjectOfType<EventQuestController>();
+            page.OnClickEventCSelect();
+            Player.Program.Run("call QuestListController.OnClickQuest 0");
+            Assert.True(RunUntil(() => console.ToString().Contains("[map] raid User 0")));
+            Assert.True(RunUntil(() => Map.staminaSelectPopup.gameObject.activeSelf));
+            Map.staminaSelectPopup.gameObject.SetActive(false);
+            int before = console.ToString().Length;
+            page.OnClickDeside();
+            Assert.True(RunUntil(() => Map.staminaSelectPopup.gameObject.activeSelf));
+            Assert.Contains("※炎の魔神討伐では", console.ToString().Substring(before));
+
+            // event B: row 1 is the second chapter
+            OpenEvent(EventType.EventB);
+            Player.Program.Run("call QuestListController.OnClickQuest 1");
+            Object.FindObjectOfType<EventQuestController>().OnClickDeside();
+            Assert.True(RunUntil(() => Map.setEventB.gameObject.activeSelf));
+            Assert.Equal("ジェム×10", Map.setEventB.newFirstRewardIcon.label.text);
         }
 
         [Fact]
@@ -142,7 +195,7 @@ namespace Game.Tests
         public void EventBShowsRewardsAndSubQuestsWithMedals()
         {
             OpenEvent(EventType.EventB);
-            Assert.Contains("eventBList/listText: Event_B イベントB 1件", console.ToString());
+            Assert.Contains("eventBList/listText: Event_B イベントB 2件", console.ToString());
             Object.FindObjectOfType<EventQuestController>().OnClickDeside();
             Run(0.5f);
             var eventB = Map.setEventB;
