@@ -257,7 +257,7 @@ namespace Circle
 	}
 
 	/// <summary>
-	/// 入力クイズ: 文字盤のキーで模範解答と同じ長さまで入力し、模範解答(answers[0] か [1])と比べる。
+	/// 入力クイズ: 文字盤のキーで模範解答(answers[0] か [1])のどれかになるか、一番長い模範解答の長さまで入力し、模範解答と比べる。
 	/// キーは模範解答の文字と、同じ文字の種類のはずれ文字
 	/// </summary>
 	public class QuizAnswerInputRule : QuizAnswerRule
@@ -277,7 +277,7 @@ namespace Circle
 		{
 			this.record = record;
 			int keyCount = GetComponent<QuizAnswerPanel>().answerButtons.Length;
-			var keys = record.answers[0].Distinct().ToList();
+			var keys = record.answers.SelectMany(a => a).Distinct().ToList();
 			var decoys = charSets[record.charType].Where(c => !keys.Contains(c)).ToArray();
 			QuizSequence.Shuffle(decoys);
 			keys.AddRange(decoys.Take(keyCount - keys.Count));
@@ -301,7 +301,7 @@ namespace Circle
 			{
 				GetComponent<QuizAnswerInputPanel>().charBoardControl.SetInputText(inputs[playerNo]);
 			}
-			if (inputs[playerNo].Length < ModelAnswerText.Length)
+			if (!record.answers.Contains(inputs[playerNo]) && inputs[playerNo].Length < record.answers.Max(a => a.Length))
 			{
 				return null;
 			}

@@ -72,6 +72,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnInputQuizTakesEachModelAnswerAndJudgesAWrongEntryWrong()
+        {
+            StartQuest();
+            // The input quiz comes 4th (a wrong entry) and 8th (the second model answer); the others end at two taps of the first button.
+            for (int round = 1; round <= 8; round++)
+            {
+                Assert.True(RunUntil(() => Quiz != null && Quiz.quizParamData.RoundNo == round && Quiz.questionPanel.TimeBar.AnswerTime > 0f));
+                if (round == 5)
+                    Assert.Equal(QuizYesNo.No, Quiz.quizParamData.LastAnswerResults[0]);
+                var entry = round == 4 ? "クラサ" : round == 8 ? "キク" : null;
+                foreach (var position in entry == null ? new[] { 0, 0 } : entry.Select(c => Button(Quiz.answerInputPanelObject, c.ToString())).ToArray())
+                    Quiz.OnAnswerSelected(position);
+            }
+            Assert.True(RunUntil(() => Quiz.quizParamData.AllGenresQuizCounts == 8));
+            Assert.Equal(QuizYesNo.Yes, Quiz.quizParamData.LastAnswerResults[0]);
+            Assert.Equal(new[] { "サクラ", "キク" }, Quiz.quizParamData.LastQuizRecord.answers);
+        }
+
+        [Fact]
         public void ADownloadWithNoUsableQuizFailsWithItsCode()
         {
             var manager = new GameObject("quiz").AddComponent<RemoteQuizDataManager>();
