@@ -99,6 +99,8 @@ namespace Circle {
         }
 
         void OnDestroy() {
+            // クイズを出たら等速に戻す（保存された2倍速は次の Start で反映）
+            Time.timeScale = 1.0f;
             // The toggle never saves, so the choice persists only through this save.
             UserDataLoader.Save();
         }

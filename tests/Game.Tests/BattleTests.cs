@@ -107,7 +107,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SpeedToggleFlipsTheSavedFlagAndTheTimeScaleAndASavedTwiceSpeedIsAppliedAfterAReload()
+        public void SpeedToggleFlipsTheSavedFlagAndTheTimeScaleLeavingRunsAtOneAndASavedTwiceSpeedIsAppliedAfterAReload()
         {
             Send(Manager.QuestRefresh);
             SceneManager.LoadScene("Quiz");
@@ -116,10 +116,10 @@ namespace Game.Tests
             Assert.True(UserDataLoader.SaveData.IsQuesthighSpeed);
             Assert.Equal(2f, Time.timeScale);
 
-            // 出ると保存される。起動し直し(等速、設定はファイルから)てクイズに戻ると2倍速
+            // 出ると等速に戻り、保存される。起動し直し(設定はファイルから)てクイズに戻ると2倍速
             SceneManager.LoadScene("Unit");
             Run(0.5f);
-            Time.timeScale = 1f;
+            Assert.Equal(1f, Time.timeScale);
             var saved = Application.persistentDataPath;
             Application.persistentDataPath = saved + "-other";
             Assert.False(UserDataLoader.SaveData.IsQuesthighSpeed);
