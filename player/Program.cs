@@ -164,6 +164,8 @@ namespace Player
                 if (instance == null)
                     throw new InvalidOperationException("no live " + type.Name);
             }
+            if (ReportsStoreAnswer(instance, name, words))
+                throw new InvalidOperationException(type.Name + "." + name + ": only the store reports a purchase or a consume as done");
             var parameters = method.GetParameters();
             var values = new object[parameters.Length];
             int w = 0;
@@ -182,6 +184,19 @@ namespace Player
                 return null;
             }
             return method.ReturnType == typeof(void) ? null : result ?? "null";
+        }
+
+        /// <summary>
+        /// How the store tells billing that a purchase or a consume is done: only the billing stand-in
+        /// (which answers unpaid) and a test's own call may, so no typed call reaches them, by name
+        /// (SendMessage, Invoke) neither.
+        /// </summary>
+        static readonly string[] storeAnswers = { "Success", "SavePurchaseSuccess", "SaveReceiptData", "OnOnConsumeSuccess" };
+
+        static bool ReportsStoreAnswer(object instance, string name, string[] words)
+        {
+            var go = instance as GameObject ?? (instance as Component)?.gameObject;
+            return go != null && go.GetComponent<Payment.PaymentBase>() != null && (storeAnswers.Contains(name) || words.Any(storeAnswers.Contains));
         }
 
         /// <summary>One kept instance per plain (non-component) class, for calls to its methods.</summary>

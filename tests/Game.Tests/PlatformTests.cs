@@ -72,6 +72,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NoTypedCallReportsAPurchaseOrAConsumeAsDone()
+        {
+            var payment = Init();
+            payment.SetConsumeCallback(() => results.Add("consumed"), () => results.Add("not consumed"));
+            Player.Program.Run("call PaymentManager.Purchase jewel_600 ¥600");
+            foreach (var line in new[] { "call PaymentManager.Success", "call PaymentManager.OnOnConsumeSuccess null", "call Prime31.GoogleIABEventListener.SendMessage SavePurchaseSuccess" })
+                Assert.Throws<InvalidOperationException>(() => Player.Program.Run(line));
+            Assert.Equal(new[] { "init True", "failed PurchaseFailed" }, results);
+            Assert.Equal("jewel_600", payment.ProductId);
+        }
+
+        [Fact]
         public void ASuspendedPurchaseTimesOutAfterTenSeconds()
         {
             var payment = Init();
