@@ -88,13 +88,10 @@ namespace GameServer
 
         UnitMasterData unitMaster;
 
-        /// <summary>Game money from level to level + levels: 100 × level for each level.</summary>
-        public static int GrowCost(int level, int levels)
+        /// <summary>Game money to raise unit id from level to level + levels: the unit master's power-up cost for its rarity, as the power-up screen reckons it.</summary>
+        int GrowCost(int id, int level, int levels)
         {
-            int cost = 0;
-            for (int i = 0; i < levels; i++)
-                cost += 100 * (level + i);
-            return cost;
+            return unitMaster.GetPowerUpCost(level, level + levels, (int)unitMaster.GetUnit(id).Rarity);
         }
 
         public static int GeneratePerHour(int level) { return 100 * level; }
@@ -107,20 +104,18 @@ namespace GameServer
         {
             unitMaster = UnityEngine.Resources.Load<UnitMasterData>("UnitMaster");
 
-            // 強化: 指定の段数（上限まで）レベルを上げて遊玉を払う。払えなければ断る。as_possible_flg なら払える段数だけ上げる
+            // 強化: 強化画面の GetUpLevel と同じく、指定の段数（as_possible_flg なら上限まで）を上限と払える段数まで下げて
+            // レベルを上げ、遊玉を払う。一段も払えなければ断る
             apis["/verified/card/grow"] = param =>
             {
                 int id = (int)param["mst_card_id"];
                 var unit = Known(Units, id);
-                int levels = Math.Min((int)param["grow_level"], unit.LevelMax - unit.Level);
-                if ((int)param["as_possible_flg"] == 1)
-                {
-                    while (levels > 0 && GrowCost(unit.Level, levels) > GameMoney)
-                        levels--;
-                }
-                else if (GrowCost(unit.Level, levels) > GameMoney)
+                int levels = (int)param["as_possible_flg"] == 1 ? unit.LevelMax - unit.Level : Math.Min((int)param["grow_level"], unit.LevelMax - unit.Level);
+                while (levels > 1 && GrowCost(id, unit.Level, levels) > GameMoney)
+                    levels--;
+                if (GrowCost(id, unit.Level, levels) > GameMoney)
                     throw new ApiError((int)NetworkSCWebError.ShortageValue, "遊玉が足りません");
-                int cost = GrowCost(unit.Level, levels);
+                int cost = GrowCost(id, unit.Level, levels);
                 int life = unitMaster.GetLife(id, unit.Level, unit.Reinforce);
                 int power = unitMaster.GetPower(id, unit.Level, unit.Reinforce);
                 GameMoney -= cost;
@@ -316,7 +311,7 @@ namespace GameServer
             card["reinforce_count"] = unit.Reinforce;
             card["card_level_max_extend"] = unit.LevelMaxExtend;
             card["card_level_max_extend_limit"] = UnitLevelMaxExtendLimit;
-            card["next_exp"] = GrowCost(unit.Level, 1);
+            card["next_exp"] = GrowCost(id, unit.Level, 1);
             card["life"] = unitMaster.GetLife(id, unit.Level, unit.Reinforce);
             card["power"] = unitMaster.GetPower(id, unit.Level, unit.Reinforce);
         }

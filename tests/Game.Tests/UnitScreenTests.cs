@@ -68,6 +68,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PowerUpToMaxLeavesTheServerWithTheLevelAndPointsTheScreenShowed()
+        {
+            var unit = OpenUnitScene();
+            unit.ButtonPowerUp();
+            var powerUp = unit.objUnitScene[(int)Unit.SceneMode.PowerUp].GetComponent<UnitScenePowerUp>();
+            Run(1f);
+            // 騎士 (SR, 1レベル 150×レベル) を最大へ: 強化Pt 10000 で払えるのは 1→12 (9900)
+            powerUp.UnitListSelect(Cell<UnitPowerUpSelectButton>(powerUp.objUnitListParent, 3), 3);
+            powerUp.ButtonSetPowerUpType(UnitScenePowerUp.PowerUpTypeLevelMax);
+            powerUp.ButtonPowerUp();
+            Assert.True(RunUntil(() => Data.userUnitList[2].unitLevel == 12));
+            Assert.Equal(100, Data.userGameMoneyList["5"].currentValue);
+            Send(Manager.UnitRefresh);
+            Send(Manager.MoneyRefresh);
+            Assert.Equal(12, Data.userUnitList[2].unitLevel);
+            Assert.Equal(100, Data.userGameMoneyList["5"].currentValue);
+        }
+
+        [Fact]
         public void ResonanceUsesTheRarityMaterialAndIsRefusedBelowSR()
         {
             var unit = OpenUnitScene();
