@@ -10,11 +10,13 @@ namespace UnityEngine.UI
         public bool IsInteractable() { return interactable && enabled; }
     }
 
-    public class Button : Selectable
+    public class Button : Selectable, EventSystems.IPointerClickHandler
     {
         public class ButtonClickedEvent : UnityEvent { }
 
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        public void OnPointerClick(EventSystems.PointerEventData eventData) { if (IsInteractable()) onClick.Invoke(); }
     }
 }
 

@@ -11,6 +11,7 @@ namespace UnityEngine.EventSystems
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 
     public class PointerEventData
     {
@@ -29,7 +30,7 @@ namespace UnityEngine.EventSystems
         static T Handler<T>(GameObject target) where T : class, IEventSystemHandler
         {
             for (var t = target.transform; t != null; t = t.parent)
-                foreach (var c in t.gameObject.GetComponents<MonoBehaviour>())
+                foreach (var c in t.gameObject.GetComponents<Behaviour>())
                     if (c is T && c.isActiveAndEnabled)
                         return c as T;
             return null;
@@ -37,13 +38,15 @@ namespace UnityEngine.EventSystems
 
         static PointerEventData Data(float dx, float dy = 0f, Vector2 position = default(Vector2)) { return new PointerEventData(EventSystem.current) { delta = new Vector2(dx, dy), position = position }; }
 
-        /// <summary>A finger down and up on the object without moving.</summary>
+        /// <summary>A finger down and up on the object without moving: a click.</summary>
         public static void Tap(GameObject target)
         {
             var down = Handler<IPointerDownHandler>(target);
             if (down != null) down.OnPointerDown(Data(0f));
             var up = Handler<IPointerUpHandler>(target);
             if (up != null) up.OnPointerUp(Data(0f));
+            var click = Handler<IPointerClickHandler>(target);
+            if (click != null) click.OnPointerClick(Data(0f));
         }
 
         /// <summary>A finger down on the object at the screen origin, dragged dx pixels across (and dy
