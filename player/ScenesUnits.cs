@@ -84,21 +84,24 @@ namespace Player
             Set(powerUp, "prefabUnitList", ListRow(typeof(UnitPowerUpSelectButton)));
             Fill(powerUp);
 
-            // 共鳴
+            // 共鳴: 画面は閉じると非表示。閉じている間に文字を書くボタン・エラー・特効の文言と、画面が閉じるときに開く
+            // 結果のポップアップ (その OK ボタンを持つ) は画面の外に置く
             var resonance = unit.objUnitScene[2].GetComponent<UnitResonance>();
             resonance.sceneManager = unit;
-            resonance.objResonancePopUp = Popup(resonance.gameObject, "ResonancePopUp").gameObject;
-            resonance.objButtonResonancePopUpOK = Button(resonance.gameObject, "objButtonResonancePopUpOK");
-            resonance.objButtonResonanceAction = Button(resonance.gameObject, "objButtonResonanceAction");
+            resonance.objResonancePopUp = Popup(root, "ResonancePopUp").gameObject;
+            resonance.objButtonResonancePopUpOK = Button(resonance.objResonancePopUp, "objButtonResonancePopUpOK");
+            resonance.objButtonResonancePopUpOK.GetComponent<Button>().onClick.AddListener(resonance.ButtonCloceResonancePopUp);
+            resonance.objButtonResonanceAction = Button(root, "objButtonResonanceAction");
             resonance.objBeforeUnitParam = UnitParams(resonance.gameObject, "objBeforeUnitParam");
             resonance.objAfterUnitParam = UnitParams(resonance.gameObject, "objAfterUnitParam");
             resonance.objAfterParam = UnitParams(resonance.objResonancePopUp, "objAfterParam");
-            foreach (var name in new[] { "objTextUnitName", "objTextMessage", "objTextItemNumTitle", "objTextItemNum", "objTextAfterUnitName" })
+            foreach (var name in new[] { "objTextUnitName", "objTextMessage", "objTextItemNumTitle", "objTextItemNum" })
                 Set(resonance, name, Child(resonance.gameObject, name, typeof(TextMeshProUGUI)));
+            resonance.objTextAfterUnitName = Child(resonance.objResonancePopUp, "objTextAfterUnitName", typeof(TextMeshProUGUI));
             foreach (var name in new[] { "objAfterError", "objTokkouMsg", "objAfterTokkouMsg" })
-                Child(Set(resonance, name, Child(resonance.gameObject, name)), "Text", typeof(TextMeshProUGUI));
+                Child(Set(resonance, name, Child(root, name)), "Text", typeof(TextMeshProUGUI));
             resonance.objUnitIcon = Child(resonance.gameObject, "objUnitIcon", typeof(Image));
-            resonance.objAfterUnitIcon = Child(resonance.gameObject, "objAfterUnitIcon", typeof(Image));
+            resonance.objAfterUnitIcon = Child(resonance.objResonancePopUp, "objAfterUnitIcon", typeof(Image));
             Fill(resonance);
         }
 

@@ -87,6 +87,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ResonanceOpensAgainAfterTheResultsOkAndAfterAClose()
+        {
+            var unit = OpenUnitScene();
+            var resonance = unit.objUnitScene[(int)Unit.SceneMode.Resonance].GetComponent<UnitResonance>();
+            unit.ButtonResonance(3);
+            Run(1f);
+            resonance.ButtonResonance();
+            Press(resonance.objButtonResonancePopUpOK.GetComponent<UnityEngine.UI.Button>());
+            Assert.True(RunUntil(() => !resonance.objResonancePopUp.activeSelf));
+            unit.ButtonResonance(3);
+            Run(1f);
+            resonance.ButtonCloseResonance();
+            Run(1f);
+            unit.ButtonResonance(3);
+            Run(1f);
+            resonance.ButtonResonance();
+            Assert.True(RunUntil(() => server.Units[3].Reinforce == 2));
+        }
+
+        [Fact]
         public void ResonanceUsesTheRarityMaterialAndIsRefusedBelowSR()
         {
             var unit = OpenUnitScene();
