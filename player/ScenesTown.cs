@@ -125,7 +125,9 @@ namespace Player
             TownAvatar(layer, "TownAvatar", new TownAvatarData { userId = 2001, userName = "アリス", userLevel = 12,
                 parts = new AvatarParts { headStyle = 101, innerStyle = 201, outerStyle = 302, bottomsStyle = 401, shoesStyle = 501,
                     headAccessory = 601, faceAccessory = 0, bodyAccessory = 0, handAccessory = 901, backAccessory = 1001 } }, 0);
-            TownAvatar(layer, "FriendAvatar", new TownAvatarData { userId = 2002, userName = "ボブ", userLevel = 20 }, 1)
+            TownAvatar(layer, "FriendAvatar", new TownAvatarData { userId = 2002, userName = "ボブ", userLevel = 20,
+                parts = new AvatarParts { headStyle = 0, innerStyle = 201, outerStyle = 301, bottomsStyle = 401, shoesStyle = 501,
+                    headAccessory = 0, faceAccessory = 701, bodyAccessory = 801, handAccessory = 0, backAccessory = 0 } }, 1)
                 .transform.Find("FriendAvatarTrigger").GetComponent<TownAvatarOnTrigger>().SetFriend(true);
 
             // ほかのプレイヤーの詳細

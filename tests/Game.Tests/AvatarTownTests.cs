@@ -154,6 +154,21 @@ namespace Game.Tests
             Assert.False(skip.gameObject.activeSelf);
         }
 
+        [Fact]
+        public void AFriendsDetailShowsTheirPartsWithNoFriendButton()
+        {
+            Enter("Town", Progress.N_TownUnlock, Progress.N_TownTutorial, Progress.N_EvolutionTutorial);
+            var detail = Live<Town>().townAvatarDetail;
+            Collider2D.Touch(GameObject.Find("Player"), GameObject.Find("FriendAvatarTrigger"));
+            PointerInput.Tap(GameObject.Find("FriendAvatarComment"));
+            Run(1f);
+            Assert.Equal("ボブ", Text(detail.objPlayerName));
+            Assert.False(detail.objButtonFriend.activeSelf);
+            Assert.Equal("201", detail.objPartsIcon[1].GetComponent<Image>().sprite.name);
+            detail.ButtonSetPartsName(1);
+            Assert.Equal("白シャツ", Text(GameObject.Find("PartsName(Clone)")));
+        }
+
         // The server opens chapters in an area; the refresh brings them to the town
         void AddChapters(string areaId, int count)
         {
