@@ -68,6 +68,45 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PowerUpToMaxLeavesTheServerWithTheLevelAndPointsTheScreenShowed()
+        {
+            var unit = OpenUnitScene();
+            unit.ButtonPowerUp();
+            var powerUp = unit.objUnitScene[(int)Unit.SceneMode.PowerUp].GetComponent<UnitScenePowerUp>();
+            Run(1f);
+            // 騎士 (SR, 1レベル 150×レベル) を最大へ: 強化Pt 10000 で払えるのは 1→12 (9900)
+            powerUp.UnitListSelect(Cell<UnitPowerUpSelectButton>(powerUp.objUnitListParent, 3), 3);
+            powerUp.ButtonSetPowerUpType(UnitScenePowerUp.PowerUpTypeLevelMax);
+            powerUp.ButtonPowerUp();
+            Assert.True(RunUntil(() => Data.userUnitList[2].unitLevel == 12));
+            Assert.Equal(100, Data.userGameMoneyList["5"].currentValue);
+            Send(Manager.UnitRefresh);
+            Send(Manager.MoneyRefresh);
+            Assert.Equal(12, Data.userUnitList[2].unitLevel);
+            Assert.Equal(100, Data.userGameMoneyList["5"].currentValue);
+        }
+
+        [Fact]
+        public void ResonanceOpensAgainAfterTheResultsOkAndAfterAClose()
+        {
+            var unit = OpenUnitScene();
+            var resonance = unit.objUnitScene[(int)Unit.SceneMode.Resonance].GetComponent<UnitResonance>();
+            unit.ButtonResonance(3);
+            Run(1f);
+            resonance.ButtonResonance();
+            Press(resonance.objButtonResonancePopUpOK.GetComponent<UnityEngine.UI.Button>());
+            Assert.True(RunUntil(() => !resonance.objResonancePopUp.activeSelf));
+            unit.ButtonResonance(3);
+            Run(1f);
+            resonance.ButtonCloseResonance();
+            Run(1f);
+            unit.ButtonResonance(3);
+            Run(1f);
+            resonance.ButtonResonance();
+            Assert.True(RunUntil(() => server.Units[3].Reinforce == 2));
+        }
+
+        [Fact]
         public void ResonanceUsesTheRarityMaterialAndIsRefusedBelowSR()
         {
             var unit = OpenUnitScene();
