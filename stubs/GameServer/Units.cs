@@ -113,9 +113,9 @@ namespace GameServer
                 int levels = (int)param["as_possible_flg"] == 1 ? unit.LevelMax - unit.Level : Math.Min((int)param["grow_level"], unit.LevelMax - unit.Level);
                 while (levels > 1 && GrowCost(id, unit.Level, levels) > GameMoney)
                     levels--;
-                if (GrowCost(id, unit.Level, levels) > GameMoney)
-                    throw new ApiError((int)NetworkSCWebError.ShortageValue, "遊玉が足りません");
                 int cost = GrowCost(id, unit.Level, levels);
+                if (cost > GameMoney)
+                    throw new ApiError((int)NetworkSCWebError.ShortageValue, "遊玉が足りません");
                 int life = unitMaster.GetLife(id, unit.Level, unit.Reinforce);
                 int power = unitMaster.GetPower(id, unit.Level, unit.Reinforce);
                 GameMoney -= cost;

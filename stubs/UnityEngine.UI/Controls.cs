@@ -18,9 +18,10 @@ namespace UnityEngine.UI
 
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
+        // PointerInput sends the click only to an active and enabled handler
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (isActiveAndEnabled && IsInteractable())
+            if (IsInteractable())
                 onClick.Invoke();
         }
     }
