@@ -194,9 +194,8 @@ namespace Circle.Common
                 StartCoroutine (ShowPopupMain (title, text, PopupMode.YesNoTitle, onClosePopup));
             }
 
-            // Only this method sets button2_1's interactable flag and colours. A disabled first
-            // button stays greyed for any later two-button popup until ShowPopupYesNo runs again
-            // with disableOK false.
+            // This method and ShowPopup set button2_1's interactable flag and colours. ShowPopup
+            // always restores the first button to its enabled look.
             if (disableOK) {
                 button2_1.interactable = false;
                 // Greys the text and the button image to show the first button is disabled.
@@ -254,6 +253,9 @@ namespace Circle.Common
         {
             // The button texts, isShowCloseIcon and isSmall only take effect in PopupMode.Custom.
             // Every preset sets its own labels, close icon and size.
+            button2_1.interactable = true;
+            button2_1.GetComponentInChildren<TextMeshProUGUI> ().color = new Color (1, 1, 1, 1);
+            button2_1.GetComponent<Image> ().color = new Color (1, 1, 1, 1);
             StartCoroutine (ShowPopupMain(title, text, popupMode, onClosePopup, btnText1, btnText2, btnText3, 
                 isShowCloseIcon, isSmall));
         }
