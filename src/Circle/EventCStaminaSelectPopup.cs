@@ -59,6 +59,7 @@ namespace Circle
             {
                 // Closing reports None rather than leaving the last choice, so a cancel is never
                 // read as an attack.
+                isSelectTiming = false;
                 lastSelected = SelectStamina.None;
                 MainPanelFrameOut(OnFrameOutCompleted);
                 SoundManager.Instance.Play("se_cancel_01");
@@ -72,6 +73,7 @@ namespace Circle
                 // In ZeroStamina mode the one-stamina button is hidden, so a click here with that
                 // mode can only come from zeroStaminaButton sharing this handler; it is reported
                 // as Zero.
+                isSelectTiming = false;
                 lastSelected = (selectMode == SelectMode.ZeroStamina)
                     ? SelectStamina.Zero : SelectStamina.Normal;
                 MainPanelFrameOut(OnFrameOutCompleted);
@@ -83,6 +85,7 @@ namespace Circle
         {
             if (isSelectTiming)
             {
+                isSelectTiming = false;
                 lastSelected = SelectStamina.Full;
                 MainPanelFrameOut(OnFrameOutCompleted);
                 SoundManager.Instance.Play("se_ok_02");

@@ -76,8 +76,11 @@ namespace Game.Tests
             Run(0.5f);
             Assert.DoesNotContain("raid stamina", console.ToString());
             popup.OnClickFullStaminaButton();
+            // a close tapped during the frame-out doesn't replace the choice
+            popup.OnClickCloseButton();
             Run(0.5f);
             Assert.Contains("[map] raid stamina Full", console.ToString());
+            Assert.DoesNotContain("raid stamina None", console.ToString());
             Assert.False(popup.gameObject.activeSelf);
         }
 
