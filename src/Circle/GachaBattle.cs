@@ -587,7 +587,7 @@ namespace Circle
             gameObject.SetActive(true);
 
             // BG, ボス画像、ゲージ表示
-            LoadBG(13);
+            LoadBG(bgId);
 
             if (maskTransition != null) {
                 bool masked = true;
