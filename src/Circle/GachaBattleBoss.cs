@@ -111,7 +111,7 @@ namespace Circle
 			float vibrato = Mathf.Min(30.0f, damage / 5000.0f * 20.0f + 10.0f);
 			// The parent is shaken, not the boss, so the shadow moves with it; afterwards it eases
 			// back to the rest position over 1 s.
-			transform.parent.DOShakePosition(strength, vibrato, 30, 90.0f, false, true).OnComplete(() => {
+			transform.parent.DOShakePosition(0.5f, strength, (int)vibrato, 90.0f, false, true).OnComplete(() => {
 				transform.parent.DOMove(parentPosition, 1);
 			});
 		}
