@@ -84,8 +84,9 @@ namespace Circle
         {
             if (actionFinished != null)
             {
-                actionFinished();
+                Action action = actionFinished;
                 actionFinished = null;
+                action();
             }
         }
 
