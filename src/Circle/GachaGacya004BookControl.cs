@@ -105,8 +105,9 @@ namespace Circle
         {
             if (actionFinished != null)
             {
-                actionFinished();
+                var action = actionFinished;
                 actionFinished = null;
+                action();
             }
         }
     }
