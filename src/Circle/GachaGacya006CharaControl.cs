@@ -115,10 +115,11 @@ namespace Circle
 		{
 			if (actionFinished != null)
 			{
-				// Each callback runs at most once per StartAction, because it is cleared after it
+				// Each callback runs at most once per StartAction, because it is cleared when it
 				// is invoked.
-				actionFinished();
+				var action = actionFinished;
 				actionFinished = null;
+				action();
 			}
 		}
 
