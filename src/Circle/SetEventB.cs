@@ -100,7 +100,12 @@ namespace Circle
             {
                 if (gameObject.activeInHierarchy)
                 {
-                    StartCoroutine(DownloadBanner(imagePath));
+                    if (loadImageCallback != null)
+                    {
+                        StopCoroutine(loadImageCallback);
+                    }
+                    loadImageCallback = DownloadBanner(imagePath);
+                    StartCoroutine(loadImageCallback);
                 }
                 else
                 {
