@@ -193,6 +193,10 @@ namespace Circle
 					break;
 
 				case QuizStep.Step2:
+					if (quizRecords == sampleQuizRecords)
+					{
+						goto case QuizStep.Step1;
+					}
 					tmpQuizList.Add(quizRecords[4]);
 					tmpQuizList.Add(quizRecords[5]);
 					tmpQuizList.Add(quizRecords[6]);
@@ -200,10 +204,10 @@ namespace Circle
 					break;
 				default:
 					{
-						// Each step reads four consecutive records starting at 4 × step, so Step3
-						// uses 8–11 and Step5 uses 16–19; the table must hold at least 4 × (step +
-						// 1) records for the current step.
-						int quizStart = 4 * (int)quizStep;
+						// With a loaded table each step reads four consecutive records starting at
+						// 4 × step, so Step3 uses 8–11 and Step5 uses 16–19; the table must hold at
+						// least 4 × (step + 1) records for the current step. The samples always use 0–3.
+						int quizStart = quizRecords == sampleQuizRecords ? 0 : 4 * (int)quizStep;
 						tmpQuizList.Add(quizRecords[quizStart]);
 						tmpQuizList.Add(quizRecords[quizStart + 1]);
 						tmpQuizList.Add(quizRecords[quizStart + 2]);
