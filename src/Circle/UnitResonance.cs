@@ -104,7 +104,7 @@ namespace Circle {
 			this.sceneManager.classTutorialProcess.GotoNextProcess (TutorialProcessType.UnitResonanceYesButton);
 
 			// Matched by the Pop in CallbackCloseResonancePopUp, after the item-received popup
-			// closes.
+			// closes, or by the Pop on a failed request outside the tutorial.
 			BackButtonManager.Push(BackButtonManager.BackMode.UnitResonance);
 
 			// Local data changes only in CallbackUnitResonance, once the server replies without
@@ -128,6 +128,7 @@ namespace Circle {
 				} else {
 					// Outside the tutorial the error popup only closes. The player can retry by
 					// pressing the button again.
+					BackButtonManager.Pop();
 					PopupManager.Instance.ShowPopup ("エラー", req.ErrorMessage, PopupMode.CloseCloseIcon, ( int result) => {
 						SoundManager.Instance.Play ("se_cancel_01");
                     });
