@@ -362,7 +362,7 @@ namespace Circle
 			PopupManager.ShowNowLoading(true);
 
 			sceneManager.classTutorialProcess.GotoNextProcess(TutorialProcessType.UnitPowerUpAction);
-			// The matching Pop is in CallbackCloseAvatarGetPopUp, after the result popups close.
+			// The matching Pop is in CallbackCloseAvatarGetPopUp after the result popups close, or in CallbackUnitGrow on a server error.
 			BackButtonManager.Push(BackButtonManager.BackMode.UnitPowerUp);
 
 			NetworkSCWebManager.Instance.UnitGrow(listId, powerUp, powerUpMax, CallbackUnitGrow);
@@ -375,6 +375,7 @@ namespace Circle
 			if(req.ErrorCode != NetworkSCWebError.NoError)
 			{
 				PopupManager.ShowNowLoading(false);
+				BackButtonManager.Pop();
 				SoundManager.Instance.Play("se_popup_01");
 				PopupManager.Instance.ShowPopup("エラー", req.ErrorMessage, PopupMode.CloseCloseIcon,
 					result =>
