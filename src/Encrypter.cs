@@ -118,9 +118,14 @@ public class Encrypter
         CryptoStream csDecrypt = new CryptoStream(msDecrypt, Decryptor, CryptoStreamMode.Read);
 
         // 復号化データを読込む
-        csDecrypt.Read(plain, 0, plain.Length);
+        int total = 0;
+        int n;
+        while ((n = csDecrypt.Read(plain, total, plain.Length - total)) > 0)
+        {
+            total += n;
+        }
 
-        return (Encoding.UTF8.GetString(plain));
+        return (Encoding.UTF8.GetString(plain, 0, total));
 
     }
 }
