@@ -18,12 +18,11 @@ public static class ExtensionClass
 
     public static IEnumerator Play(this Animator animator, string pathName, Action endEvent, int layer = 0, float normalizedTime = 0f)
     {
-        var prevState = animator.GetCurrentAnimatorStateInfo(layer);
-
         animator.Play(pathName, layer, normalizedTime);
 
         // アニメーション切り替え待ち
-        while (prevState.fullPathHash == animator.GetCurrentAnimatorStateInfo(layer).fullPathHash)
+        yield return null;
+        while (!animator.GetCurrentAnimatorStateInfo(layer).IsName(pathName))
             yield return null;
 
         // アニメーション終了待ち
