@@ -169,12 +169,20 @@ namespace MsgPack
 	    return reader.ValueSigned64;
 	  }else if (reader.IsSigned()) {
 	    return (long)reader.ValueSigned;
+	  }else if (reader.IsUnsigned()) {
+	    return (long)reader.ValueUnsigned;
+	  }else if (reader.IsUnsigned64()) {
+	    return (long)reader.ValueUnsigned64;
 	  }
 	}else if (t.Equals(typeof(ulong))) {
 	  if (reader.IsUnsigned64()) {
 	    return reader.ValueUnsigned64;
 	  }else if (reader.IsUnsigned()) {
 	    return (ulong)reader.ValueUnsigned;
+	  }else if (reader.IsSigned()) {
+	    return (ulong)reader.ValueSigned;
+	  }else if (reader.IsSigned64()) {
+	    return (ulong)reader.ValueSigned64;
 	  } 
 	}else{
 	  if (t.Equals(typeof(bool))) {

@@ -259,9 +259,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ALongOfAnotherWireTypeStopsTheUnpackInsteadOfReadingOn()
+        public void ALongSentUnsignedIsReadAndAsTextStopsTheUnpack()
         {
-            Assert.Throws<NotSupportedException>(() => Unpack(new Dictionary<string, object> { { "big", 300u }, { "name", "x" } }));
+            Assert.Equal(300L, Unpack(new Dictionary<string, object> { { "big", 300u }, { "name", "x" } }).data.big);
+            Assert.Throws<NotSupportedException>(() => Unpack(new Dictionary<string, object> { { "big", "300" }, { "name", "x" } }));
         }
 
         [Fact]
