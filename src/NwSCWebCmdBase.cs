@@ -697,7 +697,12 @@ public abstract class NwSCWebCmdBase
             {
                 using (var tinyStream = new Unity.IO.Compression.GZipStream(outStream, Unity.IO.Compression.CompressionMode.Decompress))
                 {
-                    tinyStream.Read(data, 0, orgSize);
+                    int offset = 0;
+                    int read;
+                    while (offset < orgSize && (read = tinyStream.Read(data, offset, orgSize - offset)) > 0)
+                    {
+                        offset += read;
+                    }
                     tinyStream.Close();
                     outStream.Close();
                 }
@@ -709,13 +714,19 @@ public abstract class NwSCWebCmdBase
             // private or local data
             byte[] encryptedBytes = new byte[orgData.Length - 2];
             Array.Copy(orgData, 2, encryptedBytes, 0, orgData.Length - 2);
-            // Inflated output is read into a fixed buffer of 65535 bytes.
+            // Inflated output is read in chunks of up to 65535 bytes.
             byte[] data = new byte[65535];
             using (var outStream = new System.IO.MemoryStream(encryptedBytes, false))
             {
                 using (var tinyStream = new Unity.IO.Compression.DeflateStream(outStream, Unity.IO.Compression.CompressionMode.Decompress))
                 {
-                    tinyStream.Read(data, 0, 65535);
+                    var inflated = new System.IO.MemoryStream();
+                    int read;
+                    while ((read = tinyStream.Read(data, 0, 65535)) > 0)
+                    {
+                        inflated.Write(data, 0, read);
+                    }
+                    data = inflated.ToArray();
                     tinyStream.Close();
                     outStream.Close();
                 }
@@ -1689,15 +1700,15 @@ public abstract class NwSCWebCmdBase
             case CollectionRewardTypeType.UserFacility:
             {
                 JsonData facilityData = new JsonData();
-                // params is used whenever it is present. With no params, every field below keeps
-                // its previous value.
-                if(IsContain(jd, "params"))
-                {
-                    facilityData = jd["params"];
-                }
-                else if(IsContain(jd, "params", "user_facility"))
+                // A user_facility wrapper is preferred, then params itself. With no params, every
+                // field below keeps its previous value.
+                if(IsContain(jd, "params", "user_facility"))
                 {
                     facilityData = jd["params"]["user_facility"];
+                }
+                else if(IsContain(jd, "params"))
+                {
+                    facilityData = jd["params"];
                 }
                 GetInt(ref reward.facilityUserId, facilityData, "trn_user_id");
                 GetInt(ref reward.mstFacilityId, facilityData, "mst_facility_id");
