@@ -77,7 +77,7 @@ public class NwCmdCreateNative : NwSCWebCmdBase
         // decrypted.
         string json = DecodeGZipData(bytes);
         //実際のテキスト
-        Debug.Log("NwCmdCreateNative Parse=" + json);
+        Debug.Log("NwCmdCreateNative Parse length=" + json.Length);
 
         OutParam parse = new OutParam();
         JsonData response = JsonMapper.ToObject(json);
