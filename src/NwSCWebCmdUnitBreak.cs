@@ -117,7 +117,7 @@ public class NwSCWebCmdUnitBreak : NwSCWebCmdBase
 				});
 				this.GetInt(ref unitDetail.favoriteFlg, jsonData3, new string[]
 				{
-					"favoriteFlg"
+					"favorite_flg"
 				});
 				this.GetInt(ref unitDetail.deleteExpBonus, jsonData3, new string[]
 				{

@@ -190,7 +190,7 @@ namespace GameServer
                 card["mst_card_id"] = id;
                 card["get_unixtime"] = unit.GetUnixtime;
                 card["current_exp"] = unit.Exp;
-                card["favoriteFlg"] = unit.FavoriteFlg;
+                card["favorite_flg"] = unit.FavoriteFlg;
                 CardFields(card, id);
                 var got = NewReward(13, added);
                 got["params"]["value"] = added;
