@@ -86,10 +86,11 @@ namespace Circle
 		{
 			if (actionFinished != null)
 			{
-				// The callback is run before it is cleared, so calling StartOutAction from inside
-				// it keeps the new callback only if the order is changed.
-				actionFinished();
+				// The callback is cleared before it is run, so calling StartOutAction from inside
+				// it keeps the new callback.
+				var action = actionFinished;
 				actionFinished = null;
+				action();
 			}
 		}
 	}
