@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J33 and the data-backup page: the debug panel, UUID input, SE test and debug print, logged in from the start.</summary>
+    /// <summary>The debug tools and the data-backup page: the debug panel, UUID input, SE test and debug print, logged in from the start.</summary>
     public class DebugToolTests : Online
     {
         public DebugToolTests()

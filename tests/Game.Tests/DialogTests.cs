@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J32: the modal popups, MenuBase panels, legal notice, balloon and screen tutorial, from the start.</summary>
+    /// <summary>The modal popups, MenuBase panels, legal notice, balloon and screen tutorial, from the start.</summary>
     public class DialogTests : Frames
     {
         readonly List<string> closed = new List<string>();
