@@ -46,20 +46,20 @@ public class NwSCWebCmdUnitBreak : NwSCWebCmdBase
 			gameData.unitBreakResult = new UnitBreakResult();
 			// This indexer runs with no presence check, so a success reply without
 			// data.grow_card_result fails here instead of being skipped.
-			JsonData jsonData2 = jsonData["data"]["grow_card_result"];
-			if (this.IsContain(jsonData2, new string[]
+			JsonData growCardResult = jsonData["data"]["grow_card_result"];
+			if (this.IsContain(growCardResult, new string[]
 			{
 				"pay_results"
 			}))
 			{
-				this.GetPayResult(gameData.unitBreakResult.payResultList, jsonData2["pay_results"]);
+				this.GetPayResult(gameData.unitBreakResult.payResultList, growCardResult["pay_results"]);
 			}
-			if (this.IsContain(jsonData2, new string[]
+			if (this.IsContain(growCardResult, new string[]
 			{
 				"get_results"
 			}))
 			{
-				this.GetBreakUnit(gameData.unitBreakResult.unitDetail, jsonData2["get_results"]);
+				this.GetBreakUnit(gameData.unitBreakResult.unitDetail, growCardResult["get_results"]);
 			}
 		}
 		// The error is recorded on both paths, so callers see code 0 after success as well.
@@ -70,10 +70,10 @@ public class NwSCWebCmdUnitBreak : NwSCWebCmdBase
 
 	private void GetPayResult(List<GetRewardList> payResultList, JsonData jsonData)
 	{
-		foreach (JsonData jsonData2 in jsonData)
+		foreach (JsonData payResult in jsonData)
 		{
 			GetRewardList getRewardList = new GetRewardList();
-			this.CopyJsonToReward(jsonData2, getRewardList);
+			this.CopyJsonToReward(payResult, getRewardList);
 			payResultList.Add(getRewardList);
 		}
 	}
@@ -84,10 +84,10 @@ public class NwSCWebCmdUnitBreak : NwSCWebCmdBase
 		// getResults is cleared before filling, while unitDetail and payResultList are only
 		// written into, so older entries in them are not removed here.
 		gameData.unitBreakResult.getResults.Clear();
-		foreach (JsonData jsonData2 in jsonData)
+		foreach (JsonData reward in jsonData)
 		{
 			int id = 0;
-			this.GetInt(ref id, jsonData2, new string[]
+			this.GetInt(ref id, reward, new string[]
 			{
 				"type"
 			});
@@ -95,83 +95,83 @@ public class NwSCWebCmdUnitBreak : NwSCWebCmdBase
 			// ordinary reward in getResults.
 			if (13 == id)
 			{
-				JsonData jsonData3 = jsonData2["params"]["card_limit_result"];
+				JsonData card = reward["params"]["card_limit_result"];
 				// The added level comes from params.value, beside card_limit_result rather than
 				// inside it.
-				this.GetInt(ref unitDetail.addBreakLevel, jsonData2, new string[]
+				this.GetInt(ref unitDetail.addBreakLevel, reward, new string[]
 				{
 					"params",
 					"value"
 				});
-				this.GetInt(ref unitDetail.mstUnitId, jsonData3, new string[]
+				this.GetInt(ref unitDetail.mstUnitId, card, new string[]
 				{
 					"mst_card_id"
 				});
-				this.GetInt(ref unitDetail.getUnixTime, jsonData3, new string[]
+				this.GetInt(ref unitDetail.getUnixTime, card, new string[]
 				{
 					"get_unixtime"
 				});
-				this.GetInt(ref unitDetail.currentExp, jsonData3, new string[]
+				this.GetInt(ref unitDetail.currentExp, card, new string[]
 				{
 					"current_exp"
 				});
-				this.GetInt(ref unitDetail.favoriteFlg, jsonData3, new string[]
+				this.GetInt(ref unitDetail.favoriteFlg, card, new string[]
 				{
 					"favorite_flg"
 				});
-				this.GetInt(ref unitDetail.deleteExpBonus, jsonData3, new string[]
+				this.GetInt(ref unitDetail.deleteExpBonus, card, new string[]
 				{
 					"delete_exp_bonus"
 				});
-				this.GetInt(ref unitDetail.level, jsonData3, new string[]
+				this.GetInt(ref unitDetail.level, card, new string[]
 				{
 					"card_level"
 				});
-				this.GetInt(ref unitDetail.levelMax, jsonData3, new string[]
+				this.GetInt(ref unitDetail.levelMax, card, new string[]
 				{
 					"card_level_max"
 				});
-				this.GetInt(ref unitDetail.reinforceCount, jsonData3, new string[]
+				this.GetInt(ref unitDetail.reinforceCount, card, new string[]
 				{
 					"reinforce_count"
 				});
-				this.GetInt(ref unitDetail.cardLevelMaxExtend, jsonData3, new string[]
+				this.GetInt(ref unitDetail.cardLevelMaxExtend, card, new string[]
 				{
 					"card_level_max_extend"
 				});
-				this.GetInt(ref unitDetail.cardLevelMaxExtendLimit, jsonData3, new string[]
+				this.GetInt(ref unitDetail.cardLevelMaxExtendLimit, card, new string[]
 				{
 					"card_level_max_extend_limit"
 				});
-				this.GetInt(ref unitDetail.nextExp, jsonData3, new string[]
+				this.GetInt(ref unitDetail.nextExp, card, new string[]
 				{
 					"next_exp"
 				});
-				this.GetInt(ref unitDetail.life, jsonData3, new string[]
+				this.GetInt(ref unitDetail.life, card, new string[]
 				{
 					"life"
 				});
-				this.GetInt(ref unitDetail.power, jsonData3, new string[]
+				this.GetInt(ref unitDetail.power, card, new string[]
 				{
 					"power"
 				});
-				this.GetInt(ref unitDetail.unitRare, jsonData3, new string[]
+				this.GetInt(ref unitDetail.unitRare, card, new string[]
 				{
 					"card_rare"
 				});
-				this.GetStr(ref unitDetail.name, jsonData3, new string[]
+				this.GetStr(ref unitDetail.name, card, new string[]
 				{
 					"name"
 				});
-				this.GetStr(ref unitDetail.comment, jsonData3, new string[]
+				this.GetStr(ref unitDetail.comment, card, new string[]
 				{
 					"comment"
 				});
-				this.GetInt(ref unitDetail.element, jsonData3, new string[]
+				this.GetInt(ref unitDetail.element, card, new string[]
 				{
 					"element"
 				});
-				this.GetInt(ref unitDetail.unitLevelType, jsonData3, new string[]
+				this.GetInt(ref unitDetail.unitLevelType, card, new string[]
 				{
 					"card_level_type"
 				});
@@ -179,7 +179,7 @@ public class NwSCWebCmdUnitBreak : NwSCWebCmdBase
 			else
 			{
 				GetRewardList getRewardList = new GetRewardList();
-				this.CopyJsonToReward(jsonData2, getRewardList);
+				this.CopyJsonToReward(reward, getRewardList);
 				gameData.unitBreakResult.getResults.Add(getRewardList);
 			}
 		}
