@@ -33,10 +33,10 @@ public class ScwebDecrypter
 		}
 		index = 0;
 		type = (byte)(orgData[0] & 1);
-		uint num = ((uint)(orgData[4] & 0xFF) << 24) | ((uint)(orgData[3] & 0xFF) << 16) | ((uint)(orgData[2] & 0xFF) << 8) | (uint)(orgData[1] & 0xFF);
+		uint header = ((uint)(orgData[4] & 0xFF) << 24) | ((uint)(orgData[3] & 0xFF) << 16) | ((uint)(orgData[2] & 0xFF) << 8) | (uint)(orgData[1] & 0xFF);
 		if (type == 0)
 		{
-			seed = num ^ XorSeed;
+			seed = header ^ XorSeed;
 			seedOriginal = seed;
 		}
 		else
@@ -46,8 +46,8 @@ public class ScwebDecrypter
 				return;
 			}
 			byte[] bytes = System.Text.Encoding.UTF8.GetBytes(privateKey);
-			uint num2 = ((uint)(bytes[3] & 0xFF) << 24) | ((uint)(bytes[2] & 0xFF) << 16) | ((uint)(bytes[1] & 0xFF) << 8) | (uint)(bytes[0] & 0xFF);
-			seed = num ^ XorSeed ^ num2;
+			uint keyWord = ((uint)(bytes[3] & 0xFF) << 24) | ((uint)(bytes[2] & 0xFF) << 16) | ((uint)(bytes[1] & 0xFF) << 8) | (uint)(bytes[0] & 0xFF);
+			seed = header ^ XorSeed ^ keyWord;
 			seedOriginal = seed;
 		}
 		buffer = new byte[orgData.Length - 5];
@@ -66,34 +66,34 @@ public class ScwebDecrypter
 		{
 			try
 			{
-				uint num = seed;
-				int num2 = index;
-				uint num3 = 8388607u;
+				uint keystream = seed;
+				int position = index;
+				uint mask = 8388607u;
 				for (int i = 0; i < buffer.Length; i++)
 				{
-					num ^= XorStream;
-					num = ((num & ~(num3 << 9)) << 23) | ((num >> 9) & num3);
-					int num4 = num2 % 7;
-					num2++;
-					buffer[i] ^= (byte)((num >> num4) & 0xFF);
+					keystream ^= XorStream;
+					keystream = ((keystream & ~(mask << 9)) << 23) | ((keystream >> 9) & mask);
+					int shift = position % 7;
+					position++;
+					buffer[i] ^= (byte)((keystream >> shift) & 0xFF);
 				}
-				seed = num;
-				index = num2;
-				int num5 = ((buffer[3] & 0xFF) << 24) | ((buffer[2] & 0xFF) << 16) | ((buffer[1] & 0xFF) << 8) | (buffer[0] & 0xFF);
+				seed = keystream;
+				index = position;
+				int length = ((buffer[3] & 0xFF) << 24) | ((buffer[2] & 0xFF) << 16) | ((buffer[1] & 0xFF) << 8) | (buffer[0] & 0xFF);
 				// DEFLATE expands data by at most 1032 to 1.
-				if (num5 < 0 || num5 > (long)(buffer.Length - 6) * 1032L)
+				if (length < 0 || length > (long)(buffer.Length - 6) * 1032L)
 				{
 					Debug.LogError("ERROR: Decode Error");
 					return null;
 				}
-				result = new byte[num5];
-				byte[] array = new byte[buffer.Length - 6];
-				Array.Copy(buffer, 6, array, 0, buffer.Length - 6);
-				using (MemoryStream memoryStream = new MemoryStream(array, false))
+				result = new byte[length];
+				byte[] deflated = new byte[buffer.Length - 6];
+				Array.Copy(buffer, 6, deflated, 0, buffer.Length - 6);
+				using (MemoryStream memoryStream = new MemoryStream(deflated, false))
 				{
 					using (DeflateStream deflateStream = new DeflateStream(memoryStream, CompressionMode.Decompress))
 					{
-						deflateStream.Read(result, 0, num5);
+						deflateStream.Read(result, 0, length);
 						deflateStream.Close();
 						memoryStream.Close();
 					}

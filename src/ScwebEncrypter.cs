@@ -57,13 +57,13 @@ public class ScwebEncrypter
 			header ^= ((uint)bytes[3] << 24) | ((uint)bytes[2] << 16) | ((uint)bytes[1] << 8) | bytes[0];
 		}
 
-		uint num = seed;
-		uint num3 = 8388607u;
+		uint keystream = seed;
+		uint mask = 8388607u;
 		for (int i = 0; i < buffer.Length; i++)
 		{
-			num ^= XorStream;
-			num = ((num & ~(num3 << 9)) << 23) | ((num >> 9) & num3);
-			buffer[i] ^= (byte)((num >> (i % 7)) & 0xFF);
+			keystream ^= XorStream;
+			keystream = ((keystream & ~(mask << 9)) << 23) | ((keystream >> 9) & mask);
+			buffer[i] ^= (byte)((keystream >> (i % 7)) & 0xFF);
 		}
 
 		byte[] result = new byte[buffer.Length + 5];
