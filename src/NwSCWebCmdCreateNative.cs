@@ -113,8 +113,7 @@ public class NwCmdCreateNative : NwSCWebCmdBase
     NetworkSCWebError Result(OutParam result)
     {
         NwLogger.WriteLog("==== Result ====", false);
-        var errorCode = GetErrorCode();
-        return errorCode;
+        return GetErrorCode();
     }
     #endregion
 

@@ -1619,8 +1619,7 @@ namespace Circle
 		int[] GetNpcLoadAvatarAssetIds(Costume costume)
 		{
 			var avatarParts = GetNpcAvatarParts(costume);
-			var assetIds = AvatarManagerInstance.GetAvatarPartsAssetIds(avatarParts);
-			return assetIds;
+			return AvatarManagerInstance.GetAvatarPartsAssetIds(avatarParts);
 		}
 		/// <summary>
 		/// 人間のアバターのパーツを取得します

@@ -292,8 +292,7 @@ namespace Circle.MainGame
 			}
 
 			GameObject enemy = enemies[index];
-			int hp = enemy.GetComponent<Enemy>().GetHp();
-			return hp;
+			return enemy.GetComponent<Enemy>().GetHp();
 		}
 
 		public int GetHpMax(int index)
@@ -304,8 +303,7 @@ namespace Circle.MainGame
 			}
 
 			GameObject enemy = enemies[index];
-			int hp = enemy.GetComponent<Enemy>().GetHpMax();
-			return hp;
+			return enemy.GetComponent<Enemy>().GetHpMax();
 		}
 
 		public float GetHpRate(int index)
@@ -317,8 +315,7 @@ namespace Circle.MainGame
 
 			GameObject enemy = enemies[index];
 			Enemy e = enemy.GetComponent<Enemy>();
-			float rate = (float)e.GetHp() / (float)e.GetHpMax();
-			return rate;
+			return (float)e.GetHp() / e.GetHpMax();
 		}
 
 		public void SetTarget(int enemyIndex, int playerIndex)
