@@ -714,24 +714,18 @@ public abstract class NwSCWebCmdBase
             // private or local data
             byte[] encryptedBytes = new byte[orgData.Length - 2];
             Array.Copy(orgData, 2, encryptedBytes, 0, orgData.Length - 2);
-            // Inflated output is read in chunks of up to 65535 bytes.
-            byte[] data = new byte[65535];
+            // The inflated output is read whole, whatever its length.
+            var data = new System.IO.MemoryStream();
             using (var outStream = new System.IO.MemoryStream(encryptedBytes, false))
             {
                 using (var tinyStream = new Unity.IO.Compression.DeflateStream(outStream, Unity.IO.Compression.CompressionMode.Decompress))
                 {
-                    var inflated = new System.IO.MemoryStream();
-                    int read;
-                    while ((read = tinyStream.Read(data, 0, 65535)) > 0)
-                    {
-                        inflated.Write(data, 0, read);
-                    }
-                    data = inflated.ToArray();
+                    tinyStream.CopyTo(data);
                     tinyStream.Close();
                     outStream.Close();
                 }
             }
-            decodedString = Encoding.UTF8.GetString(data);
+            decodedString = Encoding.UTF8.GetString(data.ToArray());
         }
         else
         {
