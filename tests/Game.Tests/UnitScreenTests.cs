@@ -25,6 +25,14 @@ namespace Game.Tests
             return Object.FindObjectOfType<Unit>();
         }
 
+        UnitScenePowerUp OpenPowerUp()
+        {
+            var unit = OpenUnitScene();
+            unit.ButtonPowerUp();
+            Run(1f);
+            return unit.objUnitScene[(int)Unit.SceneMode.PowerUp].GetComponent<UnitScenePowerUp>();
+        }
+
         UnitSceneCustom OpenCustom()
         {
             var unit = OpenUnitScene();
@@ -48,12 +56,8 @@ namespace Game.Tests
         [Fact]
         public void PowerUpPaysTheClampedStepAndRaisesTheLevel()
         {
-            var unit = OpenUnitScene();
-            unit.ButtonPowerUp();
-            var powerUp = unit.objUnitScene[(int)Unit.SceneMode.PowerUp].GetComponent<UnitScenePowerUp>();
-            Run(1f);
-            var cell = powerUp.objUnitListParent.GetComponentsInChildren<UnitPowerUpSelectButton>().First(b => b.listID == 1);
-            powerUp.UnitListSelect(cell.gameObject, 1);
+            var powerUp = OpenPowerUp();
+            powerUp.UnitListSelect(Cell<UnitPowerUpSelectButton>(powerUp.objUnitListParent, 1), 1);
             powerUp.ButtonSetPowerUpType(UnitScenePowerUp.PowerUpTypeLevel5);
             Assert.Equal(5, powerUp.GetUpLevel(1));
             // 強化Pt が 1000 なら 1→5 (100+200+300+400) までしか払えない
@@ -70,10 +74,7 @@ namespace Game.Tests
         [Fact]
         public void PowerUpToMaxLeavesTheServerWithTheLevelAndPointsTheScreenShowed()
         {
-            var unit = OpenUnitScene();
-            unit.ButtonPowerUp();
-            var powerUp = unit.objUnitScene[(int)Unit.SceneMode.PowerUp].GetComponent<UnitScenePowerUp>();
-            Run(1f);
+            var powerUp = OpenPowerUp();
             // 騎士 (SR, 1レベル 150×レベル) を最大へ: 強化Pt 10000 で払えるのは 1→12 (9900)
             powerUp.UnitListSelect(Cell<UnitPowerUpSelectButton>(powerUp.objUnitListParent, 3), 3);
             powerUp.ButtonSetPowerUpType(UnitScenePowerUp.PowerUpTypeLevelMax);
@@ -129,10 +130,7 @@ namespace Game.Tests
         {
             server.Units[1].Level = 18;
             server.Units[2].Level = 20;
-            var unit = OpenUnitScene();
-            unit.ButtonPowerUp();
-            var powerUp = unit.objUnitScene[(int)Unit.SceneMode.PowerUp].GetComponent<UnitScenePowerUp>();
-            Run(1f);
+            var powerUp = OpenPowerUp();
             powerUp.UnitListSelect(Cell<UnitPowerUpSelectButton>(powerUp.objUnitListParent, 1), 1);
             powerUp.ButtonSetPowerUpType(UnitScenePowerUp.PowerUpTypeLevel5);
             Assert.Equal(2, powerUp.GetUpLevel(1));
