@@ -7,7 +7,7 @@ public class NwSCWebCmdRealFriendAchiveDeny : NwSCWebCmdFriendBase
 	protected InParam    inParam;
 
 	/// <summary>
-	/// The user id is sent as to_trn_user_id.
+	/// The user id is sent as from_trn_user_id, the sender of the request being denied.
 	/// </summary>
 	public NwSCWebCmdRealFriendAchiveDeny(int userId)
 	{
@@ -30,7 +30,7 @@ public class NwSCWebCmdRealFriendAchiveDeny : NwSCWebCmdFriendBase
 	{
 		inParam = new InParam ();
 		inParam.api_param = new ApiParam ();
-		inParam.api_param.to_trn_user_id = userId;
+		inParam.api_param.from_trn_user_id = userId;
 		json = SetSCWebData(inParam);
 	}
 	
@@ -90,6 +90,6 @@ public class NwSCWebCmdRealFriendAchiveDeny : NwSCWebCmdFriendBase
 	
 	public class ApiParam
 	{
-		public int    to_trn_user_id;
+		public int    from_trn_user_id;
 	}
 }

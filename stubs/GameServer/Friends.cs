@@ -169,10 +169,9 @@ namespace GameServer
                 }
                 return RealFriendListsReply(true, null);
             };
-            // The command names the other player as to_trn_user_id: the one whose unlock is denied.
             apis["/verified/realfriend/achivements/deny"] = param =>
             {
-                int from = (int)param["to_trn_user_id"];
+                int from = (int)param["from_trn_user_id"];
                 AchivementRequests.RemoveAll(l => l.From == from && l.To == UserId);
                 return RealFriendListsReply(true, null);
             };
