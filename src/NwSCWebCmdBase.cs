@@ -220,6 +220,11 @@ public abstract class NwSCWebCmdBase
 		{
 			this.requestUrl = string.Format(this.requestUrl, urlParam.ToArray());
 		}
+        // Parameters set through the Set...Param methods go into the form.
+        foreach (KeyValuePair<string, string> param in wwwParam)
+        {
+            requestForm.AddField(param.Key, param.Value);
+        }
         
         NwLogger.AddLog("requestHeaders...");
         NwLogger.WriteLog(null);
