@@ -192,6 +192,7 @@ namespace Game.Tests
             // the next visit stands still at stage 2
             map.SetDetail(501, 2);
             Assert.False(map.stagePanels[0].activeSelf);
+            Assert.Equal("ジェムetc.", map.nextPointRewardName.text); // set anew on each visit
         }
 
         [Fact]
